@@ -1,11 +1,8 @@
-using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 
 
-using CoralTerrarium;
 
-using NL;
 
 public partial class gameSystem
 {
@@ -16,7 +13,6 @@ public partial class gameSystem
 		0.5833333f
 	};
 
-	SHARED_DATA shared_data;
 
 	//-------------------------------------------------------------------------
 	// 床ギミック
@@ -30,7 +26,6 @@ public partial class gameSystem
 
 	//-------------------------------------------
 	// forクエスト解放
-	private short[] quest_narabi_tbl;
 	//-------------------------------------------
 
 	// メニュー関連

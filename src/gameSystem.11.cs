@@ -1,5 +1,4 @@
 public partial class gameSystem {
-	public gameSystem.GameLib gameLibWork;
 
 	private short[][] chr_ptn_tbl;
 
@@ -9,7 +8,6 @@ public partial class gameSystem {
 
 	private string[] e_namePsxButton;
 
-	private short[] amr_def_tbl;
 
 	private int ace_shouhi_sp_get(gameSystem.GameLib app, int idx, int sp, int skl_idx) {
 		// With sp == -1 this returns the character's current pool instead of a cost. In battle,

@@ -1,4 +1,3 @@
-using Client;
 using UnityEngine;
 
 public partial class gameSystem
@@ -413,11 +412,9 @@ public partial class gameSystem
         return num3;
     }
 
-    private gameSystem.SHARED_DATA shared_data;
 
     private short[] item_guild_shop_tbl;
 
-    private int[][] item_dat_tbl;
 
     private int[] item_shop_tbl;
 

@@ -1,4 +1,3 @@
-using Velroren;
 using System;
 using System.Text;
 using UnityEngine;
@@ -2144,7 +2143,7 @@ public partial class gameSystem
 					}
 					else if (arg0 == 9997)
 					{
-						scr_snd_memo = Velroren.SndDrv.last_snd_no;
+						scr_snd_memo = Slb.SndDrv.last_snd_no;
 					}
 					else if (arg0 == 9999)
 					{

@@ -9,9 +9,7 @@ public partial class gameSystem
 
 	private int[] trophyTblIdxPrize;
 
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	private string[] quest_name_tbl = new string[156]
 	{

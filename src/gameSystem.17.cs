@@ -6,9 +6,7 @@ public partial class gameSystem
 {
 	private int[] itemNumTbxTbl;
 
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	private int[] tbl_make_base;
 

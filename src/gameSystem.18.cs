@@ -3,9 +3,7 @@ using System.Text;
 
 public partial class gameSystem
 {
-	int[] tbl_make_base;
 
-	int[] tbl_make_makFlg;
 
 	short[] flg_eve_sys_set_cancel_tbl;
 

@@ -1,7 +1,6 @@
 public partial class gameSystem {
     private byte touch_mode;
     private int[] item_grp_tbl;
-    private int[][] item_dat_tbl;
 
     //## メニュー・ステータス (技 選択) (ret)
     private void menu_stat_skill_ret(GameLib app)

@@ -9,10 +9,7 @@ using UnityEngine.UI;
 //[Ulysses]システム＋イベントメイン動作処理
 public partial class gameSystem
 {
-    public float[] layer_zoom;
-    private SHARED_DATA shared_data;
     private short[] chr_ptn;
-    private short[][] chr_ptn_tbl;
     private int[] map_item_max_sum;
     private int[] map_item_max_tbl;
 

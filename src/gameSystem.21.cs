@@ -1,18 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;
-using Graphics = ResSys.Graphics;
-using Pnt;
-using ResSys;
-using ZALRINIX;
-using ExcelUtils;
-using COSTUMICELIB;
-using ScriptParamParser;
 
 public partial class gameSystem {
-    public float[] layer_zoom;
 
-    private gameSystem.SHARED_DATA shared_data;
     
     private int[] flick_start_x;
     private int[] touch_pos_x;

@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class gameSystem {
-    private SHARED_DATA shared_data;
-    private byte touch_mode;
-    private short[][][] name_input_btn_tbl;
     private string name_str_tbl;
 
     /// <summary>

@@ -4,15 +4,10 @@ using UnityEngine;
 public partial class gameSystem {
 	private gameSystem.ConsoleTextInput consoleTextInput;
 
-	private gameSystem.SHARED_DATA shared_data;
 
-	private short[] bup00_ptn;
 
-	private short[] bup01_ptn;
 
-	private short[] bup02_ptn;
 
-	private short[] bup03_ptn;
 
 	private short[] stat_bup_start_tbl;
 
@@ -22,7 +17,6 @@ public partial class gameSystem {
 
 	private string[][] menu_sel_ans_str_tbl;
 
-	private string name_str_tbl;
 
 	private string[] name_input_str_tbl;
 

@@ -1,23 +1,16 @@
 using UnityEngine;
-using Language;
 using Glb;
 
 public partial class gameSystem {
-    public float[] layer_zoom;
 
-    private gameSystem.SHARED_DATA shared_data;
-    private byte touch_mode;
 
     private short[] map_mayose_dat_tbl;
 
-    private float[,] zukan_cam_tbl;
 
     public string[] yousei_anime_name_tbl;
 
     public byte[] yousei_anime_type_tbl; // 0:Triger, 1:Bool
 
-    string[][] menu_sel_str_tbl;
-    string[][] menu_sel_ans_str_tbl;
 
     private void takara_draw(gameSystem.GameLib app) {
         SprReqSub(shared_data.all_img[19], 0, 0, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0, 100, 100);

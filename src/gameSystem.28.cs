@@ -2,9 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public float[] layer_zoom;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	private int[,] top_obj_make_tbl;
 
@@ -26,7 +24,6 @@ public partial class gameSystem
 
 	private short[][][][] gatya_seed_item_tbl;
 
-	private short[] amr_def_tbl;
 
 	private void review_jump_set(gameSystem.GameLib app)
 	{

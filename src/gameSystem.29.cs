@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 
-using SyvedexLibrary;
 
 public partial class gameSystem
 {

@@ -1,13 +1,7 @@
 using UnityEngine;
 public partial class gameSystem
 {
-    int gchr_rinsetu_idx;
-    public float[] layer_zoom;
-    SHARED_DATA shared_data;
-    short[][] chr_ptn_tbl;
-    short[][] chr_ptn_idx_tbl;
     int[,] hukidasi_ptn_tbl;
-    int[][] pyon_spd_tbl;
 
     void gchr_disp(GameLib app
     , int num

@@ -2,9 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public float[] layer_zoom;
 
-    private gameSystem.SHARED_DATA shared_data;
 
     private short[][] kakusi_yuka_tbl;
 

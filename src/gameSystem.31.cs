@@ -1,8 +1,6 @@
-using Internal;
 using System;
 using UnityEngine;
 
-using UObject = UnityEngine.Object;
 
 public partial class gameSystem
 { 

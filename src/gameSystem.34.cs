@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-    public GameLib gameLibWork;
 
     private int muki_spd_x_get(GameLib app, int muki, int spd)
     {

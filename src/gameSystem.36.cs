@@ -2,13 +2,9 @@ using UnityEngine;
 using System;
 
 public partial class gameSystem {
-	private SHARED_DATA shared_data;
 	private short[] param_up_next_exp;
 	private short[] wep_add_exp_rate;
-	private int[] col_tbl;
 	private int[][] soubi_wep_chk_tbl;
-	private int[][] item_dat_tbl;
-	private int[] item_shop_tbl;
 	private short[] wep_str_tbl;
 
 	/// <summary>

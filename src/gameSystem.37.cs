@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public partial class gameSystem {
-	private SHARED_DATA shared_data;
-	private byte touch_mode;
 
-	private int[][] soubi_wep_chk_tbl;
 	// 武器ソート
 	private void wep_sort_list(GameLib app, short[] list, int start_idx, int sort_max)
 	{

@@ -941,11 +941,8 @@ public partial class gameSystem
 		return flag;
 	}
 
-	public float[] layer_zoom;
 
-	private byte touch_mode;
 
-	private string[][] menu_sel_ans_str_tbl;
 
 	private string[] kakinShopMessageTable;
 }

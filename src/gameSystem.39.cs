@@ -4,10 +4,6 @@ public partial class gameSystem
 {
     private bool[] statOptEnable;
     private bool[] statOptNarabi;
-    private sbyte[] optNarabiTbl;
-    public gameSystem.GameLib gameLibWork;
-    private gameSystem.SHARED_DATA shared_data;
-    private int[] drag_start_y;
     private string[] FontLicensesStr;
     private string[] eFontLicensesStr;
     private string[] FontLicenseButtonStr;

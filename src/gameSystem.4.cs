@@ -3,15 +3,11 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 	private int gchr_rinsetu_idx;
-	public float[] layer_zoom;
-	private gameSystem.SHARED_DATA shared_data;
 	private short[] nsys00_ptn;
 	private short[] sys02_ptn;
 	private short[] kumo00_ptn;
 	private short[] kumo01_ptn;
 	private short[] kumo02_ptn;
-	private short[][] chr_ptn_idx_tbl;
-	private short[][] top_obj_make_area_tbl;
 	/// <summary>
 	/// Steps a character toward its target by at most gchr_spd on each axis, clamped per axis. With
 	/// dx = -7 and spd 4, step_x is -4. Returns 2 on arrival, else 255.

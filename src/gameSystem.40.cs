@@ -3,14 +3,10 @@ using UnityEngine;
 public partial class gameSystem
 {
 	private sbyte [] optNarabiTbl;
-	public float[] layer_zoom;
-	private SHARED_DATA shared_data;
 	private short[] sys_sav_tbl;
 	private sbyte[] opt_idx_cnt;
 	public string[] opt_idx_str;
 	private string[] opt_setumei_tbl;
-	private string[][] menu_sel_str_tbl;
-	private string[][] menu_sel_ans_str_tbl;
 
 	void menu_option_ctrl( GameLib app)
 	{

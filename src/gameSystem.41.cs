@@ -2,11 +2,8 @@ using System;
 using System.Text;
 
 public partial class gameSystem {
-	private gameSystem.SHARED_DATA shared_data;
 
-	private byte touch_mode;
 
-	private int[] drag_start_y;
 
 	private short[] help_ptn;
 
@@ -14,7 +11,6 @@ public partial class gameSystem {
 
 	private short[] help_img_tbl;
 
-	private int[] col_tbl;
 
 	private string[] help_head_setumei;
 

@@ -8,14 +8,11 @@ public partial class gameSystem
 	// =========================================================
 
 	// 最近のタッチ方法
-	private byte touch_mode;
 
 	private int[] soubi_idx_tbl;
 	private int[] soubi_type_tbl;
 	private int[] item_type_tbl;
-	private short[][] skill_data_tbl;
 	private short[][][] hard_key_tbl;
-	private int[][] item_dat_tbl;
 	private byte[] wep_tex_chg_tbl;
 	private byte[] amr_tex_chg_tbl;
 

@@ -3,20 +3,10 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	SHARED_DATA shared_data;
-	int[] touch_pos_x;
-	int[] touch_pos_y;
-	int[] last_touch_pos_x;
-	int[] last_touch_pos_y;
-	int[] first_touch_pos_x;
-	int[] first_touch_pos_y;
 	public MenuChartData[][] MenuChart;
 	short[] mon_zukan_kaihou_tbl;
-	short[][] skill_data_tbl;
-	float[,] btl_cam_dat;
 	short[] tougijyou_senyou_monster;
 	short[] trophy_housyuu_get_hen_tbl;
-	short[][][] hard_key_tbl;
 
 	void skill_data_draw(GameLib app, int x, int y, int show_chr, int skill_no, int skill_idx, int rgb_col, int option, int str_mode, int sel_grp)
 	{

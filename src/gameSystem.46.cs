@@ -568,7 +568,6 @@ public partial class gameSystem
 			stat_counter_set(app, idx, KEY_DIR_2, num, num);
 		}
 	}
-	float[][] btl_mon_kage_scale_tbl;
 	float[][] monster_pos_hosei;
 	public float[,] btl_mon_pos_dat;
 	float[][] btl_d_light_tbl;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-partial class gameSystem : scrcmd
+partial class gameSystem
 {
 	#region Neko
 	int emy_zenmetu_chk(GameLib app){

@@ -2,13 +2,10 @@ using UnityEngine;
 
 public partial class gameSystem {
 	private float[][] monster_rotate_hosei;
-	private short[][] skill_data_tbl;
 	private float[,] btl_atk_snd_req_tbl;
 	private short[] revival_item_tbl;
 	private short[] revival_skl_tbl;
 	private short[] zen_revival_skl_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
 
 	private void btl_chr_fbx_road_idx(
 	  gameSystem.GameLib app,

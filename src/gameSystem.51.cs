@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-    private short[][] skill_data_tbl = null;
     
     private int target_zoku_get(GameLib app, int idx)
     {

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private short[][] skill_data_tbl;
 
 	private long dam_draw_req(GameLib app, int idx, long damage, int flg, int time, int wait)
 	{

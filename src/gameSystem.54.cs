@@ -6,10 +6,7 @@ public partial class gameSystem : MonoBehaviour{
 	///*****************************************************************************************************/
 	///*|BTL|*         ダメージ表示の描画・制御                                                            *//
 	///*****************************************************************************************************/
-	private SHARED_DATA shared_data;
 	private short[][] btl_mon_tap_aera_ofs_tbl;
-	private short[][] skill_data_tbl;
-	private string[] emy_anime_name_tbl;
 	private sbyte[] dam_move;
 	private sbyte[] up_move;
 	private sbyte[] multi_dam_pos;

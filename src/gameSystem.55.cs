@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-    short[][] skill_data_tbl;
     public string[] anime_name_tbl;
     /******************************
     戦闘アクション終了

@@ -8,9 +8,7 @@ public partial class gameSystem
 	// ¥¯¥é¥¹ÊÑ¿ô »ÏÂ¤
 	// =========================================================
 
-	short[][] skill_data_tbl;
 
-	int[][] item_dat_tbl;
 
 	private int zen_tag_chk( GameLib app, int idx, int target )
 	{							// Á´ÂÎ¥¿¥°¹¥¶õÀ­¤Î¡Ýâ§Ìå

@@ -3,13 +3,11 @@ using UnityEngine.Rendering;
 
 public partial class gameSystem
 {
-    private SHARED_DATA shared_data;
     private short[][] emy_stat_tbl;
     private float[] monster_lv100_parameter;
     private float[][] btl_mon_size_tbl;
     private float[][] btl_mon_kage_scale_tbl;
     private short[] boss_tex_chg_monster;
-    private string[] emy_anime_name_tbl;
 
     private void btl_init(GameLib app) {
         //バトルヘッダーの読み込み

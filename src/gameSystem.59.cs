@@ -1,9 +1,7 @@
 public partial class gameSystem {
-private gameSystem.SHARED_DATA shared_data;
 private short[][] btl_mon_thk_tbl;
 private sbyte[][] btl_mon_tag_thk_tbl;
 private int[] emy_lv_late;
-private short[] amr_def_tbl;
 
 /*****************************************************************************/
 /*! 戦闘パートの構築を行う初期処理

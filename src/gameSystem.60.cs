@@ -4,18 +4,13 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public GameLib gameLibWork;
 
     short[][] monster_group_tbl;
 
     short[][] btl_com_tbl;
 
-    short[][] skill_data_tbl;
 
-    public string[] anime_name_tbl;
 
-    string[] emy_anime_name_tbl;
-    float[][] btl_nakama_pos_dat_sub;
 
     int[] game_lv_late;
     int[] slv_late;

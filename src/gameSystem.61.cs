@@ -1,5 +1,4 @@
 using System;
-using System.Xml.Serialization;
 using UnityEngine;
 
 public partial class gameSystem
@@ -8,7 +7,6 @@ public partial class gameSystem
     private int[] charBusupPosion;
 
     // 道具屏幕： テキストスクリーン用
-    private int[] itemNumTbxTbl;
 
     private MessageGameWaitPara[] messageGameWaitPara;
 
@@ -17,13 +15,10 @@ public partial class gameSystem
 
     private VersionData[] ver_data;
     public int search_fixpi;
-    public GameLib gameLibWork;
 
-    private SHARED_DATA shared_data;
 
     private byte[][] chkAreaList;
     private byte[][] emyAreaList;
-    private short[] item_base_tbl;
     private ItemTbxPicChangeTbl[] itemTbxPicChangeTbl;
 
     /// <summary>

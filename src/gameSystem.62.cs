@@ -1,8 +1,6 @@
-using Velroren;
 using UnityEngine;
 using System;
 using System.IO; 
-using System.Security.Cryptography;
 
 /// <summary>
 /// ゲームシステム
@@ -19,7 +17,6 @@ public partial class gameSystem {
 	/// </summary>
 	public GameLib gameLibWork = new GameLib();
 
-	SHARED_DATA shared_data;
 
 	public string nums = "0123456789";
 

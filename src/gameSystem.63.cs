@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private gameSystem.SHARED_DATA shared_data;
 
 	public void sys_key_req_sub(int key_dir, int x, int y, int szx, int szy, int ana_x, int ana_y, int draw_prog, int proc_prog)
 	{

@@ -1,20 +1,9 @@
 using UnityEngine;
 
 public partial class gameSystem {
-public gameSystem.GameLib gameLibWork;
-public volatile int[] old_mv_x;
-public volatile int[] old_mv_y;
-public volatile int[] old_mv_x2;
-public volatile int[] old_mv_y2;
-private gameSystem.SHARED_DATA shared_data;
 private int[] flick_time;
-private int[] touch_pos_x;
-private int[] touch_pos_y;
-private int[] last_touch_pos_x;
-private int[] last_touch_pos_y;
 private int[] first_touch_pos_x;
 private int[] first_touch_pos_y;
-private int[] drag_set_flg;
 private int[] drag_area_x;
 private int[] drag_area_y;
 private int[] drag_area_wh;
@@ -23,10 +12,7 @@ private int[] drag_area_x2;
 private int[] drag_area_y2;
 private int[] drag_area_wh2;
 private int[] drag_area_ht2;
-private int[] drag_start_x;
-private int[] drag_start_y;
 private int[] drag_idx;
-private int[] drag_mode;
 private int[] drag_time;
 private int[] drag_key_area_max;
 private int[] drag_key_area_xlen;
@@ -42,25 +28,6 @@ private int[] drag_end_y;
 private int[] drag_wait;
 private int[] drag_sub_dist_x;
 private int[] drag_sub_dist_y;
-private int[] drag_btn_mode;
-private int[] drag_btn_stat;
-private int[] drag_btn_width;
-private int[] drag_btn_height;
-private int[] drag_btn_list_all_num;
-private int[] drag_btn_retu;
-private int[] drag_btn_gyo;
-private int[] drag_btn_idx;
-private int[] drag_btn_add_idx;
-private int[] drag_btn_spdx;
-private int[] drag_btn_spdy;
-private int[] drag_btn_addx;
-private int[] drag_btn_addy;
-private int[] drag_btn_hoseix;
-private int[] drag_btn_hoseiy;
-private int[] drag_btn_hosei_addx;
-private int[] drag_btn_hosei_addy;
-private int[] drag_btn_add_posx;
-private int[] drag_btn_add_posy;
 
 public void key_on_proc_ana(int key_idx, int key_mode) {
 		int pos_mode;

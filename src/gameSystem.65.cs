@@ -1,6 +1,5 @@
 public partial class gameSystem
 {
-	public GameLib gameLibWork;
 
 	private int[]   drag_set_flg;
 	private int[]   drag_start_x;
@@ -26,8 +25,6 @@ public partial class gameSystem
 	private int[]   drag_btn_hosei_addy;
 	private int[]   drag_btn_add_posx;
 	private int[]   drag_btn_add_posy;
-	private int[]   drag_btn_select_idx;
-	private int[]   drag_btn_select_roll_cnt;
 	private short[][] dram_roll_list;
 	private string[][] dram_roll_str_list;
 	private short[][] dram_roll_icon_list;

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private short[] bup00_ptn;
-	private short[] bup01_ptn;
-	private short[] bup02_ptn;
-	private short[] bup03_ptn;
 	private short[] bup04_ptn;
 	private short[] bup05_ptn;
 	private short[] bup06_ptn;

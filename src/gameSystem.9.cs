@@ -3,12 +3,9 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-    private int[] soubi_idx_tbl;
-    private short[][] skill_data_tbl;
 
     private int[,] skill_icon_idx_tbl; // [0]=ptn, [1]=play_start_idx, [2]=play_end_idx
 
-    private int[][] item_dat_tbl;
 
     /// <summary>
     /// Indexed by an equipped value minus 170. The table has ten entries, so only values 170 to 179

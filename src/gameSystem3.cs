@@ -6,28 +6,16 @@ public partial class gameSystem
 {
 //************************ メニュー処理関係 *******************************
 
-// セーブメモリする変数構造体
-private SHARED_DATA shared_data;
-private struct SHARED_DATA{
-public int key_spr_not_draw ;		// キースプライト表示カウンタ
-public int jyoutai_voice_chg ;	// 状態「しんぴ」ボイス再生フラグ
-public int key_spr_not_draw_sv ;	// キースプライト抽出用
-public int sprite_hanten_flg ;	// 反転フラグ
-public int save_pat_chg ;	// save画像表示切替
-};
 
 // タッチは間引き処理をしているのでキー確認動作用フラグ
-private byte touch_mode;
 
 // スカット道場情報
 private short[][] map_monster_group_tbl;
-private short[] map_mayose_dat_tbl;
 
 // 闘技場情報テーブル
 private int[,] tougijyou_info_tbl;
 
 // 方式選択のカーソル初期値位置テーブル
-private short[,] sel_btn_pos_tbl;
 
 // 闘技場メニューグループ名
 private string[] tougijyou_emy_grp_name;
@@ -39,10 +27,8 @@ private short[] tougijyou_syouhin_coin_num;
 private string[] tougijyou_jyouken_list;
 
 // メニュー選択肢テーブル
-private string[][] menu_sel_str_tbl;
 
 // メニュー選択肢の答えテーブル
-private string[][] menu_sel_ans_str_tbl;
 
 // スカット道場確認メニュー用文字列
 private string[] mayose_str;

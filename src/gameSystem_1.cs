@@ -4,19 +4,15 @@ public partial class gameSystem
 {
 	public byte[] cobj_ani_type;
 
-	private SHARED_DATA shared_data;
 
 	private string[] btl_mon_cen_bone_tbl;
 
-	public string[] anime_name_tbl;
 
 	public byte[] anime_type_tbl;
 
-	private string[] emy_anime_name_tbl;
 
 	public byte[] emy_anime_type_tbl;
 
-	private float[][] btl_nakama_pos_dat_sub;
 
 	private float[,] btl_cam_dat;
 

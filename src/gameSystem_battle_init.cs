@@ -1,12 +1,8 @@
 public partial class gameSystem
 {
-    private gameSystem.SHARED_DATA shared_data;
 
-    private short[][] btl_mon_tap_aera_ofs_tbl;
 
-    private short[][] skill_data_tbl;
 
-    private int[][] item_dat_tbl;
 
     private int[][] item_effect_no_tbl;
 

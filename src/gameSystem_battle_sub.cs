@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private short[][] skill_data_tbl;
     private int[] stat_taisei_darw_list;
     private int[] mon_taisei_set;
     private sbyte[][] zoku_pw_chk;

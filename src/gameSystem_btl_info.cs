@@ -3,7 +3,6 @@ using UnityEngine;
 public partial class gameSystem {
 
 #region 味方出撃
-	short[][] skill_data_tbl;
 
 
 	/// <summary>
@@ -22,7 +21,6 @@ public partial class gameSystem {
 	/// stat_darw_list is indexed with the same a as this list, so this list must not be longer than
 	/// it.
 	/// </summary>
-	int[] stat_taisei_darw_list;
 	short[] stat_taisei_darw_icon_tbl;
 #endregion
 

@@ -3,10 +3,7 @@ using UnityEngine;
 
 public partial class gameSystem {
 
-	int fairy_rechk_distance;
-	int fairy_rechk_dir;
 
-	SHARED_DATA shared_data;
 
 
 	// 画面内判定

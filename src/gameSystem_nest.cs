@@ -1083,6 +1083,10 @@ public partial class gameSystem
 		public KeyOfs[] key_disp_ofs = new KeyOfs[11];
 		public short[] one_draw_efe_idx = new short[35];
 		public short[] efe_buff_data_efe_no = new short[200];
+		// セーブメモリする変数構造体
+		public int jyoutai_voice_chg;	// 状態「しんぴ」ボイス再生フラグ
+		public int key_spr_not_draw_sv;	// キースプライト抽出用
+		public int save_pat_chg;	// save画像表示切替
 	}
 
 	private class KeyOfs

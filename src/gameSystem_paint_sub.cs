@@ -1,26 +1,8 @@
-using Renlavio;
-using com.crescendo.seltezo.PawnofCrown;
-using glb;
-using glb.Def;
-using Glb;
-using GSTU;
-using GTEXT;
 using System;
 using UnityEngine;
-using UnityEngine.AppExtensions;
-using UnityEngine.AppUtil;
 using UnityEngine.Audio;
-using UnityEngine.CriMw;
-using UnityEngine.CriMw.X;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static FogControl;
-using static gameLib;
-using static gameSystem;
-using static GLIB;
-using static GLOBAL;
-using static OBJ;
-using static opengl;
 
 public partial class gameSystem
 {
