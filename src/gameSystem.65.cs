@@ -25,6 +25,8 @@ public partial class gameSystem
 	private int[]   drag_btn_hosei_addy;
 	private int[]   drag_btn_add_posx;
 	private int[]   drag_btn_add_posy;
+	private int[]   drag_btn_select_idx;
+	private int[]   drag_btn_select_roll_cnt;
 	private short[][] dram_roll_list;
 	private string[][] dram_roll_str_list;
 	private short[][] dram_roll_icon_list;

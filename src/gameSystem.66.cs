@@ -765,11 +765,6 @@ public partial class gameSystem {
 	{
 		/* 免除 */
 	}
-	private int[] drag_set_flg, drag_start_x, drag_start_y;
-	private int[] drag_mode, drag_btn_mode, drag_btn_stat, drag_btn_width, drag_btn_height, drag_btn_list_all_num, drag_btn_retu, drag_btn_gyo, drag_btn_idx, drag_btn_add_idx;
-	private int[] drag_btn_spdx, drag_btn_spdy, drag_btn_addx, drag_btn_addy, drag_btn_hoseix, drag_btn_hoseiy,
-		drag_btn_hosei_addx, drag_btn_hosei_addy,
-		drag_btn_add_posx, drag_btn_add_posy,
 		drag_btn_select_idx, drag_btn_select_roll_cnt;
 	private void dim_key_work_init()
 	{
