@@ -765,7 +765,6 @@ public partial class gameSystem {
 	{
 		/* 免除 */
 	}
-		drag_btn_select_idx, drag_btn_select_roll_cnt;
 	private void dim_key_work_init()
 	{
 		int i;
