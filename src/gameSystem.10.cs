@@ -10,7 +10,8 @@ public partial class gameSystem
 	//デフォルト(16:9 1280x720)の時(1でフォント8/16)
 	public float[] layer_zoom = new float[] {
 		0.75f,
-		0.5833333f
+		0.5833333f,
+		1f, 1f, 1f, 1f, 1f, 1f
 	};
 
 

@@ -526,7 +526,7 @@ public partial class gameSystem
                                             idx = 0;
                                             while (idx < 330)
                                             {
-                                                if (app.scr_flg[720 + idx] != 0 && (gameSystem.item_dat_tbl[idx][0] & 1) == 0)
+                                                if (app.scr_flg[720 + idx] != 0 && (item_dat_tbl[idx][0] & 1) == 0)
                                                 {
                                                     app.menu_one_page_data[(int)app.mnuMax] = gameSystem.item_nam_tbl[idx];
                                                     app.shop_item_list[(int)app.mnuMax] = (short)idx;
@@ -700,7 +700,7 @@ public partial class gameSystem
                                     // the weapon slots through shop_buy_all_wepon instead of the
                                     // per-item stack limit. Every quantity change has to keep that
                                     // counter in step.
-                                    if ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
+                                    if ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
                                     {
                                         app.shop_buy_all_wepon -= 1;
                                     }
@@ -747,11 +747,11 @@ public partial class gameSystem
                                             {
                                                 break;
                                             }
-                                            if (((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax) || ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax == 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app)) || ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax != 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app) && (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax))
+                                            if (((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax) || ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax == 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app)) || ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax != 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app) && (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax))
                                             {
                                                 app.shop_buy_num_list[(int)app.menu_csr] += 1;
                                                 app.shop_all_price += app.shop_price_list[(int)app.menu_csr];
-                                                if ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
+                                                if ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
                                                 {
                                                     app.shop_buy_all_wepon += 1;
                                                 }
@@ -804,11 +804,11 @@ public partial class gameSystem
                                 snd_req_sub(app, KEY_DIR_10, 1);
                                 // A single step up is allowed under the same funds and limit rules
                                 // as the fill loop above.
-                                if (app.shop_mode != 1 && cmpResult >= 0 && ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax || ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax == 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app) || (gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax != 99 && (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax)))
+                                if (app.shop_mode != 1 && cmpResult >= 0 && ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax || ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax == 99 && this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < this.get_now_wep_have_max(app) || (item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && haveMax != 99 && (int)app.shop_buy_num_list[(int)app.menu_csr] * unitNum < haveMax)))
                                 {
                                     app.shop_buy_num_list[(int)app.menu_csr] += 1;
                                     app.shop_all_price += app.shop_price_list[(int)app.menu_csr];
-                                    if ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
+                                    if ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
                                     {
                                         app.shop_buy_all_wepon += 1;
                                     }
@@ -820,7 +820,7 @@ public partial class gameSystem
                                 }
                                 else
                                 {
-                                    if ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
+                                    if ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0)
                                     {
                                         app.shop_buy_all_wepon -= (int)app.shop_buy_num_list[(int)app.menu_csr];
                                     }
@@ -867,7 +867,7 @@ public partial class gameSystem
                                 {
                                     app.joyTrg |= 17592186044416L;
                                 }
-                                else if ((app.shop_mode == 0 && this.sint_cmp(app, app.scr_hensu, 469, (int)app.shop_price_list[(int)app.menu_csr]) >= 0 && (((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) < 99) || ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) < this.get_now_wep_have_max(app) && (app.have_item_list[(int)app.menu_csr] < 150 || (app.have_item_list[(int)app.menu_csr] >= 150 && (app.scr_hensu[4320 + (app.have_item_list[(int)app.menu_csr] - 150) / 3] & 1 << (app.have_item_list[(int)app.menu_csr] - 150) % 3) == 0))))) || (app.shop_mode == 1 && app.shop_price_list[(int)app.menu_csr] >= 0))
+                                else if ((app.shop_mode == 0 && this.sint_cmp(app, app.scr_hensu, 469, (int)app.shop_price_list[(int)app.menu_csr]) >= 0 && (((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) < 99) || ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) < this.get_now_wep_have_max(app) && (app.have_item_list[(int)app.menu_csr] < 150 || (app.have_item_list[(int)app.menu_csr] >= 150 && (app.scr_hensu[4320 + (app.have_item_list[(int)app.menu_csr] - 150) / 3] & 1 << (app.have_item_list[(int)app.menu_csr] - 150) % 3) == 0))))) || (app.shop_mode == 1 && app.shop_price_list[(int)app.menu_csr] >= 0))
                                 {
                                     int count = 0;
                                     if (app.shop_mode == 1 && app.shop_sell_type == 0)
@@ -921,7 +921,7 @@ public partial class gameSystem
                                             // Counts how many the drum may offer. buyCount starts
                                             // at 1, so a one-off weapon (150 and above) never
                                             // passes the loop and stays at 1.
-                                            while (this.sint_cmp(app, app.scr_hensu, 469, totalPrice + (int)app.shop_price_list[(int)app.menu_csr]) >= 0 && (app.have_item_list[(int)app.menu_csr] < 150 || buyCount == 0) && ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 || this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + buyCount < 99) && ((gameSystem.item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 || this.get_have_wep_num(app) + buyCount < this.get_now_wep_have_max(app)))
+                                            while (this.sint_cmp(app, app.scr_hensu, 469, totalPrice + (int)app.shop_price_list[(int)app.menu_csr]) >= 0 && (app.have_item_list[(int)app.menu_csr] < 150 || buyCount == 0) && ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) != 0 || this.get_have_item_num(app, (int)app.shop_item_list[(int)app.menu_csr], 0) + buyCount < 99) && ((item_dat_tbl[(int)app.shop_item_list[(int)app.menu_csr]][0] & 1) == 0 || this.get_have_wep_num(app) + buyCount < this.get_now_wep_have_max(app)))
                                             {
                                                 buyCount++;
                                                 totalPrice += (int)app.shop_price_list[(int)app.menu_csr];

@@ -1,6 +1,5 @@
 public partial class gameSystem {
     private byte touch_mode;
-    private int[] item_grp_tbl;
 
     //## メニュー・ステータス (技 選択) (ret)
     private void menu_stat_skill_ret(GameLib app)
@@ -133,11 +132,11 @@ public partial class gameSystem {
                 if ( app.selSys == 0 ) {    /* 全体 */
                     for ( int i=0; i<app.player_max; i++ ) {
                         int scr_hensu = app.scr_hensu[430 + i];
-                        app.scr_hensu[1174 + scr_hensu] = app.itemIdx;
+                        app.scr_hensu[1174 + scr_hensu] = (short)app.itemIdx;
                     }
                 }else{
                     int scr_hensu = app.scr_hensu[430 + app.selSys - 1];
-                    app.scr_hensu[1174 + scr_hensu] = app.itemIdx;
+                    app.scr_hensu[1174 + scr_hensu] = (short)app.itemIdx;
                 }
                 // Back to the row area after registering.
                 app.selGrp = 0;

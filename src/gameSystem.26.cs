@@ -2,9 +2,20 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private int[][] layoutItemKakinTopMenuIdxTbl;
-	private gameSystem.LayoutItem[][] layoutItemKakinTopMenu;
-	private short[][] gatya_non_weapon_item_list;
+	private int[][] layoutItemKakinTopMenuIdxTbl = new int[][]
+	{
+		new int[] { },
+		new int[] { 0, 1, 2, 3, 4 }
+	};
+	private gameSystem.LayoutItem[][] layoutItemKakinTopMenu = new gameSystem.LayoutItem[][]
+	{
+		new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(8, 130, 130, 700, 64, 100, 14), new gameSystem.LayoutItem("layoutItemKakinTopMenu0", 480, 150, 20, 16777215, 0, 1) },
+		new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(8, 130, 206, 700, 64, 100, 15), new gameSystem.LayoutItem("layoutItemKakinTopMenu1", 480, 226, 20, 16777215, 0, 1) },
+		new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(8, 130, 282, 700, 64, 100, 16), new gameSystem.LayoutItem("layoutItemKakinTopMenu2", 480, 302, 20, 16777215, 0, 1) },
+		new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(8, 130, 358, 700, 64, 100, 17), new gameSystem.LayoutItem("layoutItemKakinTopMenu3", 480, 378, 20, 16777215, 0, 1) },
+		new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(8, 130, 434, 700, 64, 100, 18), new gameSystem.LayoutItem("layoutItemKakinTopMenu4", 480, 454, 20, 16777215, 0, 1) }
+	};
+	private short[][] gatya_non_weapon_item_list = new short[][] { new short[] { 260, 261, 262 }, new short[] { 260, 261, 262 } };
 
 	/// <summary>
 	/// Returns the first item id in list chkIdx whose owned count plus playNum would exceed 99, or

@@ -12,17 +12,37 @@ public partial class gameSystem
 
 	private int[,,] kumo2_ctrl_tbl;
 
-	private short[] gatya_price_tbl;
+	private short[] gatya_price_tbl = new short[] { 100, 100, 100, 100 };
 
-	private short[] gatya_10_price_tbl;
+	private short[] gatya_10_price_tbl = new short[] { 10, 1000, 1000 };
 
-	private short[][][] gatya_rare_tbl;
+	private short[][][] gatya_rare_tbl = new short[][][]
+	{
+		new short[][] { new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 } },
+		new short[][] { new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 } },
+		new short[][] { new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 } },
+		new short[][] { new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 }, new short[] { 70, 25, 5 } }
+	};
 
-	private short[][] gatya_atk_tbl;
+	private short[][] gatya_atk_tbl = new short[][] { new short[] { 10, 20, 30 }, new short[] { 10, 20, 30 }, new short[] { 10, 20, 30 }, new short[] { 10, 20, 30 }, new short[] { 10, 20, 30 } };
 
-	private short[][][][] gatya_item_tbl;
+	private short[][][][] gatya_item_tbl = new short[][][][]
+	{
+		new short[][][] { new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } } },
+		new short[][][] { new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } } },
+		new short[][][] { new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } } },
+		new short[][][] { new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } } },
+		new short[][][] { new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } }, new short[][] { new short[] { 260 }, new short[] { 261 }, new short[] { 262 } } }
+	};
 
-	private short[][][][] gatya_seed_item_tbl;
+	private short[][][][] gatya_seed_item_tbl = new short[][][][]
+	{
+		new short[][][] { new short[][] { new short[] { 260, 1 } }, new short[][] { new short[] { 261, 1 } }, new short[][] { new short[] { 262, 1 } } },
+		new short[][][] { new short[][] { new short[] { 260, 1 } }, new short[][] { new short[] { 261, 1 } }, new short[][] { new short[] { 262, 1 } } },
+		new short[][][] { new short[][] { new short[] { 260, 1 } }, new short[][] { new short[] { 261, 1 } }, new short[][] { new short[] { 262, 1 } } },
+		new short[][][] { new short[][] { new short[] { 260, 1 } }, new short[][] { new short[] { 261, 1 } }, new short[][] { new short[] { 262, 1 } } },
+		new short[][][] { new short[][] { new short[] { 260, 1 } }, new short[][] { new short[] { 261, 1 } }, new short[][] { new short[] { 262, 1 } } }
+	};
 
 
 	private void review_jump_set(gameSystem.GameLib app)

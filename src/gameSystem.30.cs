@@ -163,7 +163,7 @@ public partial class gameSystem
         int old_flag_3gs = this.shared_data.sys_flag_3gs;
         this.shared_data.sys_flag_3gs = 0;
         this.shared_data.sys_spc_col_flg = 2;
-        this.mini_map_wait = (this.kumo_stop = 0);
+        app.mini_map_wait = (this.kumo_stop = 0);
         file_idx = this.map_file_tbl_idx_get(app, map_no, pla_no);
         int tbl_ofs = 0;
         app.map_png_num = (sbyte)file_idx;

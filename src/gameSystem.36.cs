@@ -4,7 +4,6 @@ using System;
 public partial class gameSystem {
 	private short[] param_up_next_exp;
 	private short[] wep_add_exp_rate;
-	private int[][] soubi_wep_chk_tbl;
 	private short[] wep_str_tbl;
 
 	/// <summary>

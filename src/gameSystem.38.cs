@@ -944,5 +944,5 @@ public partial class gameSystem
 
 
 
-	private string[] kakinShopMessageTable;
+	private string[] kakinShopMessageTable = new string[] { "kakinShopMessageTable0", "kakinShopMessageTable1", "kakinShopMessageTable2" };
 }

@@ -9,7 +9,6 @@ public partial class gameSystem
 
 	// 最近のタッチ方法
 
-	private int[] soubi_idx_tbl;
 	private int[] soubi_type_tbl;
 	private int[] item_type_tbl;
 	private short[][][] hard_key_tbl;

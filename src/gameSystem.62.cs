@@ -143,7 +143,7 @@ public partial class gameSystem {
 	{
 		return get_sqrt(r);
 	}
-	private void data_move_byte2byte(sbyte[] dbuf, sbyte[] sbuf, int dofs, int sofs, int size)
+	private static void data_move_byte2byte(sbyte[] dbuf, sbyte[] sbuf, int dofs, int sofs, int size)
 	{
 		for (int i = sofs, j = dofs; i < sofs + size; dbuf[j++] = sbuf[i++]) ;
 	}
@@ -157,7 +157,7 @@ public partial class gameSystem {
 			bbuf[j++] = (sbyte)((sbuf[i] >> 8) & 0xff);
 		}
 	}
-	private void data_move_byte2short(short[] sbuf, sbyte[] bbuf, int sofs, int bofs, int size)
+	private static void data_move_byte2short(short[] sbuf, sbyte[] bbuf, int sofs, int bofs, int size)
 	{
 		for (int i = bofs, j = sofs; j < sofs + size; ++j)
 		{

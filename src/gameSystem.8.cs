@@ -24,12 +24,12 @@ public partial class gameSystem
 			}
 		}
 		this.menu_stat_img_load(app);
-		if (this.IsButtonDownSoftKey(114, app.mnuFlg == KEY_DIR_18))
+		if (IsButtonDownSoftKey(114, app.mnuFlg == KEY_DIR_18))
 		{
 			app.joyOldOffTrg |= _KEY_DIR_21;
 		}
 		bool quickKey = false;
-		if (this.IsButtonDownSoftKey(115, true))
+		if (IsButtonDownSoftKey(115, true))
 		{
 			quickKey = true;
 		}
@@ -978,7 +978,7 @@ public partial class gameSystem
 									// 200 × cel_move_cnt is stored as a short, so the product must
 									// stay within 32767. That means cel_move_cnt can be at most
 									// 163.
-									app.scr_hensu[1257] = (short)(app.scr_hensu[1257] * this.cel_move_cnt);
+									app.scr_hensu[1257] = (short)(app.scr_hensu[1257] * cel_move_cnt);
 									this.snd_req_sub(app, KEY_DIR_18, 1);
 									sndDone = 1;
 									app.scr_hensu[254] = KEY_DIR_28;

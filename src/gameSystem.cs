@@ -12,7 +12,6 @@ public partial class gameSystem
 	private short[] zoku_lv_idx = null;
 	private int[] rainbow_col_tbl = null;
 	private string[] ptk_text = null;
-	private int[][] item_dat_tbl = null;
 	private short[] default_sinraido = null;
 	/// <summary>
 	/// Returns 1 while a dialog is up and 0 otherwise. A confirm press closes the dialog, clears
@@ -55,7 +54,7 @@ public partial class gameSystem
 					app.sftKeyChg2 = 21;
 					app.sftKeyNum2 = 21;
 					this.sel_ctrl_init(app, 2, app.selUse, app.player_max);
-					gameSystem.drag_ctrl_wait_set(0, 5);
+					this.drag_ctrl_wait_set(0, 5);
 				}
 				else
 				{
@@ -63,7 +62,7 @@ public partial class gameSystem
 					app.sftKeyNum = 0;
 					app.sftKeyChg2 = app.sftKeyNum2;
 					app.sftKeyNum2 = 0;
-					gameSystem.drag_ctrl_wait_set(0, 5);
+					this.drag_ctrl_wait_set(0, 5);
 					this.snd_req_sub(app, 24, 1);
 					if (app.item_use_mode != 0)
 					{

@@ -64,7 +64,7 @@ public partial class gameSystem
                     // acts on release. Touching the group already selected acts as confirm.
                     if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 507904L) != 0L)
                     {
-                        short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyOldOffTrg & 507904UL);
+                        short sc_key_idx = (short)this.get_sc_key_idx(app.joyOldOffTrg & 507904L);
                         if ((int)app.selGrp != (int)sc_key_idx)
                         {
                             app.selGrp = (sbyte)sc_key_idx;
@@ -187,7 +187,7 @@ public partial class gameSystem
                             num1 = 2;
                         if (((long)app.joyCnt & 1225L) == 0L && num1 == 0 && ((long)app.joyTrg & 49152L) != 0L)
                         {
-                            short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyTrg & 49152UL);
+                            short sc_key_idx = (short)this.get_sc_key_idx(app.joyTrg & 49152L);
                             if ((int)app.selAsk != (int)sc_key_idx)
                             {
                                 app.selAsk = (sbyte)sc_key_idx;
@@ -241,7 +241,7 @@ public partial class gameSystem
                         // confirms it.
                         if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyTrg & 49152L) != 0L)
                         {
-                            short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyTrg & 49152UL);
+                            short sc_key_idx = (short)this.get_sc_key_idx(app.joyTrg & 49152L);
                             if ((int)app.kakin_gatya_mode != (int)sc_key_idx)
                             {
                                 app.kakin_gatya_mode = (byte)sc_key_idx;
@@ -285,7 +285,7 @@ public partial class gameSystem
                             {
                                 // Screen-key indices are shifted down by 6 to give option numbers,
                                 // so index 7 becomes selEqu 1.
-                                app.selEqu = (sbyte)(this.get_sc_key_idx((ulong)app.joyOldOffTrg & 7340032UL) - 6);
+                                app.selEqu = (sbyte)(this.get_sc_key_idx(app.joyOldOffTrg & 7340032L) - 6);
                                 num1 = 1;
                             }
                             if (((long)app.joyTrg & 16640L) != 0L)
@@ -320,7 +320,7 @@ public partial class gameSystem
                                             // The drawn rarity is kept in gatya_rare, and
                                             // gatya_play reports the saved result slot through
                                             // selUse.
-                                            app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                            app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                                         }
                                         else
                                         {
@@ -364,7 +364,7 @@ public partial class gameSystem
                         // confirms at once.
                         if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 3145728L) != 0L)
                         {
-                            app.selEqu = (sbyte)(this.get_sc_key_idx((ulong)app.joyOldOffTrg & 3145728UL) - 6);
+                            app.selEqu = (sbyte)(this.get_sc_key_idx(app.joyOldOffTrg & 3145728L) - 6);
                             num1 = 1;
                         }
                         int num3 = 0;
@@ -384,7 +384,7 @@ public partial class gameSystem
                                 app.selItm = (sbyte)5;
                                 app.genCnt = (sbyte)0;
                                 app.selEqu = (sbyte)0;
-                                app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                             }
                             else
                                 num3 = 1;
@@ -455,7 +455,7 @@ public partial class gameSystem
                             // selOdr is compared with its value from the start of the frame, so
                             // the list is rebuilt only when the tab actually changed.
                             if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyTrg & 507904L) != 0L)
-                                app.selOdr = (byte)this.get_sc_key_idx((ulong)app.joyTrg & 507904UL);
+                                app.selOdr = (byte)this.get_sc_key_idx(app.joyTrg & 507904L);
                             if (((long)app.joyTrg & 16640L) != 0L)
                             {
                                 this.snd_req_sub(app, 10, 1);
@@ -508,12 +508,12 @@ public partial class gameSystem
                                 if ((int)gameSystem.gatya_category_tbl[num3, (int)app.selEqu] == 0 || (int)gameSystem.gatya_category_tbl[num3, (int)app.selEqu] == 2)
                                 {
                                     int index1;
-                                    for (index1 = 0; index1 < gameSystem.gatya_item_tbl[(int)app.selOpt][selOdr2].Length; ++index1)
+                                    for (index1 = 0; index1 < this.gatya_item_tbl[(int)app.selOpt][selOdr2].Length; ++index1)
                                     {
                                         int num6 = 0;
-                                        for (int index2 = 0; index2 < gameSystem.gatya_item_tbl[(int)app.selOpt][selOdr2][index1].Length; ++index2)
+                                        for (int index2 = 0; index2 < this.gatya_item_tbl[(int)app.selOpt][selOdr2][index1].Length; ++index2)
                                         {
-                                            app.have_item_list[(int)app.have_item_list_max + num6] = gameSystem.gatya_item_tbl[(int)app.selOpt][selOdr2][index1][index2];
+                                            app.have_item_list[(int)app.have_item_list_max + num6] = this.gatya_item_tbl[(int)app.selOpt][selOdr2][index1][index2];
                                             ++app.shop_price_list[index1];
                                             ++num6;
                                         }
@@ -524,7 +524,7 @@ public partial class gameSystem
                                         // holds how many of those slots are filled.
                                         app.have_item_list_max = (short)((index1 + 1) * (int)sbyte.MaxValue);
                                         // Only rows with a positive rarity entry add a menu page.
-                                        if ((int)gameSystem.gatya_rare_tbl[0][(int)app.selOpt][index1] > 0)
+                                        if ((int)this.gatya_rare_tbl[0][(int)app.selOpt][index1] > 0)
                                             ++app.mnuMax;
                                     }
                                     gameSystem.gatya_item_draw_cnt = 2;
@@ -537,15 +537,15 @@ public partial class gameSystem
                                 }
                                 else
                                 {
-                                    for (int index1 = 0; index1 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt].Length; ++index1)
+                                    for (int index1 = 0; index1 < this.gatya_seed_item_tbl[(int)app.selOpt].Length; ++index1)
                                     {
                                         int offset = 0;
                                         int index2;
-                                        for (index2 = 0; index2 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1].Length; ++index2)
+                                        for (index2 = 0; index2 < this.gatya_seed_item_tbl[(int)app.selOpt][index1].Length; ++index2)
                                         {
                                             int index3;
-                                            for (index3 = 0; index3 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1][index2].Length; ++index3)
-                                                app.have_item_list[selOdr2 + index3] = gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1][index2][index3];
+                                            for (index3 = 0; index3 < this.gatya_seed_item_tbl[(int)app.selOpt][index1][index2].Length; ++index3)
+                                                app.have_item_list[selOdr2 + index3] = this.gatya_seed_item_tbl[(int)app.selOpt][index1][index2][index3];
                                             for (; index3 < 7; ++index3)
                                                 app.have_item_list[selOdr2 + index3] = (short)-1;
                                             ++app.have_item_list_max;
@@ -558,7 +558,7 @@ public partial class gameSystem
                                         }
                                         // For seeds the row count is stored only for rows with a
                                         // positive rarity entry, and only those rows add a page.
-                                        if ((int)gameSystem.gatya_rare_tbl[3][(int)app.selOpt][index1] > 0)
+                                        if ((int)this.gatya_rare_tbl[3][(int)app.selOpt][index1] > 0)
                                         {
                                             app.shop_price_list[index1] = (sbyte)offset;
                                             ++app.mnuMax;
@@ -620,11 +620,11 @@ public partial class gameSystem
                                     app.genCnt = (sbyte)1;
                                     // EndAnimation runs after the state reset, and only when the
                                     // object still exists.
-                                    if ((UnityEngine.Object)gameSystem.GatyaObject != (UnityEngine.Object)null)
-                                        gameSystem.GatyaObject.EndAnimation();
+                                    if ((UnityEngine.Object)this.GatyaObject != (UnityEngine.Object)null)
+                                        this.GatyaObject.EndAnimation();
                                 }
                             }
-                            else if ((UnityEngine.Object)gameSystem.GatyaObject == (UnityEngine.Object)null)
+                            else if ((UnityEngine.Object)this.GatyaObject == (UnityEngine.Object)null)
                                 app.genCnt = (sbyte)1;
                             if ((int)app.genCnt == 1)
                             {
@@ -640,7 +640,7 @@ public partial class gameSystem
                                     }
                                     else if ((int)app.renzoku_wep_idx_save[0] >= 170)
                                     {
-                                        app.code_put_work_str[0] = string.Format(GTEXT.TEXT.no610, (object)gameSystem.item_nam_tbl[(int)app.renzoku_wep_idx_save[0]], (object)this.get_str_large_num(app, (int)gameSystem.amr_def_tbl[(int)app.renzoku_wep_idx_save[0] - 170], 1));
+                                        app.code_put_work_str[0] = string.Format(GTEXT.TEXT.no610, (object)gameSystem.item_nam_tbl[(int)app.renzoku_wep_idx_save[0]], (object)this.get_str_large_num(app, (int)this.amr_def_tbl[(int)app.renzoku_wep_idx_save[0] - 170], 1));
                                     }
                                     else
                                     {
@@ -752,7 +752,7 @@ public partial class gameSystem
                         {
                             if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 51539607552L) != 0L)
                             {
-                                app.selPos = (short)(this.get_sc_key_idx((ulong)app.joyOldOffTrg & 51539607552UL) - 6);
+                                app.selPos = (short)(this.get_sc_key_idx(app.joyOldOffTrg & 51539607552L) - 6);
                                 num1 = 1;
                             }
                             if (((long)app.joyTrg & 1280L) != 0L || num1 != 0)
@@ -769,7 +769,7 @@ public partial class gameSystem
                                         {
                                             // Item 367 count must cover gatya_10_price_tbl[0]. The
                                             // subtraction form means exactly the price is enough.
-                                            if ((int)app.kakin_gatya_flg == 1 && this.get_have_item_num(app, 367, 0) - gameSystem.gatya_10_price_tbl[0] < 0)
+                                            if ((int)app.kakin_gatya_flg == 1 && this.get_have_item_num(app, 367, 0) - this.gatya_10_price_tbl[0] < 0)
                                             {
                                                 app.dialogFlg = (sbyte)4;
                                                 this.dialog(app, GTEXT.TEXT.no612);
@@ -787,12 +787,12 @@ public partial class gameSystem
                                                 this.dialog(app, gameSystem.item_nam_tbl[this.gacha_have_max_item_chk(app, 0, this.gacha_renzoku_max_get(app))] + GTEXT.TEXT.no614);
                                                 app.not_flip_cnt = 1;
                                             }
-                                            else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < gameSystem.gatya_10_price_tbl[1])
+                                            else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < this.gatya_10_price_tbl[1])
                                             {
                                                 app.dialogFlg = (sbyte)4;
                                                 // The message shows the fixed draw count 11 together
                                                 // with the ten-draw price.
-                                                app.diaSubStr = string.Format(GTEXT.TEXT.no615, (object)this.get_str_large_num(app, 11, 1), (object)this.get_str_large_num(app, gameSystem.gatya_10_price_tbl[1], 1));
+                                                app.diaSubStr = string.Format(GTEXT.TEXT.no615, (object)this.get_str_large_num(app, 11, 1), (object)this.get_str_large_num(app, this.gatya_10_price_tbl[1], 1));
                                                 this.dialog(app, GTEXT.TEXT.no616);
                                                 app.not_flip_cnt = 1;
                                             }
@@ -802,7 +802,7 @@ public partial class gameSystem
                                                 app.genFlg = (sbyte)0;
                                                 app.genCnt = (sbyte)0;
                                                 app.selEqu = (sbyte)0;
-                                                app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                                app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                                             }
                                         }
                                         else
@@ -823,7 +823,7 @@ public partial class gameSystem
                                                     this.dialog(app, gameSystem.item_nam_tbl[num2 & (int)ushort.MaxValue] + GTEXT.TEXT.no619);
                                                 app.not_flip_cnt = 1;
                                             }
-                                            else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < gameSystem.gatya_10_price_tbl[2])
+                                            else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < this.gatya_10_price_tbl[2])
                                             {
                                                 app.dialogFlg = (sbyte)4;
                                                 app.not_flip_cnt = 1;
@@ -834,7 +834,7 @@ public partial class gameSystem
                                                 app.genFlg = (sbyte)0;
                                                 app.genCnt = (sbyte)0;
                                                 app.selEqu = (sbyte)0;
-                                                app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                                app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                                             }
                                         }
                                     }
@@ -846,10 +846,10 @@ public partial class gameSystem
                                             this.dialog(app, GTEXT.TEXT.no620);
                                             app.not_flip_cnt = 1;
                                         }
-                                        else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < gameSystem.gatya_price_tbl[(int)app.selOpt] && this.GetTicket(app) <= 0)
+                                        else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < this.gatya_price_tbl[(int)app.selOpt] && this.GetTicket(app) <= 0)
                                         {
                                             app.dialogFlg = (sbyte)4;
-                                            app.diaSubStr = string.Format(GTEXT.TEXT.no621, (object)this.get_str_large_num(app, gameSystem.gatya_price_tbl[(int)app.selOpt], 1));
+                                            app.diaSubStr = string.Format(GTEXT.TEXT.no621, (object)this.get_str_large_num(app, this.gatya_price_tbl[(int)app.selOpt], 1));
                                             this.dialog(app, GTEXT.TEXT.no622);
                                             app.not_flip_cnt = 1;
                                         }
@@ -859,10 +859,10 @@ public partial class gameSystem
                                             app.genFlg = (sbyte)0;
                                             app.genCnt = (sbyte)0;
                                             app.selEqu = (sbyte)0;
-                                            app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                            app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                                         }
                                     }
-                                    else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < gameSystem.gatya_price_tbl[3] && this.GetTicket(app) <= 0)
+                                    else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < this.gatya_price_tbl[3] && this.GetTicket(app) <= 0)
                                     {
                                         app.dialogFlg = (sbyte)4;
                                         app.not_flip_cnt = 1;
@@ -873,7 +873,7 @@ public partial class gameSystem
                                         app.genFlg = (sbyte)0;
                                         app.genCnt = (sbyte)0;
                                         app.selEqu = (sbyte)0;
-                                        app.gatya_rare = (int)this.gatya_play(app, (int)app.kakin_gatya_flg, out app.selUse, false);
+                                        app.gatya_rare = (int)this.gatya_play(app, (byte)app.kakin_gatya_flg, out app.selUse, false);
                                     }
                                 }
                                 else
@@ -938,7 +938,7 @@ public partial class gameSystem
                             {
                                 // Touch indices 0 and 1 are the single and multi buttons. Higher
                                 // indices land on row 3, with selBtl = index - 2.
-                                int sc_key_idx = this.get_sc_key_idx((ulong)app.joyOldOffTrg & 1032192UL);
+                                int sc_key_idx = this.get_sc_key_idx(app.joyOldOffTrg & 1032192L);
                                 if (sc_key_idx < 2)
                                 {
                                     app.selCurSubPos = (short)sc_key_idx;
@@ -990,10 +990,10 @@ public partial class gameSystem
                                             app.dialogFlg = (sbyte)4;
                                             this.dialog(app, gameSystem.item_nam_tbl[this.gacha_have_max_item_chk(app, 1, 1)] + GTEXT.TEXT.no634);
                                         }
-                                        else if (app.gatya_event_flg == (sbyte)0 && this.kakin_dat_get(app) < gameSystem.gatya_price_tbl[0] && this.GetTicket(app) <= 0)
+                                        else if (app.gatya_event_flg == (sbyte)0 && this.kakin_dat_get(app) < this.gatya_price_tbl[0] && this.GetTicket(app) <= 0)
                                         {
                                             app.dialogFlg = (sbyte)4;
-                                            app.diaSubStr = string.Format(GTEXT.TEXT.no635, (object)this.get_str_large_num(app, gameSystem.gatya_price_tbl[0], 1));
+                                            app.diaSubStr = string.Format(GTEXT.TEXT.no635, (object)this.get_str_large_num(app, this.gatya_price_tbl[0], 1));
                                             this.dialog(app, GTEXT.TEXT.no636);
                                         }
                                         else
@@ -1016,7 +1016,7 @@ public partial class gameSystem
                                             else
                                                 this.dialog(app, gameSystem.item_nam_tbl[seedMax & (int)ushort.MaxValue] + GTEXT.TEXT.no639);
                                         }
-                                        else if (app.gatya_event_flg == (sbyte)0 && this.kakin_dat_get(app) < gameSystem.gatya_price_tbl[3] && this.GetTicket(app) <= 0)
+                                        else if (app.gatya_event_flg == (sbyte)0 && this.kakin_dat_get(app) < this.gatya_price_tbl[3] && this.GetTicket(app) <= 0)
                                         {
                                             app.dialogFlg = (sbyte)4;
                                         }
@@ -1091,10 +1091,10 @@ public partial class gameSystem
                                             app.not_flip_cnt = 1;
                                             app.genFlg = (sbyte)1;
                                         }
-                                        else if (this.kakin_dat_get(app) < gameSystem.gatya_10_price_tbl[1])
+                                        else if (this.kakin_dat_get(app) < this.gatya_10_price_tbl[1])
                                         {
                                             app.dialogFlg = (sbyte)4;
-                                            app.diaSubStr = string.Format(GTEXT.TEXT.no645, (object)this.get_str_large_num(app, 11, 1), (object)this.get_str_large_num(app, gameSystem.gatya_10_price_tbl[1], 1));
+                                            app.diaSubStr = string.Format(GTEXT.TEXT.no645, (object)this.get_str_large_num(app, 11, 1), (object)this.get_str_large_num(app, this.gatya_10_price_tbl[1], 1));
                                             this.dialog(app, GTEXT.TEXT.no646);
                                             app.not_flip_cnt = 1;
                                             app.genFlg = (sbyte)1;
@@ -1119,7 +1119,7 @@ public partial class gameSystem
                                             else
                                                 this.dialog(app, gameSystem.item_nam_tbl[seedMax & (int)ushort.MaxValue] + GTEXT.TEXT.no649);
                                         }
-                                        else if (this.kakin_dat_get(app) < gameSystem.gatya_10_price_tbl[2])
+                                        else if (this.kakin_dat_get(app) < this.gatya_10_price_tbl[2])
                                         {
                                             app.dialogFlg = (sbyte)4;
                                         }
@@ -1141,7 +1141,7 @@ public partial class gameSystem
                                         app.dialogFlg = (sbyte)4;
                                         this.dialog(app, gameSystem.item_nam_tbl[this.gacha_have_max_item_chk(app, 0, 10)] + GTEXT.TEXT.no651);
                                     }
-                                    else if (this.get_have_item_num(app, 367, 0) - gameSystem.gatya_10_price_tbl[0] < 0)
+                                    else if (this.get_have_item_num(app, 367, 0) - this.gatya_10_price_tbl[0] < 0)
                                     {
                                         app.dialogFlg = (sbyte)4;
                                         this.dialog(app, GTEXT.TEXT.no652);
@@ -1209,12 +1209,12 @@ public partial class gameSystem
                                     if ((int)gameSystem.gatya_category_tbl[num3, (int)app.selEqu] != 1)
                                     {
                                         int index1;
-                                        for (index1 = 0; index1 < gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr].Length; ++index1)
+                                        for (index1 = 0; index1 < this.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr].Length; ++index1)
                                         {
                                             int num7 = 0;
-                                            for (int index2 = 0; index2 < gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][index1].Length; ++index2)
+                                            for (int index2 = 0; index2 < this.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][index1].Length; ++index2)
                                             {
-                                                app.have_item_list[(int)app.have_item_list_max + num7] = gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][index1][index2];
+                                                app.have_item_list[(int)app.have_item_list_max + num7] = this.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][index1][index2];
                                                 ++app.shop_price_list[index1];
                                                 ++num7;
                                             }
@@ -1231,22 +1231,22 @@ public partial class gameSystem
                                     }
                                     else
                                     {
-                                        for (int index1 = 0; index1 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt].Length; ++index1)
+                                        for (int index1 = 0; index1 < this.gatya_seed_item_tbl[(int)app.selOpt].Length; ++index1)
                                         {
                                             int offset = 0;
                                             int index2;
-                                            for (index2 = 0; index2 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1].Length; ++index2)
+                                            for (index2 = 0; index2 < this.gatya_seed_item_tbl[(int)app.selOpt][index1].Length; ++index2)
                                             {
                                                 int index3;
-                                                for (index3 = 0; index3 < gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1][index2].Length; ++index3)
-                                                    app.have_item_list[selOdr + index3] = gameSystem.gatya_seed_item_tbl[(int)app.selOpt][index1][index2][index3];
+                                                for (index3 = 0; index3 < this.gatya_seed_item_tbl[(int)app.selOpt][index1][index2].Length; ++index3)
+                                                    app.have_item_list[selOdr + index3] = this.gatya_seed_item_tbl[(int)app.selOpt][index1][index2][index3];
                                                 for (; index3 < 7; ++index3)
                                                     app.have_item_list[selOdr + index3] = (short)-1;
                                                 ++app.have_item_list_max;
                                                 selOdr = (int)(app.have_item_list_max * (short)7);
                                                 ++offset;
                                             }
-                                            if ((int)gameSystem.gatya_rare_tbl[3][(int)app.selOpt][index1] > 0)
+                                            if ((int)this.gatya_rare_tbl[3][(int)app.selOpt][index1] > 0)
                                                 app.shop_price_list[index1] = (sbyte)offset;
                                         }
                                     }
@@ -1379,7 +1379,7 @@ public partial class gameSystem
                     // already selected.
                     if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 49152L) != 0L)
                     {
-                        short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyOldOffTrg & 49152UL);
+                        short sc_key_idx = (short)this.get_sc_key_idx(app.joyOldOffTrg & 49152L);
                         if ((int)app.selAsk != (int)sc_key_idx)
                             app.selAsk = (sbyte)sc_key_idx;
                         num1 = 1;
@@ -1409,7 +1409,7 @@ public partial class gameSystem
                 {
                     if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 49152L) != 0L)
                     {
-                        short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyOldOffTrg & 49152UL);
+                        short sc_key_idx = (short)this.get_sc_key_idx(app.joyOldOffTrg & 49152L);
                         if ((int)app.selAsk != (int)sc_key_idx)
                             app.selAsk = (sbyte)sc_key_idx;
                         num1 = 1;
@@ -1452,7 +1452,7 @@ public partial class gameSystem
                 {
                     if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyOldOffTrg & 49152L) != 0L)
                     {
-                        short sc_key_idx = (short)this.get_sc_key_idx((ulong)app.joyOldOffTrg & 49152UL);
+                        short sc_key_idx = (short)this.get_sc_key_idx(app.joyOldOffTrg & 49152L);
                         app.selAsk = (sbyte)sc_key_idx;
                         num1 = 1;
                     }

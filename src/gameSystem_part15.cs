@@ -6,7 +6,7 @@ public partial class gameSystem {
     int		i;
     int		j;
     
-    app.gamPha = 20;
+    app.gamPha = 34;
     
     // Party members are placed 5 units left of their positions, and a move request slides them
     // back after btl_start_mov_wait frames. A shortcut count of 2 or more skips the slide.
@@ -429,7 +429,7 @@ public partial class gameSystem {
   /// Pairs with pha_btl_ini3, ending its fog and camera motion.
   /// </summary>
   void pha_btl_end_ini( GameLib app ) {
-    app.gamPha = 23;
+    app.gamPha = 37;
     
     __setColor( app, 0 );
     _fillRect(0, 0, 960, 640);
