@@ -17,22 +17,12 @@ public partial class gameSystem
 
 	//-------------------------------------------------------------------------
 	// 床ギミック
-	private short[][] MyukaTbl;		// 動く床 (先頭パターン, 最終パターン, 取得レイヤー)
-	/// <summary>
-	/// Both tables are indexed by map index, and -1 in the first column means the map has no such
-	/// floor. In MyukaTbl the four patterns starting at the first are the directions right, up,
-	/// left, down.
-	/// </summary>
-	private sbyte[][] KyukaTbl;		// 氷の床 (パターン, 取得レイヤー)
 
 	//-------------------------------------------
 	// forクエスト解放
 	//-------------------------------------------
 
 	// メニュー関連
-	private float[,] zukan_cam_tbl;
-	private short[] fld_menu_idx_tbl;
-	private short[] fld_menu_parts_pos_tbl;
 
 	//-------------------------------------------------------------------------
 	// フィールドメニュー描画

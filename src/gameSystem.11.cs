@@ -1,12 +1,8 @@
 public partial class gameSystem {
 
-	private short[][] chr_ptn_tbl;
 
-	private short[][] chr_ptn_idx_tbl;
 
-	private string[] namePsxButton;
 
-	private string[] e_namePsxButton;
 
 
 	private int ace_shouhi_sp_get(gameSystem.GameLib app, int idx, int sp, int skl_idx) {

@@ -413,10 +413,7 @@ public partial class gameSystem
     }
 
 
-    private short[] item_guild_shop_tbl;
 
 
-    private int[] item_shop_tbl;
 
-    private int[] item_price_tbl;
 }

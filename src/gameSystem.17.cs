@@ -8,13 +8,9 @@ public partial class gameSystem
 
 
 
-	private int[] tbl_make_base;
 
-	private int[] tbl_make_makFlg;
 
-	private int[] col_tbl;
 
-	private short[] tbox_data;
 
 	private int getItemIconSize()
 	{

@@ -5,7 +5,6 @@ public partial class gameSystem
 {
 
 
-	short[] flg_eve_sys_set_cancel_tbl;
 
 	void mes_chr_make_chk(GameLib app)
 	{

@@ -9,7 +9,6 @@ using UnityEngine.UI;
 //[Ulysses]システム＋イベントメイン動作処理
 public partial class gameSystem
 {
-    private short[] chr_ptn;
     private int[] map_item_max_sum;
     private int[] map_item_max_tbl;
 

@@ -10,16 +10,6 @@ public partial class gameSystem {
     private int[] touch_pos_y;
     private int[] last_touch_pos_x;
     private int[] last_touch_pos_y;
-    private short[] bup00_ptn;
-    private short[] bup01_ptn;
-    private short[] bup02_ptn;
-    private short[] bup03_ptn;
-    private short[] st_bup00_ptn;
-    private short[] st_bup01_ptn;
-    private short[] st_bup02_ptn;
-    private short[] st_bup03_ptn;
-    private short[][][] name_input_btn_tbl;
-    private int[] image_file_size;
 
     private void draw_win_fill_kage(gameSystem.GameLib app, int x, int y, int wh, int ht, int mode, int alpha = 100) {
         // Two 3-pixel strips along the right and bottom edges. alpha is a percent of

@@ -9,22 +9,14 @@ public partial class gameSystem {
 
 
 
-	private short[] stat_bup_start_tbl;
-
-	private short[] special_shougou_tbl;
-
-	private string[][] menu_sel_str_tbl;
-
-	private string[][] menu_sel_ans_str_tbl;
 
 
-	private string[] name_input_str_tbl;
 
-	private string[] name_input_str2_tbl;
 
-	private string[] name_input_str3_tbl;
 
-	private string[][] name_input_btn_str_tbl;
+
+
+
 
 
 	private void ConsoleTextInput_Draw(gameSystem.GameLib app, gameSystem.ConsoleTextInput c, int input_mode)

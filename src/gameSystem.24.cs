@@ -4,12 +4,9 @@ using Glb;
 public partial class gameSystem {
 
 
-    private short[] map_mayose_dat_tbl;
 
 
-    public string[] yousei_anime_name_tbl;
 
-    public byte[] yousei_anime_type_tbl; // 0:Triger, 1:Bool
 
 
     private void takara_draw(gameSystem.GameLib app) {
@@ -151,7 +148,7 @@ public partial class gameSystem {
 
             if (app.selSubMnu == 1) {
                 back_mesh_draw(app);
-                sel_window_draw(app, 5, 220, menu_sel_str_tbl[52], menu_sel_ans_str_tbl[52], 2, app.selAsk, 14);
+                sel_window_draw(app, 5, 220, menu_sel_str_tbl[52], menu_sel_ans_str_tbl[52], 2, app.selAsk, 14, 0);
             } else if (app.selSubMnu == 3) {
                 // An empty second line selects the single-line dialog.
                 if (app.sys_msg[1] == "") dialog_style_msg_draw(app, app.sys_msg[0], 14);
@@ -203,10 +200,10 @@ public partial class gameSystem {
             page_window_draw(app, 480, 428, 22, 36, (app.have_item_list_max + dx - 1) / dx, app.itemIdxSta / dx, app.menu_pos_add_x, 960, 0);
 
             if (app.genCnt == 2) {
-                item_list_draw2(app, px0, py0, pw, ph, ph2, dph, app.have_item_list, item_nam_tbl, app.itemIdxSta, dx, app.have_item_list_max, 2, app.itemIdx, 1, mdx, 0);
+                item_list_draw2(app, px0, py0, pw, ph, ph2, dph, app.have_item_list, item_nam_tbl, app.itemIdxSta, dx, app.have_item_list_max, 2, app.itemIdx, 1, mdx, 0, 14);
 
                 back_mesh_draw(app);
-                sel_window_draw(app, 5, 220, menu_sel_str_tbl[51], menu_sel_ans_str_tbl[51], 2, app.selAsk, 29);
+                sel_window_draw(app, 5, 220, menu_sel_str_tbl[51], menu_sel_ans_str_tbl[51], 2, app.selAsk, 29, 0);
             } else {
                 item_list_draw2(app, px0, py0, pw, ph, ph2, dph, app.have_item_list, item_nam_tbl, app.itemIdxSta, dx, app.have_item_list_max, 2, app.itemIdx, 0, mdx, 0, 14);
             }

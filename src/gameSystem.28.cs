@@ -4,13 +4,9 @@ public partial class gameSystem
 {
 
 
-	private int[,] top_obj_make_tbl;
 
-	private short[][] top_obj_make_area_tbl;
 
-	private int[] kumo2_col_tbl;
 
-	private int[,,] kumo2_ctrl_tbl;
 
 	private short[] gatya_price_tbl = new short[] { 100, 100, 100, 100 };
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 public partial class gameSystem
 {
-    int[,] hukidasi_ptn_tbl;
 
     void gchr_disp(GameLib app
     , int num

@@ -4,29 +4,13 @@ public partial class gameSystem
 {
 
 
-    private short[][] kakusi_yuka_tbl;
 
-    /// <summary>
-    /// Indexed by image number, then draw mode 0..2, then row.
-    /// </summary>
-    private short[][][][] map_ani_ofs_tbl;
 
-    /// <summary>
-    /// Rows of {x, y} shake offsets, indexed 0..5.
-    /// </summary>
-    private sbyte[][] shake_pos_tbl;
 
-    private short[][] map_over_ptn_tbl;
 
-    private short[][] map_over_loop_ptn_tbl;
 
-    private string[][] map_atr_file_table;
 
-    private short[][] map_file_chg_tbl;
 
-    private short[] map_null_parts_idx_tbl;
-
-    private sbyte[] map_kabuse_start_tbl;
 
     private void gctrl_map_height_get(gameSystem.GameLib app, int map_no, int pla_no)
     {
@@ -151,7 +135,7 @@ public partial class gameSystem
     {
         int file_idx, k, j;
 
-        this.GSYS.route_ctrl_init(1);
+        GSYS.route_ctrl_init(1);
         this.game_q_save_wait = 3L;
         app.scr_loop_flg = 0;
         // Map numbers of 0 or less are looping maps.

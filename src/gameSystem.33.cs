@@ -11,7 +11,6 @@ public partial class gameSystem
 	/// </summary>
 	private int fairy_rechk_distance;
 	private int fairy_rechk_dir;
-	private sbyte[][] move_point_tbl2;
 	
 	private int gctrl_gchr_move_add(GameLib app, int num, int mode, int eve)
 	{

@@ -3,8 +3,6 @@ using System;
 
 public partial class gameSystem {
 	private short[] param_up_next_exp;
-	private short[] wep_add_exp_rate;
-	private short[] wep_str_tbl;
 
 	/// <summary>
 	/// list_idx 180..184 and 185 and above select a character's equipped weapon from the 675/1855

@@ -4,10 +4,6 @@ public partial class gameSystem
 {
     private bool[] statOptEnable;
     private bool[] statOptNarabi;
-    private string[] FontLicensesStr;
-    private string[] eFontLicensesStr;
-    private string[] FontLicenseButtonStr;
-    private string[] eFontLicenseButtonStr;
 
     private bool ctrlButtonNasuFont(GameLib app)
     {

@@ -3,11 +3,6 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 	private int gchr_rinsetu_idx;
-	private short[] nsys00_ptn;
-	private short[] sys02_ptn;
-	private short[] kumo00_ptn;
-	private short[] kumo01_ptn;
-	private short[] kumo02_ptn;
 	/// <summary>
 	/// Steps a character toward its target by at most gchr_spd on each axis, clamped per axis. With
 	/// dx = -7 and spd 4, step_x is -4. Returns 2 on arrival, else 255.
@@ -421,7 +416,7 @@ public partial class gameSystem
 		this.fukidasi_ctrl(app, 100);
 		if (this.Scr_lock_chk(app) || app.mnuFlg != 0)
 		{
-			this.GSYS.route_ctrl_init(1);
+			GSYS.route_ctrl_init(1);
 			this.zoom_tx = (this.zoom_ty = -1);
 			this.ply_next_pos_init(app);
 		}
@@ -528,7 +523,7 @@ public partial class gameSystem
 					}
 					else
 					{
-						this.gchr_move(app, j, (int)app.chr_mov_cod, (int)app.chr_mov_dis, 2, (int)app.chr_mov_spd, 1);
+						this.gchr_move(app, j, (sbyte)app.chr_mov_cod, (short)app.chr_mov_dis, 2, (int)app.chr_mov_spd, 1);
 					}
 					if ((int)app.sys_save[30] == 0 && j == app.plyIdx && (int)app.scr_hensu[254] == 41)
 					{
@@ -939,7 +934,7 @@ public partial class gameSystem
 			{
 				// Takes the first column of each table row from index 1, then overrides index 1
 				// with 56.
-				app.image_ptn[i] = (int)this.chr_ptn_idx_tbl[i][0];
+				app.image_ptn[i] = this.chr_ptn_idx_tbl[i][0];
 			}
 			app.image_ptn[1] = 56;
 		}

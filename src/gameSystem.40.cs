@@ -3,10 +3,6 @@ using UnityEngine;
 public partial class gameSystem
 {
 	private sbyte [] optNarabiTbl;
-	private short[] sys_sav_tbl;
-	private sbyte[] opt_idx_cnt;
-	public string[] opt_idx_str;
-	private string[] opt_setumei_tbl;
 
 	void menu_option_ctrl( GameLib app)
 	{
@@ -549,7 +545,7 @@ public partial class gameSystem
 		bgm_req( app, app.bk_bgm);
 //#####################################
 // スクロールするパネル
-		drag_area_set( 0, -screen_ofx, -screen_ofy, screen_width, screen_height);
+		drag_area_set( 0, -screen_ofx, -screen_ofy, screen_width, screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
 		// During a page slide the list is drawn clipped to the item panel, and two pages are
 		// drawn, the shown one and its neighbour.
 		if( app.menu_pos_add_x != 0){

@@ -5,14 +5,10 @@ public partial class gameSystem {
 
 
 
-	private short[] help_ptn;
-
-	private short[][] help_ptn_tbl;
-
-	private short[] help_img_tbl;
 
 
-	private string[] help_head_setumei;
+
+
 
 	private void menu_setting_ctrl(gameSystem.GameLib app) {
 		if (app.menu_act_time == 0 && app.title_menu_end_flg == 0) {

@@ -9,11 +9,6 @@ public partial class gameSystem
 
 	// 最近のタッチ方法
 
-	private int[] soubi_type_tbl;
-	private int[] item_type_tbl;
-	private short[][][] hard_key_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
 
 	/// <summary>
 	/// Reloads only the textures whose stored number differs from the equipped item, rebinds just

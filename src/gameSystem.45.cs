@@ -3,10 +3,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public MenuChartData[][] MenuChart;
-	short[] mon_zukan_kaihou_tbl;
-	short[] tougijyou_senyou_monster;
-	short[] trophy_housyuu_get_hen_tbl;
 
 	void skill_data_draw(GameLib app, int x, int y, int show_chr, int skill_no, int skill_idx, int rgb_col, int option, int str_mode, int sel_grp)
 	{

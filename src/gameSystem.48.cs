@@ -533,7 +533,7 @@ public partial class gameSystem {
 						if (!app.bcombo_ply_flg && ((int)app.brain_action_time[chr_idx] >= wait_time || app.btl_chr_turn[chr_idx] == (byte)1) && !app.btl_esc_flg && (int)this.srnd(app) % 100 < 60)
 						{
 							this.have_skill_list_data_get_sub(app, action, 0, chr_idx);
-							app.brain_action_time[chr_idx] = (byte)0;
+							app.brain_action_time[chr_idx] = (sbyte)0;
 							self_target_flg = true;
 						}
 						else

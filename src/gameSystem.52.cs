@@ -234,10 +234,10 @@ public partial class gameSystem
                     {
                         effect_request2(6, app.efe_pos[0], app.efe_pos[1], app.efe_pos[2], idx + 1, 0, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
                         effect_request2(6, app.efe_pos[0], app.efe_pos[1], app.efe_pos[2], idx + 1, 10, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
-                        effect_request2(6, app.efe_pos[0] + (float)KEY_DIR_6, app.efe_pos[1], app.efe_pos[2], idx + 1, 10, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
-                        effect_request2(6, app.efe_pos[0] + 10f, app.efe_pos[1] - (float)KEY_DIR_6, app.efe_pos[2], idx + 1, KEY_DIR_6, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
+                        effect_request2(6, app.efe_pos[0] + KEY_DIR_6, app.efe_pos[1], app.efe_pos[2], idx + 1, 10, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
+                        effect_request2(6, app.efe_pos[0] + 10, app.efe_pos[1] - KEY_DIR_6, app.efe_pos[2], idx + 1, KEY_DIR_6, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
                         effect_request2(6, app.efe_pos[0], app.efe_pos[1], app.efe_pos[2], idx + 1, KEY_DIR_6, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
-                        effect_request2(6, app.efe_pos[0] - 10f, app.efe_pos[1] + (float)KEY_DIR_6, app.efe_pos[2], idx + 1, KEY_DIR_16, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
+                        effect_request2(6, app.efe_pos[0] - 10, app.efe_pos[1] + KEY_DIR_6, app.efe_pos[2], idx + 1, KEY_DIR_16, btl_efe_size_get(app, idx), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), 1);
                     }
                     else
                     {
@@ -814,7 +814,6 @@ public partial class gameSystem
     /// </summary>
     private short[,] sub_quest_mon_cnt;
 
-    private short[] monsterGroupZukanIdxTbl;
 
     private string[] emy_anime_name_tbl;
 

@@ -480,9 +480,6 @@ public partial class gameSystem
             app.takara_kara_flg[idx] = app.takara_kara_flg_kp[idx, btl_flg];
         }
     }
-    short[][] takara_tbl;
-    short[][] iwa_tbl;
-    short[] kara_percent;
 
     /// <summary>
     /// idx is a fighter index here, so the enemy-indexed arrays use idx - btl_ply_max. Mode 0 only

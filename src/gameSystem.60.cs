@@ -1001,13 +1001,13 @@ public partial class gameSystem
 
         short chr_set_1_add = app.scr_hensu[1211 + idx];
         float chr_set_1_add_foss = app.btl_chr_pos_dat[idx, 0];
-        Vector3 chr_set_1_add_bc = app.btl_chr_pos[idx];
+        int chr_set_1_add_bc = app.btl_chr_pos[idx];
         M_postTranslate2(chr_set_1_add,
             chr_set_1_add_foss + 0f, app.btl_chr_pos_dat[idx, 1], app.btl_chr_pos_dat[idx, 2]);
 
         short chr_set_1_add_2 = app.scr_hensu[1211 + idx2];
         float chr_set_1_add_foss_2 = app.btl_chr_pos_dat[idx2, 0];
-        Vector3 chr_set_1_add_bc_2 = app.btl_chr_pos[idx2];
+        int chr_set_1_add_bc_2 = app.btl_chr_pos[idx2];
         M_postTranslate2(chr_set_1_add_2,
             chr_set_1_add_foss_2 + 0f, app.btl_chr_pos_dat[idx2, 1], app.btl_chr_pos_dat[idx2, 2]);
 

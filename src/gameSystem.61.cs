@@ -17,9 +17,6 @@ public partial class gameSystem
     public int search_fixpi;
 
 
-    private byte[][] chkAreaList;
-    private byte[][] emyAreaList;
-    private ItemTbxPicChangeTbl[] itemTbxPicChangeTbl;
 
     /// <summary>
     /// Returns true once the battle counts as won or forcibly ended. Inside the 220 to 231 range

@@ -131,7 +131,7 @@ public partial class gameSystem {
 	}
 	private void bgm_stop(GameLib app)
 	{
-		SndDrv.se_stop(AudioTable.CH_BGM);
+		Slb.SndDrv.se_stop(Slb.AudioTable.CH_BGM);
 		shared_data.bgm_no = -1;
 	}
 	private int get_str_width(string str){

@@ -2,15 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private short[] bup04_ptn;
-	private short[] bup05_ptn;
-	private short[] bup06_ptn;
-	private short[] bup07_ptn;
-	private short[] bup08_ptn;
-	private short[] bup09_ptn;
-	private short[] bup10_ptn;
-	private int[] bup_pos_tbl;
-	private short[][] bup_num_tbl;
 
 	/// <summary>
 	/// Resets the portrait state before freeing portrait slots 4 to 6 and slot 3; bup_read_idx of

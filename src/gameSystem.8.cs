@@ -623,11 +623,11 @@ public partial class gameSystem
 												{
 													if (subMsg != "")
 													{
-														app.dia_sub_str[0] = string.Format(GTEXT.TEXT.no302, this.item_nam_tbl[(int)app.use_item_num]);
+														app.dia_sub_str[0] = string.Format(GTEXT.TEXT.no302, item_nam_tbl[(int)app.use_item_num]);
 													}
 													else
 													{
-														app.diaSubStr = string.Format(GTEXT.TEXT.no303, this.item_nam_tbl[(int)app.use_item_num]);
+														app.diaSubStr = string.Format(GTEXT.TEXT.no303, item_nam_tbl[(int)app.use_item_num]);
 													}
 												}
 												this.dialog(app, msg);
@@ -762,7 +762,7 @@ public partial class gameSystem
 												}
 												if (this.get_have_item_num(app, app.use_item_num, 0) - usedCnt <= 0)
 												{
-													app.diaSubStr = string.Format(GTEXT.TEXT.no310, this.item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format(GTEXT.TEXT.no310, item_nam_tbl[(int)app.use_item_num]);
 												}
 												this.dialog(app, msg);
 											}
@@ -867,7 +867,7 @@ public partial class gameSystem
 												msg = string.Format(GTEXT.TEXT.no320, statNames[effType - KEY_DIR_17], this.get_str_large_num(app, totalAdd, 1));
 												if (this.get_have_item_num(app, app.use_item_num, 0) - usedCnt <= 0)
 												{
-													app.diaSubStr = string.Format(GTEXT.TEXT.no321, this.item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format(GTEXT.TEXT.no321, item_nam_tbl[(int)app.use_item_num]);
 												}
 												this.dialog(app, msg);
 											}

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 
-    private int[,] skill_icon_idx_tbl; // [0]=ptn, [1]=play_start_idx, [2]=play_end_idx
 
 
     /// <summary>

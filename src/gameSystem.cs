@@ -7,12 +7,6 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 	private gameSystem.SHARED_DATA shared_data = null;
-	private short[][] ini_ply_data = null;
-	private sbyte[][] ini_zoku_data = null;
-	private short[] zoku_lv_idx = null;
-	private int[] rainbow_col_tbl = null;
-	private string[] ptk_text = null;
-	private short[] default_sinraido = null;
 	/// <summary>
 	/// Returns 1 while a dialog is up and 0 otherwise. A confirm press closes the dialog, clears
 	/// its strings and hands the soft keys and input focus back to the screen underneath.
@@ -104,7 +98,7 @@ public partial class gameSystem
 							// fall into the reset below. Target selection is only re-armed when
 							// the shown character's parameter 6 is positive and bit 1024 of its
 							// status is clear.
-							if (gameSystem.chr_para_get(app, app.scr_hensu[430 + app.show_chr], 6) > 0 && (app.scr_hensu[1201 + app.scr_hensu[430 + app.show_chr]] & 1024) == 0)
+							if (this.chr_para_get(app, app.scr_hensu[430 + app.show_chr], 6) > 0 && (app.scr_hensu[1201 + app.scr_hensu[430 + app.show_chr]] & 1024) == 0)
 							{
 								num4 = 1;
 								if (app.item_use_mode == 6)
@@ -355,7 +349,7 @@ public partial class gameSystem
 		app.sftKeyChg = 0;
 		app.btl_jump = (app.title_jump = 0);
 		app.image_ptn[1] = this.get_ply_ptn(app, (int)app.scr_hensu[1219]);
-		app.startGameTime = gameSystem.currentTimeMillis();
+		app.startGameTime = this.currentTimeMillis();
 		app.suspendTime = 0L;
 		app.map_name_idx = -1;
 		app.map_name_idx2 = -1;
@@ -655,7 +649,7 @@ public partial class gameSystem
 			}
 			this.bskill_master_chk(app, i, 2);
 			// Taken after the level and equipment calls above.
-			this.sint_set2(app, app.scr_hensu, 555 + i, 1276 + i, gameSystem.chr_para_get(app, i, 8));
+			this.sint_set2(app, app.scr_hensu, 555 + i, 1276 + i, this.chr_para_get(app, i, 8));
 			app.scr_hensu[571 + i] = (short)((int)app.scr_hensu[579 + i] + (int)app.scr_hensu[715 + i] + (int)app.scr_hensu[891 + i]);
 			for (int j = 0; j < 4; j++)
 			{

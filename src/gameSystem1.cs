@@ -1,6 +1,5 @@
 public partial class gameSystem
 {
-    private short[,] sel_btn_pos_tbl ;
 
     private void sel_window_draw_sub( gameSystem.GameLib app, int x, int y, string[] str_tbl, string[] btn_str_tbl, int[] btn_enable_tbl, int sel_max, int sel, int key_start, int key_add, int cur_use, int ico_mode, int cur_mode, int win_mode = 0, int nigyoume_col = 0xffffff )
     {

@@ -13,25 +13,20 @@ public partial class gameSystem
 private short[][] map_monster_group_tbl;
 
 // 闘技場情報テーブル
-private int[,] tougijyou_info_tbl;
 
 // 方式選択のカーソル初期値位置テーブル
 
 // 闘技場メニューグループ名
-private string[] tougijyou_emy_grp_name;
 
 // 闘技場のアイテム金額
-private short[] tougijyou_syouhin_coin_num;
 
 // 闘技場の入場条件
-private string[] tougijyou_jyouken_list;
 
 // メニュー選択肢テーブル
 
 // メニュー選択肢の答えテーブル
 
 // スカット道場確認メニュー用文字列
-private string[] mayose_str;
 
 //======================== スカット道場のコントロール ======================
 //

@@ -16,7 +16,6 @@ public partial class gameSystem
 
 	private float[,] btl_cam_dat;
 
-	private int[][] chart_chk_tbl;
 
 	private short[] non_center_mov_efe_tbl;
 

@@ -8,7 +8,6 @@ public partial class gameSystem
 	/// <summary>
 	/// Each row is a hop profile: column 0 is the launch speed and column 1 is the per-update drop.
 	/// </summary>
-	private int[][] pyon_spd_tbl;
 	/// <summary>
 	/// Advances one character by one frame. It returns the result of gchr_move_add when the
 	/// character moved, 2 when a push started a script event, and otherwise 0.

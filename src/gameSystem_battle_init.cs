@@ -4,7 +4,6 @@ public partial class gameSystem
 
 
 
-    private int[][] item_effect_no_tbl;
 
     /// <summary>
     /// Mode 0 picks a party member and selUse is an absolute character index; other modes pick an

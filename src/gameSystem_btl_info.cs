@@ -13,15 +13,8 @@ public partial class gameSystem {
 	int[] stat_down_flg_list = new int[]{16777216, 8388608, 33554432, 67108864};
 	int[] stat_icon_list = new int[]{243, 244, 245, 246};
 
-	int[] stat_darw_list;
-	short[] stat_darw_icon_tbl;
 
 
-	/// <summary>
-	/// stat_darw_list is indexed with the same a as this list, so this list must not be longer than
-	/// it.
-	/// </summary>
-	short[] stat_taisei_darw_icon_tbl;
 #endregion
 
 

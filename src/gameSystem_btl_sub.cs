@@ -1255,4 +1255,13 @@ public partial class gameSystem
 		}
 		return app.ply_act_flg <= 0;
 	}
+
+	// The skill list's form: 0 when point covers the cost of skill skl for fighter chr.
+	int skill_use_chk(GameLib app, int chr, int skl, int idx, int kind, int point, int mode)
+	{
+		if (point < ace_shouhi_sp_get(app, chr, skill_data_tbl[skl][0], skl)) {
+			return 1;
+		}
+		return 0;
+	}
 }

@@ -442,7 +442,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Number of option slots of weapon record param_idx (types 10..13 that are set).
 	/// </summary>
-	private int get_wep_slot_num(GameLib app, short param_idx)
+	private int get_wep_slot_num(GameLib app, int param_idx)
 	{
 		int ret = 0;
 		for (int i = 0; i < 4; i++)

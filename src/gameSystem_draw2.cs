@@ -208,7 +208,7 @@ public partial class gameSystem
 		title_anime_cnt = 0;
 		clip_set_flg = false;
 		clip_stack.Clear();
-		g2d_req_init(layer_zoom[cam_layer]);
+		g2d_req_init(1f);
 	}
 
 	private void draw_title(GameLib app)
@@ -513,11 +513,11 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// 固定小数の掛け算 (sin90_tbl[90] が 1)
+	/// 固定小数の掛け算 (4096 が 1、sin90_tbl と同じ)
 	/// </summary>
 	private int mulFX(GameLib app, int a, int b)
 	{
-		return (int)((long)a * b / sin90_tbl[90]);
+		return (int)(((long)a * b) >> 12);
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ public partial class gameSystem
 	public partial class GameLib
 	{
 		// 移動ルートのスロットごとのキャラ番号 (-1:空き)
-		public int[] move_chr_idx = new int[16];
+		public int[] move_chr_idx = new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
 		// 乗り物の位置 [乗り物][0:x 1:y 2:向き]
 		public int[][] world_ride_pos = new int[][] { new int[3], new int[3], new int[3] };
 		// 乗り物がどのマップに居るか
@@ -474,16 +474,10 @@ public partial class gameSystem
 		app.map_rewrite_flg = 1;
 	}
 
+	// 滑らない靴 (スパイク) を履いているか (この版には無い)
 	private bool spike_chk(GameLib app)
 	{
-		int x = (app.gchr_x[app.plyIdx] + 30) / 60;
-		int y = (app.gchr_y[app.plyIdx] + 30) / 60;
-		if (map_over_chk(app, app.plyIdx, x, y))
-		{
-			return false;
-		}
-		int hit = map_hit_get(app, app.plyIdx, x, y, 0);
-		return app.atrWlkCnt[21] > 0 && hit > app.atrWlk[21] - app.atrWlkCnt[21] && hit <= app.atrWlk[21];
+		return false;
 	}
 
 	private int map_fal_chk(GameLib app, int num)
@@ -913,13 +907,7 @@ public partial class gameSystem
 	//-----------------------------
 	private void mov_flor_init(GameLib app, int num)
 	{
-		if (app.flo_idx_max < app.mov_yuka_x.Length)
-		{
-			app.mov_yuka_x[app.flo_idx_max] = app.gchr_x[num];
-			app.mov_yuka_y[app.flo_idx_max] = app.gchr_y[num];
-			app.mov_yuka_chk_chr[app.flo_idx_max] = (short)num;
-			app.flo_idx_max++;
-		}
+		app.flo_idx_max++;
 		if (app.kotei_flo_cnt < app.kotei_flo_num.Length)
 		{
 			app.kotei_flo_num[app.kotei_flo_cnt] = (short)num;
@@ -977,18 +965,28 @@ public partial class gameSystem
 	private void mov_flor_flg_chk(GameLib app, int num)
 	{
 		// 止まった床の上は歩ける
+		kotei_flo_free(app, num);
 		mov_flor_think(app, num, app.gchr_x[num], app.gchr_y[num]);
 	}
 
+	// num が乗っている動く床 (床の番号 + 1、無ければ 0)
 	private int mov_flo_dis_chk(GameLib app, int num, int mx, int my)
 	{
-		// プレイヤーが乗っている床
-		for (int i = 0; i < app.flo_idx_max; i++)
+		int x = app.gchr_x[num] + app.gchr_atr_size_x[num] / 2;
+		int y = app.gchr_y[num] + app.gchr_atr_size_y[num] / 2;
+		for (int i = 0; i < app.eveChrCnt; i++)
 		{
-			int f = app.mov_yuka_chk_chr[i];
-			if (f >= 0 && sub_dis_get2(app, app.gchr_x[num], app.gchr_y[num], app.gchr_x[f], app.gchr_y[f]) < 30)
+			if (app.gchr_move_type[i] == 5 && gchr_chk_life(app, i) &&
+				x >= app.gchr_x[i] && x < app.gchr_x[i] + app.gchr_atr_size_x[i] &&
+				y >= app.gchr_y[i] && y < app.gchr_y[i] + app.gchr_atr_size_y[i])
 			{
-				return f + 1;
+				if (num < app.mov_yuka_chk_chr.Length)
+				{
+					app.mov_yuka_chk_chr[num] = (short)i;
+					app.mov_yuka_x[num] = app.gchr_x[i];
+					app.mov_yuka_y[num] = app.gchr_y[i];
+				}
+				return i + 1;
 			}
 		}
 		return 0;

@@ -138,19 +138,19 @@ public partial class gameSystem
 	//-----------------------------
 	// 移動
 	//-----------------------------
+	// スパイクを履いていれば滑りを止める
 	private void boots_ctrl(GameLib app)
 	{
-		// ブーツの効果は移動１回分
-		if (app.spc_key_on > 0)
+		if (spike_chk(app))
 		{
-			app.spc_key_on--;
+			spc_key_set(app, 0, 0, 2);
 		}
 	}
 
+	// 速く歩く (ダッシュは無い)
 	private int speed_max_chk(GameLib app)
 	{
-		// ダッシュ
-		return (app.joyCnt & _KEY_DIR_SOFT1) != 0L ? 1 : 0;
+		return 0;
 	}
 
 	private bool char_atr_chk(GameLib app, int num, int muki, int idx)

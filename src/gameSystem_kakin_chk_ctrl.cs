@@ -451,7 +451,7 @@ public partial class gameSystem
                             this.menu_flick_set(app, (int)no - 1, (int)app.itemIdxSta, 1, 1);
                         if (num4 == 0)
                         {
-                            byte selOdr = app.selOdr;
+                            byte selOdr = (byte)app.selOdr;
                             // selOdr is compared with its value from the start of the frame, so
                             // the list is rebuilt only when the tab actually changed.
                             if (((long)app.joyCnt & 1225L) == 0L && ((long)app.joyTrg & 507904L) != 0L)

@@ -111,5 +111,8 @@ public partial class gameSystem
 		statOptEnable = new bool[opt_dat_idx_nor.Length];
 		statOptNarabi = new bool[opt_dat_idx_nor.Length];
 		optNarabiTbl = new sbyte[opt_dat_idx_nor.Length];
+
+		// アイテムごとの値段 (item_nam_tbl は static なのでここで)
+		item_price_tbl = new int[item_nam_tbl.Length];
 	}
 }

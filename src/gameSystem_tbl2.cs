@@ -307,9 +307,9 @@ public partial class gameSystem
 	// ショップ・アイテム
 	//-----------------------------
 	/// <summary>
-	/// アイテムごとの値段 (負は売れない)
+	/// アイテムごとの値段 (負は売れない)。work_tbl_init で確保
 	/// </summary>
-	private static int[] item_price_tbl = new int[item_nam_tbl.Length];
+	private static int[] item_price_tbl;
 
 	/// <summary>
 	/// アイテムごとの置いている店 (ビット)。アイテム 0 と武器 90 はどの店にも
@@ -466,9 +466,11 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// マップごとの動く床 (先頭パターン, 最終パターン, 取得レイヤー)
+	/// Both tables are indexed by map index, and -1 in the first column means the map has no such
+	/// floor. In MyukaTbl the four patterns starting at the first are the directions right, up,
+	/// left, down.
 	/// </summary>
-	private short[][] MyukaTbl = MyukaTbl_make();
+	private short[][] MyukaTbl = MyukaTbl_make();		// 動く床 (先頭パターン, 最終パターン, 取得レイヤー)
 
 	private static short[][] MyukaTbl_make()
 	{
@@ -480,10 +482,7 @@ public partial class gameSystem
 		return tbl;
 	}
 
-	/// <summary>
-	/// マップごとの氷の床 (パターン, 取得レイヤー)
-	/// </summary>
-	private sbyte[][] KyukaTbl = KyukaTbl_make();
+	private sbyte[][] KyukaTbl = KyukaTbl_make();		// 氷の床 (パターン, 取得レイヤー)
 
 	private static sbyte[][] KyukaTbl_make()
 	{
@@ -567,7 +566,7 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// ファイルごと・モードごとのアニメ (パーツ, ウェイト, コマ...)。先頭 -1 は無し
+	/// Indexed by image number, then draw mode 0..2, then row.
 	/// </summary>
 	private short[][][][] map_ani_ofs_tbl = map_ani_ofs_tbl_make();
 
@@ -576,17 +575,17 @@ public partial class gameSystem
 		short[][][][] tbl = new short[100][][][];
 		for (int i = 0; i < tbl.Length; i++)
 		{
-			tbl[i] = new short[2][][];
-			for (int j = 0; j < 2; j++)
+			tbl[i] = new short[3][][];
+			for (int j = 0; j < 3; j++)
 			{
-				tbl[i][j] = new short[][] { new short[] { -1, 1, 0 } };
+				tbl[i][j] = new short[][] { new short[] { -1, 1 } };
 			}
 		}
 		return tbl;
 	}
 
 	/// <summary>
-	/// 画面揺れ 6コマ (x, y)
+	/// Rows of {x, y} shake offsets, indexed 0..5.
 	/// </summary>
 	private sbyte[][] shake_pos_tbl = new sbyte[][]
 	{

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public partial class gameSystem
+{
+	// Unity calls Start once, before the first Update.
+	private void Start()
+	{
+		Glb.Wk.game_system = this;
+		shared_data = new SHARED_DATA();
+		work_tbl_init();
+		app_mem_init(gameLibWork);
+		initImgCtrl();
+		version_data_init();
+		initLockJoy();
+		CSteamBridge.InitButton();
+		drag_area_init();
+		dim_key_work_init();
+		check_dim_key_init();
+		initTrophyTblUnlock();
+		CConsumerBridgeInit();
+		btl_tbl_init();
+		// Without a Steam login the sign-in check fires once its timer runs out.
+		if (!CSteamBridge.IsSteamActive())
+		{
+			CSteamBridge.crack_err = 1;
+		}
+	}
+
+	// One frame: the pad state first, then the phase switch.
+	private void Update()
+	{
+		if (CSteamBridge.crack_err_timer > 0)
+		{
+			CSteamBridge.crack_err_timer--;
+		}
+		CSteamBridge.UpdateButton();
+		paint_sub(gameLibWork);
+	}
+}
