@@ -1290,7 +1290,7 @@ public partial class gameSystem
     {
         // The product is formed in 64 bits so large x does not overflow. y of 0 throws
         // DivideByZeroException, and the result truncates toward zero.
-        return ((int)((long)x * (_KEY_DIR_SC_UP) / y));
+        return ((int)((long)x * BFIXED / y));
     }
 
 

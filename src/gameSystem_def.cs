@@ -58,8 +58,10 @@ public partial class gameSystem
 	// Key bits: _KEY_DIR_x == 1L << KEY_DIR_x.
 	public const long _KEY_DIR_SOFT1 = 256L;	// joyTrg & 1280 (select or back)
 	public const long _KEY_DIR_SELECT = 1024L;	// _KEY_DIR_SELECT + 0x80 + 0x40 + 0x08 + 0x01 == 1225
-	public const long _KEY_DIR_SC_UP = 1L << KEY_DIR_SC_UP;
-	public const long _KEY_DIR_SC_DN = 1L << KEY_DIR_SC_DN;
+	// The page keys: the shop tests joyTrg & 524288 and & 1048576 beside soft keys 104 and 105, where
+	// gameSystem.20.cs and .40.cs test these names beside the same soft keys.
+	public const long _KEY_DIR_SC_UP = 1L << 19;
+	public const long _KEY_DIR_SC_DN = 1L << 20;
 	public const long _KEY_DIR_0 = 1L << 14;
 	public const long _KEY_DIR_1 = 1L << KEY_DIR_1;
 	public const long _KEY_DIR_2 = 1L << KEY_DIR_2;

@@ -14,6 +14,10 @@ public partial class gameSystem
 
 		// タッチ (TOUCH_MAX 3)。-1 は離している
 		touch_pos_x = new int[] { -1, -1, -1 };
+		old_mv_x = new int[] { -1, -1, -1 };
+		old_mv_y = new int[] { -1, -1, -1 };
+		old_mv_x2 = new int[] { -1, -1, -1 };
+		old_mv_y2 = new int[] { -1, -1, -1 };
 		touch_pos_y = new int[] { -1, -1, -1 };
 		last_touch_pos_x = new int[] { -1, -1, -1 };
 		last_touch_pos_y = new int[] { -1, -1, -1 };

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game the way Unity does, through the engine stand-in's frame loop, with its saves
+// in a fresh folder, and runs it frame by frame.
+public class GameRunner
+{
+	public gameSystem game;
+	public string dataDir;
+
+	public GameRunner(string dataDir = null)
+	{
+		EngineLoop.Reset();
+		this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(this.dataDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
+		game = new GameObject("gameSystem").AddComponent<gameSystem>();
+	}
+
+	public gameSystem.GameLib app { get { return game.gameLibWork; } }
+
+	public void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			EngineLoop.RunFrame();
+		}
+	}
+
+	// Runs frames until cond holds; false if it never does within max frames.
+	public bool Until(Func<bool> cond, int max = 600)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			if (cond())
+			{
+				return true;
+			}
+			EngineLoop.RunFrame();
+		}
+		return cond();
+	}
+
+	// One press, then a few frames for the game to take it.
+	public void Press(KeyCode key, int frames = 4)
+	{
+		Input.Press(key);
+		Frames(frames);
+	}
+}
