@@ -369,6 +369,11 @@ public partial class gameSystem
 		{
 			return true;
 		}
+		// 大きさの無い絵 (読めなかった画像) は位置だけで見る
+		if (w <= 0f || h <= 0f)
+		{
+			return (x >= l && x < r && y >= t && y < b);
+		}
 		float x2 = Math.Min(x + w, r);
 		float y2 = Math.Min(y + h, b);
 		x = Math.Max(x, l);

@@ -137,14 +137,25 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// 画像のパターン (x, y, w, h)
+	/// 画像のパターン (x, y, w, h)。絵の無い間は 1x1
 	/// </summary>
-	short[] sys01_ptn = new short[90 * 4];
-	short[] sys03_ptn = new short[16 * 4];
-	short[] sys04_ptn = new short[5 * 4];
-	short[] sys05_ptn = new short[44 * 4];
-	short[] esys05_ptn = new short[44 * 4];
-	short[] title_new_ptn = new short[6 * 4];
+	short[] sys01_ptn = ptn_tbl_make(90);
+	short[] sys03_ptn = ptn_tbl_make(16);
+	short[] sys04_ptn = ptn_tbl_make(5);
+	short[] sys05_ptn = ptn_tbl_make(44);
+	short[] esys05_ptn = ptn_tbl_make(44);
+	short[] title_new_ptn = ptn_tbl_make(6);
+
+	static short[] ptn_tbl_make(int num)
+	{
+		short[] tbl = new short[num * 4];
+		for (int i = 0; i < num; i++)
+		{
+			tbl[i * 4 + 2] = 1;
+			tbl[i * 4 + 3] = 1;
+		}
+		return tbl;
+	}
 
 	/// <summary>
 	/// 文字列テーブル
@@ -167,21 +178,6 @@ public partial class gameSystem
 		"gatya_rare_str_tbl0", "gatya_rare_str_tbl1", "gatya_rare_str_tbl2", "gatya_rare_str_tbl3",
 		"gatya_rare_str_tbl4", "gatya_rare_str_tbl5", "gatya_rare_str_tbl6", "gatya_rare_str_tbl7",
 	};
-
-	/*-------------------------------------------------
-	 * 2Dレイヤーのオブジェクトを作る
-	 *-------------------------------------------------
-	 */
-	private void gobj2d_tbl_init()
-	{
-		for (int i = 0; i < gobj2d_tbl.Length; i++)
-		{
-			if (gobj2d_tbl[i] == null)
-			{
-				gobj2d_tbl[i] = new GameObject("layer2d_" + i);
-			}
-		}
-	}
 
 	/*-------------------------------------------------
 	 * 起動画面
@@ -225,6 +221,10 @@ public partial class gameSystem
 			if (w > 0 && h > 0)
 			{
 				SprReqSubF(shared_data.all_img[2], -screen_ofx, -screen_ofy, -1, -1, -1, -1, 0, 0, (float)screen_width / w, (float)screen_height / h, 0, -1, 0, 100, 100);
+			}
+			else
+			{
+				SprReqSubF(shared_data.all_img[2], -screen_ofx, -screen_ofy, -1, -1, -1, -1, 0, 0, 1f, 1f, 0, -1, 0, 100, 100);
 			}
 		}
 		// ロゴ

@@ -29,20 +29,11 @@ public partial class gameSystem
 		initTrophyTblUnlock();
 		CConsumerBridgeInit();
 		btl_tbl_init();
-		// Without a Steam login the sign-in check fires once its timer runs out.
-		if (!CSteamBridge.IsSteamActive())
-		{
-			CSteamBridge.crack_err = 1;
-		}
 	}
 
 	// One frame: the pad state first, then the phase switch.
 	private void Update()
 	{
-		if (CSteamBridge.crack_err_timer > 0)
-		{
-			CSteamBridge.crack_err_timer--;
-		}
 		CSteamBridge.UpdateButton();
 		paint_sub(gameLibWork);
 	}
