@@ -205,12 +205,19 @@ public partial class gameSystem {
 			app.map_ex_data[i] = new short[SYS_KEY_BUTTON_ON];
 			app.map_ex2_data[i] = new short[SYS_KEY_BUTTON_ON];
 			app.map_ex_data_hit[i] = new short[SYS_KEY_BUTTON_ON];
+			app.map_data[i] = new int[SYS_KEY_BUTTON_ON];
+			app.map_data_put[i] = new int[SYS_KEY_BUTTON_ON];
+			app.map_atr_cnt[i] = new sbyte[SYS_KEY_BUTTON_ON];
+			app.map_dat_height[i] = new sbyte[SYS_KEY_BUTTON_ON];
 		}
 		for (int i = 0; i < KEY_DIR_ANA_ALL; i++) {
 			app.scr_stop[i] = new short[4];
 		}
 		for (int i = 0; i < 102; i++) {
 			app.map_worp[i] = new sbyte[11];
+		}
+		for (int i = 0; i < 190; i++) {
+			app.gchr_height[i] = new sbyte[4];
 		}
 		for (int i = 0; i < 10; i++) {
 			app.sav_tmp_dat[i] = new short[136];

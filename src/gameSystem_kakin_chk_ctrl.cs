@@ -74,7 +74,7 @@ public partial class gameSystem
                         else
                             num1 = 1;
                     }
-                    if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                    if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                     {
                         // Group 2 is refused while the balance is at or above 9999999.
                         if ((int)app.selGrp != 2 || this.kakin_dat_get(app) < 9999999)
@@ -103,7 +103,7 @@ public partial class gameSystem
                                 app.tap_key_select = false;
                                 // Records whether a button press, not a touch, opened the item
                                 // shop.
-                                if (((long)app.joyTrg & 128L) != 0L)
+                                if (((long)app.joyTrg & 1024L) != 0L)
                                     app.tap_key_select = true;
                                 this.changePhaseItemShop(app);
                             }
@@ -196,7 +196,7 @@ public partial class gameSystem
                             else
                                 num1 = 1;
                         }
-                        if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                        if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                         {
                             if (num1 == 2)
                             {
@@ -257,7 +257,7 @@ public partial class gameSystem
                             app.sftKeyChg = (sbyte)4;
                             this.kakin_sel_ctrl_init(app, (int)app.selGrp);
                         }
-                        else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                        else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                         {
                             this.snd_req_sub(app, 10, 1);
                             app.selItm = (sbyte)0;
@@ -295,7 +295,7 @@ public partial class gameSystem
                                 app.selEqu = (sbyte)0;
                                 app.selItm = (sbyte)0;
                             }
-                            else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                            else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                             {
                                 // Clears bit 1024 so later code in the same frame does not see
                                 // this press again.
@@ -373,7 +373,7 @@ public partial class gameSystem
                             this.snd_req_sub(app, 10, 1);
                             num3 = 1;
                         }
-                        else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                        else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                         {
                             app.joyTrg &= -1025L;
                             this.snd_req_sub(app, 10, 1);
@@ -963,7 +963,7 @@ public partial class gameSystem
                                     this.kakin_sel_ctrl_init(app, (int)app.selGrp);
                                 }
                             }
-                            else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                            else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                             {
                                 app.joyTrg &= -1025L;
                                 // Position 2 plays no sound because it only injects a bit into
@@ -1389,7 +1389,7 @@ public partial class gameSystem
                         this.snd_req_sub(app, 10, 1);
                         this.returnPhasePointShop(app);
                     }
-                    else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                    else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                     {
                         this.snd_req_sub(app, 10, 1);
                         // Answer 0 returns from point purchase. Any other answer starts the
@@ -1420,7 +1420,7 @@ public partial class gameSystem
                         app.selSys = (sbyte)0;
                         app.sftKeyChg = (sbyte)4;
                     }
-                    else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                    else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                     {
                         this.snd_req_sub(app, 10, 1);
                         // Any answer other than 0 starts the point thread for group 3 with no
@@ -1488,7 +1488,7 @@ public partial class gameSystem
                             app.not_flip_cnt = 2;
                         }
                     }
-                    else if (((long)app.joyTrg & 128L) != 0L || num1 != 0)
+                    else if (((long)app.joyTrg & 1024L) != 0L || num1 != 0)
                     {
                         this.snd_req_sub(app, 10, 1);
                         if ((int)app.selAsk == 0)

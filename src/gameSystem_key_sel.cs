@@ -358,7 +358,7 @@ public partial class gameSystem
 		{
 			// 決定キーは選んでいるボタンを離したことにする
 			icade_btn_num_trg = slot;
-			app.joyOldOffTrg |= key_idx_flg_tbl[slot];
+			app.joyTrg |= key_idx_flg_tbl[slot];
 		}
 	}
 

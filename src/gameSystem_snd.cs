@@ -115,6 +115,7 @@ public partial class gameSystem
 			obj.transform.position = new Vector3(x, y, z);
 			obj.transform.localScale = new Vector3(sx, sy, sz);
 			obj.transform.rotation = Quaternion.Euler(0f, rot_y, 0f);
+			obj.AddComponent<ParticleEnd>();
 			return obj;
 		}
 

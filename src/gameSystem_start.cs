@@ -12,12 +12,16 @@ public partial class gameSystem
 		gcam.tag = "MainCamera";
 		gcam.AddComponent<Camera>();
 		camPosTrans = gcam.transform;
+		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		for (int i = 0; i < gobj2d_tbl.Length; i++)
 		{
 			gobj2d_tbl[i] = new GameObject("2d" + i);
 		}
 		work_tbl_init();
 		app_mem_init(gameLibWork);
+		// Generator 0 (srnd) is seeded at each start from the engine's random (1..1000, as the boot
+		// seeds generator 1); the engine stand-in's random is fixed, so runs repeat.
+		set_seed(gameLibWork, 0, Random.Range(1, 1001));
 		initImgCtrl();
 		version_data_init();
 		initLockJoy();
@@ -35,6 +39,13 @@ public partial class gameSystem
 	private void Update()
 	{
 		CSteamBridge.UpdateButton();
+		// The map-load coroutine is started from here: paint_sub returns early while loading.
+		coroutine_ctrl(gameLibWork);
 		paint_sub(gameLibWork);
+		// A frame held back from the screen (not flipped) counts down not_flip_cnt.
+		if (gameLibWork.not_flip_cnt > 0)
+		{
+			gameLibWork.not_flip_cnt--;
+		}
 	}
 }

@@ -118,5 +118,8 @@ public partial class gameSystem
 
 		// アイテムごとの値段 (item_nam_tbl は static なのでここで)
 		item_price_tbl = new int[item_nam_tbl.Length];
+		// どの店にもあるアイテム 0 と武器 90 の値段
+		item_price_tbl[0] = 10;
+		item_price_tbl[90] = 200;
 	}
 }

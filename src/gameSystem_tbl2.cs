@@ -4,29 +4,29 @@
 public partial class gameSystem
 {
 	//-----------------------------
-	// 画像のパターン (x, y, w, h)
+	// 画像のパターン (x, y, w, h)。絵の無い間は 1x1
 	//-----------------------------
-	private short[] nsys00_ptn = new short[406 * 4];
-	private short[] sys02_ptn = new short[5 * 4];
-	private short[] kumo00_ptn = new short[3 * 4];
-	private short[] kumo01_ptn = new short[3 * 4];
-	private short[] kumo02_ptn = new short[2 * 4];
-	private short[] st_bup00_ptn = new short[28 * 4];
-	private short[] st_bup01_ptn = new short[28 * 4];
-	private short[] st_bup02_ptn = new short[28 * 4];
-	private short[] st_bup03_ptn = new short[28 * 4];
-	private short[] bup00_ptn = new short[54 * 4];
-	private short[] bup01_ptn = new short[54 * 4];
-	private short[] bup02_ptn = new short[54 * 4];
-	private short[] bup03_ptn = new short[54 * 4];
-	private short[] bup04_ptn = new short[54 * 4];
-	private short[] bup05_ptn = new short[54 * 4];
-	private short[] bup06_ptn = new short[54 * 4];
-	private short[] bup07_ptn = new short[54 * 4];
-	private short[] bup08_ptn = new short[54 * 4];
-	private short[] bup09_ptn = new short[54 * 4];
-	private short[] bup10_ptn = new short[54 * 4];
-	private short[] help_ptn = new short[60 * 4];
+	private short[] nsys00_ptn = ptn_tbl_make(406);
+	private short[] sys02_ptn = ptn_tbl_make(5);
+	private short[] kumo00_ptn = ptn_tbl_make(3);
+	private short[] kumo01_ptn = ptn_tbl_make(3);
+	private short[] kumo02_ptn = ptn_tbl_make(2);
+	private short[] st_bup00_ptn = ptn_tbl_make(28);
+	private short[] st_bup01_ptn = ptn_tbl_make(28);
+	private short[] st_bup02_ptn = ptn_tbl_make(28);
+	private short[] st_bup03_ptn = ptn_tbl_make(28);
+	private short[] bup00_ptn = ptn_tbl_make(54);
+	private short[] bup01_ptn = ptn_tbl_make(54);
+	private short[] bup02_ptn = ptn_tbl_make(54);
+	private short[] bup03_ptn = ptn_tbl_make(54);
+	private short[] bup04_ptn = ptn_tbl_make(54);
+	private short[] bup05_ptn = ptn_tbl_make(54);
+	private short[] bup06_ptn = ptn_tbl_make(54);
+	private short[] bup07_ptn = ptn_tbl_make(54);
+	private short[] bup08_ptn = ptn_tbl_make(54);
+	private short[] bup09_ptn = ptn_tbl_make(54);
+	private short[] bup10_ptn = ptn_tbl_make(54);
+	private short[] help_ptn = ptn_tbl_make(60);
 
 	/// <summary>
 	/// 画像サイズ (画像ごとに w, h)
@@ -273,6 +273,8 @@ public partial class gameSystem
 				tbl[i][j] = new short[8];
 			}
 		}
+		// 12 畑: 箱の取り出しボタン (キー 4～6) と妖精 (キー 7～9)
+		tbl[12] = new short[][] { new short[] { 4, 5, 6 }, new short[] { 7, 8, 9 } };
 		return tbl;
 	}
 
@@ -383,11 +385,19 @@ public partial class gameSystem
 	// 闘技場・魔寄せ
 	//-----------------------------
 	/// <summary>
-	/// 闘技場 4か所 x 3ランク: 0 賞金, 1 参加費
+	/// 闘技場 4カップ x 3ランク: 0 相手のレベル (装備の平均強さの上限の元), 1 参加費
 	/// </summary>
-	private int[,] tougijyou_info_tbl = new int[4 * 3, 2];
+	private int[,] tougijyou_info_tbl = new int[4 * 3, 2] {
+		{ 1, 10 }, { 3, 20 }, { 5, 30 },
+		{ 10, 50 }, { 13, 80 }, { 16, 100 },
+		{ 20, 150 }, { 25, 200 }, { 30, 300 },
+		{ 40, 500 }, { 45, 700 }, { 50, 1000 }
+	};
 	private string[] tougijyou_emy_grp_name = str_tbl_make("tougijyou_emy_grp_name", 4 * 3 * 3);
-	private short[] tougijyou_syouhin_coin_num = new short[4 * 3];
+	/// <summary>
+	/// 闘技場の賞品のコイン数 (カップ x 3 + ランク)
+	/// </summary>
+	private short[] tougijyou_syouhin_coin_num = new short[4 * 3] { 1, 2, 3, 3, 4, 5, 5, 6, 8, 8, 10, 12 };
 	private string[] tougijyou_jyouken_list = str_tbl_make("tougijyou_jyouken_list", 4 * 3);
 	private string[] mayose_str = str_tbl_make("mayose_str", 5);
 
@@ -660,8 +670,8 @@ public partial class gameSystem
 	/// <summary>
 	/// スクリプトの行動表 (op 6〜8) の見出しの後のバイト数と作り方
 	/// </summary>
-	private int[] tbl_make_base = new int[3];
-	private int[] tbl_make_makFlg = new int[3];
+	private int[] tbl_make_base = new int[] { 16, 2, 3 };
+	private int[] tbl_make_makFlg = new int[] { 1, 0, 0 };
 
 	short[] flg_eve_sys_set_cancel_tbl = new short[0];
 

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -23,5 +24,38 @@ public class TitleTests
 		Assert.Equal(3, run.app.selNum);
 		run.Press(KeyCode.Return);
 		Assert.True(run.Until(() => run.app.gamPha == 17 || run.app.gamPha == 19, 60));
+	}
+
+	[Fact]
+	public void GreyedItemsRefuseAndChosenScreensComeBack()
+	{
+		var run = new GameRunner();
+		// One save slot on disk enables load; there is no quick save, so continue stays greyed.
+		File.WriteAllBytes(Path.Combine(run.dataDir, "savedata1"), new byte[19000]);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		// With a save the cursor starts on load (item 2, top right); left twice is continue.
+		Assert.Equal(2, run.app.selNum);
+		run.Press(KeyCode.LeftArrow);
+		run.Press(KeyCode.LeftArrow);
+		Assert.Equal(1, run.app.selNum);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(7, run.app.gamPha);
+		// Item 0, new game: the difficulty screen, and back.
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(57, run.app.gamPha);
+		run.Frames(10);
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		// Item 2, load: the slot list, not a slot picked by the same press, and back.
+		run.Frames(10);
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(21, run.app.gamPha);
+		Assert.Equal(21, run.app.sys_menu_pha);
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
 	}
 }

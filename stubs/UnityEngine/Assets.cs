@@ -136,7 +136,8 @@ namespace UnityEngine
 		static Object Placeholder(string path, Type type)
 		{
 			string name = Path.GetFileName(path);
-			if (type == typeof(GameObject)) return GameObject.NewAsset(name);
+			// A blank model still carries the Animator that every model of the game has.
+			if (type == typeof(GameObject)) { GameObject go = GameObject.NewAsset(name); go.AddComponent<Animator>(); return go; }
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract) return null;

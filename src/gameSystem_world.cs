@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Added to each effect particle: the effect has ended once its particle has played (a blank
+/// effect plays nothing, so at its first frame), which counts req_efe_idx down and removes it.
+/// </summary>
+public class ParticleEnd : MonoBehaviour
+{
+	void Update()
+	{
+		if (gameSystem.req_efe_idx > 0)
+		{
+			gameSystem.req_efe_idx--;
+		}
+		Destroy(gameObject);
+	}
+}

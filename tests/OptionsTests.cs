@@ -1,0 +1,87 @@
+using UnityEngine;
+using Xunit;
+
+public class OptionsTests
+{
+	static void OpenTitleMenu(GameRunner run)
+	{
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+	}
+
+	[Fact]
+	public void OptionChangedFromTitleIsKeptAfterRestart()
+	{
+		var run = new GameRunner();
+		OpenTitleMenu(run);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(19, run.app.gamPha);
+		// Row 1 (opt_idx_str7) shows its first value; confirm moves it to the next.
+		Assert.Contains("no1646", DrawRecord.Texts());
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.Return);
+		Assert.Contains("no1647", DrawRecord.Texts());
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+
+		// A fresh start on the same saves shows the changed value.
+		var again = new GameRunner(run.dataDir);
+		OpenTitleMenu(again);
+		again.Press(KeyCode.DownArrow);
+		again.Press(KeyCode.Return, 10);
+		Assert.Equal(19, again.app.gamPha);
+		Assert.Contains("no1647", DrawRecord.Texts());
+	}
+
+	[Fact]
+	public void HelpPagesAndTheTitleTakesKeysAgain()
+	{
+		var run = new GameRunner();
+		OpenTitleMenu(run);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.LeftArrow);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(18, run.app.gamPha);
+		// The first topic's page, one page on, and back to the top.
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(1, run.app.sys_menu_pha);
+		run.Press(KeyCode.RightArrow);
+		Assert.Equal(210, run.app.help_idx_sta);
+		run.Press(KeyCode.LeftArrow);
+		Assert.Equal(0, run.app.help_idx_sta);
+		run.Press(KeyCode.Escape, 10);
+		Assert.Equal(0, run.app.sys_menu_pha);
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		// Leaving the help held the screen one frame (not_flip_cnt); the title still moves.
+		run.Frames(10);
+		run.Press(KeyCode.RightArrow);
+		Assert.Equal(3, run.app.selNum);
+	}
+
+	[Fact]
+	public void PadConfigSettingIsKept()
+	{
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		// Nothing in the game opens the pad configuration (58); the test does.
+		run.app.gamPha = 58;
+		run.Frames(10);
+		Assert.Equal(59, run.app.gamPha);
+		Assert.Equal(0, run.app.sys_save[101]);
+		// Row 0 is OFF / ON: the cursor on ON stores it and saves.
+		run.Press(KeyCode.RightArrow);
+		Assert.Equal(1, run.app.sys_save[101]);
+		// The ok and back buttons stay the pad's A and B.
+		Assert.Equal((int)gameSystem.CSteamBridge.EButton.A, run.app.sys_save[102]);
+		Assert.Equal((int)gameSystem.CSteamBridge.EButton.B, run.app.sys_save[103]);
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+
+		var again = new GameRunner(run.dataDir);
+		Assert.True(again.Until(() => again.app.gamPha == 7, 400));
+		Assert.Equal(1, again.app.sys_save[101]);
+	}
+}
