@@ -2,7 +2,8 @@
 // loop, presses the keys of a key script and prints what each frame shows when it changes.
 // Usage: dotnet run --project example -- [key script] [extra frames]
 // A key script has one press a line: the frame number and a KeyCode name ("30 DownArrow").
-// Lines starting with # are comments.
+// Lines starting with # are comments. "<frame> Tap <x> <y>" touches the screen at x, y (960 x 640,
+// from the top left as the game draws) on that frame and lifts on the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +14,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		var presses = new List<KeyValuePair<int, KeyCode>>();
+		var taps = new Dictionary<int, Vector2>();
 		int last = 0;
 		if (args.Length > 0)
 		{
@@ -25,8 +27,13 @@ public static class Program
 				}
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				int frame = int.Parse(parts[0]);
-				presses.Add(new KeyValuePair<int, KeyCode>(frame, (KeyCode)Enum.Parse(typeof(KeyCode), parts[1])));
 				last = Math.Max(last, frame);
+				if (parts[1] == "Tap")
+				{
+					taps[frame] = new Vector2(float.Parse(parts[2]), Screen.height - float.Parse(parts[3]));
+					continue;
+				}
+				presses.Add(new KeyValuePair<int, KeyCode>(frame, (KeyCode)Enum.Parse(typeof(KeyCode), parts[1])));
 			}
 		}
 		int extra = args.Length > 1 ? int.Parse(args[1]) : 120;
@@ -43,6 +50,14 @@ public static class Program
 				{
 					Input.Press(press.Value);
 				}
+			}
+			if (taps.ContainsKey(frame))
+			{
+				Input.SetTouches(new Touch { position = taps[frame], phase = TouchPhase.Began });
+			}
+			else if (taps.ContainsKey(frame - 1))
+			{
+				Input.SetTouches(new Touch { position = taps[frame - 1], phase = TouchPhase.Ended });
 			}
 			EngineLoop.RunFrame();
 			int pha = game.gameLibWork.gamPha;

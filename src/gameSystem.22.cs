@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class gameSystem {
-    private string name_str_tbl;
+    private string name_str_tbl = name_str_tbl_make();
 
     /// <summary>
     /// Prepares c for a new session. A chr of -1 starts on character selection; any other value

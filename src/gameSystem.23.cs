@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
-	private gameSystem.ConsoleTextInput consoleTextInput;
+	private gameSystem.ConsoleTextInput consoleTextInput = new gameSystem.ConsoleTextInput();
 
 
 

@@ -501,6 +501,8 @@ public partial class gameSystem
         app.pshChr = app.pshCnt = -1;
         app.eveChrCnt = 0;
         app.tboxIdx = -1;
+        gchr_tbox_flg = 0;
+        itemNumTbxTblMax = 0;
         app.mov_vec = app.mov_joy_old = 0;
         move_chr_init(app);
         // Takes the backup before clearing it. Swapping these two lines loses the value.

@@ -84,6 +84,24 @@ public partial class gameSystem
 	}
 	private void set_hit_atr(gameSystem.GameLib app, short x, short y, int sizX, int sizY, bool flg)
 	{
+		// Bit 0x2000 of map_data marks a cell a character stands on (gctrl_gchr_init clears it).
+		for (int cx = x / 60; cx <= (x + sizX - 1) / 60; cx++)
+		{
+			for (int cy = y / 60; cy <= (y + sizY - 1) / 60; cy++)
+			{
+				if (cx >= 0 && cy >= 0 && cx < (int)app.map_size_x && cy < (int)app.map_size_y)
+				{
+					if (flg)
+					{
+						app.map_data[cx][cy] |= 0x2000;
+					}
+					else
+					{
+						app.map_data[cx][cy] &= ~0x2000;
+					}
+				}
+			}
+		}
 	}
 	/// <summary>
 	/// Converts pixels to map cells, steps chrDis cells toward muki and returns the low byte of
@@ -120,6 +138,11 @@ public partial class gameSystem
 	}
 	private short get_atr_data(gameSystem.GameLib app, int x, int y)
 	{
+		// A cell with a character reads as occupied in all four quarters (0x2|0x8|0x20|0x80).
+		if (x / 60 < (int)app.map_size_x && y / 60 < (int)app.map_size_y && (app.map_data[x / 60][y / 60] & 0x2000) != 0)
+		{
+			return 0xAA;
+		}
 		return 0;
 	}
 	/// <summary>
@@ -379,6 +402,10 @@ public partial class gameSystem
 	{
 		this.run_scr_work_clr(app);
 		this.scr_go(app, 0);
+		if (this.map_chg_chk(app))
+		{
+			return;
+		}
 		if (app.eveChrCnt == 0)
 		{
 			return;

@@ -11,7 +11,8 @@ public partial class gameSystem
 		public int encount_cnt;					//	次のエンカウントまでの歩数
 		public sbyte btl_com_csr;				//	コマンドカーソル
 		public sbyte btl_com_csr_max;			//	コマンド数（攻撃＋使えるスキル）
-		public short[] btl_com_skl_list = new short[16];	//	コマンド窓に並べるスキル
+		public short[] btl_com_skl_list = new short[16];	//	コマンド窓に並べるスキル（アイテムは have_item_list の番号）
+		public sbyte[] btl_com_kind = new sbyte[16];		//	コマンドの種類（btl_com_dat：1 攻撃 2 スキル 3 アイテム、4 オート）
 		public short btl_act_wait;				//	行動演出の待ち
 		public bool btl_result_get_flg;			//	経験値・お金を渡したか
 	}
@@ -260,6 +261,11 @@ public partial class gameSystem
 		}
 		act = app.btl_act_que_tbl[0];
 
+		//	オート中は決定キーで手動に戻す（次の味方の番から）
+		if( app.btl_auto_flg && (app.joyTrg & _KEY_DIR_SELECT) != 0 ) {
+			app.btl_auto_flg = false;
+		}
+
 		//	ダメージ表示待ち→行動終了
 		if( app.btl_pha == KEY_DIR_18 ) {
 			if( app.draw_dam_num_chk || app.btlaniTime != 0 ) {
@@ -351,14 +357,33 @@ public partial class gameSystem
 				if( app.btl_com_csr >= app.btl_com_csr_max ) app.btl_com_csr = 0;
 			}else if( (app.joyTrg & _KEY_DIR_SELECT) != 0 ) {
 				snd_req_sub( app, 10, 1 );
-				if( app.btl_com_csr == 0 ) {
+				if( app.btl_com_kind[app.btl_com_csr] == 4 ) {
+					//	オート：この番から作戦どおりに動く
+					app.btl_auto_flg = true;
+					auto_brain_set( app, act );
+					if( (app.btl_chr_flg[act] & 1) != 0 ) {
+						app.btl_pha = 5;
+					}else{
+						btl_act_start( app );
+					}
+					break;
+				}
+				if( app.btl_com_kind[app.btl_com_csr] == 3 ) {
+					app.btl_com_dat = 3;
+					app.skillIdxSta = 0;
+					app.itemIdx = app.btl_com_skl_list[app.btl_com_csr];
+				}else if( app.btl_com_csr == 0 ) {
 					app.btl_com_dat = 1;
 					app.skillIdxSta = 0;
 				}else{
 					app.btl_com_dat = 2;
 					app.skillIdxSta = app.btl_com_skl_list[app.btl_com_csr];
 				}
-				if( app.btl_com_dat == 2 && ( skill_data_tbl[app.skillIdxSta][1] == 1 || skill_data_tbl[app.skillIdxSta][2] == 1 ) ) {
+				if( app.btl_com_dat == 3 && item_effect_no_tbl[app.have_item_list[app.itemIdx]][1] >= 2 ) {
+					//	味方に使うアイテム
+					app.selUse = (short)act;
+					app.btl_pha = 6;
+				}else if( app.btl_com_dat == 2 && ( skill_data_tbl[app.skillIdxSta][1] == 1 || skill_data_tbl[app.skillIdxSta][2] == 1 ) ) {
 					//	味方が対象
 					app.selUse = (short)act;
 					app.btl_pha = 6;
@@ -390,6 +415,10 @@ public partial class gameSystem
 				if( app.btl_com_dat == 1 ) {
 					btl_attack_dat_set( app );
 					app.Attack_Target = (short)nor_atk_tag_set( app, act, app.Attack_Target );
+				}else if( app.btl_com_dat == 3 ) {
+					btl_item_use_dat_set( app, app.itemIdx, 0, app.Attack_Target );
+					app.item_chk_cnt = 1;
+					item_chk( app, app.have_item_list[app.itemIdx], 0 );
 				}else{
 					btl_skill_use_dat_set( app, -1, app.Attack_Target );
 				}
@@ -672,14 +701,25 @@ public partial class gameSystem
 		int		chr = app.scr_hensu[1211 + act];
 
 		app.btl_com_skl_list[0] = 0;
+		app.btl_com_kind[0] = 1;
 		app.btl_com_csr_max = 1;
 		app.have_item_list_max = 0;
 		use_skill_list_set( app, 0, chr, 3 );
-		for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length; i++ ) {
+		for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
 			if( app.btl_chr_sp[act] >= ace_shouhi_sp_get( app, act, skill_data_tbl[app.have_item_list[i]][0], app.have_item_list[i] ) ) {
+				app.btl_com_kind[app.btl_com_csr_max] = 2;
 				app.btl_com_skl_list[app.btl_com_csr_max++] = app.have_item_list[i];
 			}
 		}
+		//	戦闘で使えるアイテム（have_item_list はアイテムの一覧のまま使う）
+		btl_item_list_set( app, item_effect_no_tbl.Length, 0, app.have_item_list.Length );
+		for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
+			app.btl_com_kind[app.btl_com_csr_max] = 3;
+			app.btl_com_skl_list[app.btl_com_csr_max++] = (short)i;
+		}
+		//	オート
+		app.btl_com_kind[app.btl_com_csr_max] = 4;
+		app.btl_com_skl_list[app.btl_com_csr_max++] = 0;
 	}
 
 	/******************************
@@ -694,6 +734,12 @@ public partial class gameSystem
 		app.btl_result_get_flg = true;
 
 		hen_gold_add( app, app.btl_get_gold + app.btl_get_gold_bonus );
+
+		//	落とした物（item_drop_set が getItem に積んだ物）
+		app.item_chk_cnt = 1;
+		for( i = 0; i < app.get_item_cnt; i++ ) {
+			item_chk( app, app.getItem[i], 1 );
+		}
 
 		for( i = 0; i < app.btl_ply_max; i++ ) {
 			chr = app.scr_hensu[1211 + i];
@@ -719,6 +765,26 @@ public partial class gameSystem
 	int btl_lvup_exp_get( int lv )
 	{
 		return ( lv + 1 ) * 10;
+	}
+
+	/******************************
+	全滅の問いの後（フェードが終わったら）
+	*******************************/
+	void btl_game_over_end( GameLib app )
+	{
+		if( app.q_active2 == 1 ) {
+			//	復活アイテムを使って再戦
+			app.item_chk_cnt = 1;
+			item_chk( app, 379, 0 );
+			app.efe_draw_flg = 0;
+			app.gamPha = 49;
+		}else if( app.q_active2 == 3 ) {
+			//	あきらめてタイトルへ
+			app.efe_draw_flg = 0;
+			app.q_active = 0;
+			app.q_active2 = 0;
+			app.gamPha = 122;
+		}
 	}
 
 	/******************************

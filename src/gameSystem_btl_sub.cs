@@ -106,7 +106,13 @@ public partial class gameSystem
 				}else{
 					__setColor( app, 0x00FFFFFF );
 				}
-				drawString_sub( app, skill_name_tbl[app.btl_com_skl_list[i]], 40, y, 0 );
+				if( app.btl_com_kind[i] == 3 ) {
+					drawString_sub( app, item_nam_tbl[app.have_item_list[app.btl_com_skl_list[i]]], 40, y, 0 );
+				}else if( app.btl_com_kind[i] == 4 ) {
+					drawString_sub( app, btl_com_str[4], 40, y, 0 );
+				}else{
+					drawString_sub( app, skill_name_tbl[app.btl_com_skl_list[i]], 40, y, 0 );
+				}
 			}
 		}
 	}
@@ -137,6 +143,9 @@ public partial class gameSystem
 			if( chr < 0 || chr >= 4 ) continue;
 			drawString_sub( app, app.ply_name_tbl[chr], 220, 260 + i * 50, 0 );
 			draw_kazu_str_sub( app, app.scr_hensu[899 + chr], 1, 700, 260 + i * 50, 1, 0, font_size / 2, 0 );
+		}
+		for( i = 0; i < app.get_item_cnt; i++ ) {
+			drawString_sub( app, item_nam_tbl[app.getItem[i]], 220, 460 - ( app.get_item_cnt - 1 - i ) * 30, 0 );
 		}
 	}
 

@@ -147,6 +147,14 @@ public partial class gameSystem
 		app.scr_hensu[446] = (short)(sec % 3600);
 		app.startGameTime = currentTimeMillis() - play_time % 1000;
 		app.suspendTime = 0;
+		// In the field the player's place and facing are taken as they stand, so the quick save
+		// made once the player stops walking comes back where the player stood.
+		if (app.gamPha == KEY_DIR_SC_DN)
+		{
+			app.scr_hensu[455] = (short)app.gchr_object_x[app.plyIdx];
+			app.scr_hensu[456] = (short)app.gchr_object_y[app.plyIdx];
+			app.scr_hensu[1271] = app.gchr_muki[app.plyIdx];
+		}
 		sbyte[] buf = new sbyte[19000];
 		data_move_byte2byte(buf, app.scr_flg, 0, 0, 7000);
 		data_move_short2byte(buf, app.scr_hensu, 7000, 0, 6000);

@@ -285,28 +285,14 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Moves the cursor of a one-column list of lines rows from sta: up and down step, and wrap at
-	/// the ends. Returns the new cursor.
+	/// Keeps the cursor of a one-column list of lines rows from sta in view. Returns the cursor;
+	/// the keys move it in item_csr_ctrl, which the caller runs after this.
 	/// </summary>
 	private int item_list_ctrl(GameLib app, int idx, int sta, int ofs, int lines, int mode)
 	{
 		int max = app.have_item_list_max;
 		if (max <= 0)
 			return 0;
-		if ((app.joyCnt & 1L) != 0L)
-		{
-			snd_req_sub(app, KEY_DIR_9, 1);
-			idx--;
-			if (idx < 0)
-				idx = max - 1;
-		}
-		else if ((app.joyCnt & 8L) != 0L)
-		{
-			snd_req_sub(app, KEY_DIR_9, 1);
-			idx++;
-			if (idx >= max)
-				idx = 0;
-		}
 		if (idx < sta)
 			app.itemIdxSta = idx;
 		else if (idx >= sta + lines)

@@ -23,6 +23,11 @@ public partial class gameSystem
 		}
 		map_item_max_tbl = new int[100];
 		map_item_max_sum = new int[100];
+		// tbox_data の 14 個ずつの組の先頭がマップ
+		for (int i = 0; i < tbox_data.Length && tbox_data[i] != -1; i += 14)
+		{
+			map_item_max_tbl[tbox_data[i]]++;
+		}
 		int sum = 0;
 		for (int i = 0; i < 100; i++)
 		{
@@ -320,6 +325,19 @@ public partial class gameSystem
 	{
 		if (app.have_item_list_max <= 0)
 		{
+			return;
+		}
+		// 決定: 使う相手を選ぶ (使えるかどうかは menu_ctrl の使用処理が決める)
+		if (app.selGrp == 0 && (app.joyTrg & _KEY_DIR_SELECT) != 0L)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.use_item_num = app.have_item_list[app.itemIdx];
+			app.item_use_mode = 1;
+			app.max_use_flg = 0;
+			app.max_use_mode = 0;
+			app.selUse = 0;
+			app.mnuFlg |= 128;
+			sel_ctrl_init(app, 1, app.selUse, app.player_max);
 			return;
 		}
 		item_csr_ctrl3(app, 4, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);

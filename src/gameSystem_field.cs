@@ -148,6 +148,8 @@ public partial class gameSystem
 		int pla_no = app.scr_hensu[461];
 		map_img_set_cnt = Glb.Def.IMG_MAP_SET_JYOU;
 		map_img_set(app);
+		// 常駐のシステム絵 (パターン 0〜405) は 18 番に戻す。4 番はバストアップが使い、会話の終わりに消える
+		char_font_set(app, 1);
 		yield return null;
 		// フィールドに入る前なので、マップの絵はここで直に読む
 		map_chr_img_set(app, map_no);
@@ -157,9 +159,13 @@ public partial class gameSystem
 		map_img_set(app);
 		yield return null;
 		gctrl_map_height_get(app, map_no, pla_no);
+		map_ex_data_clr(app);
 		gctrl_map_ptn_tbl_get(app, map_no, pla_no);
 		gctrl_map_stop_get(app, map_no, pla_no);
 		gctrl_map_worp_get(app, map_no, pla_no);
+		gctrl_map_emy_get(app, map_no, pla_no);
+		// ワープ先 (worpMap) と同じ書き方の今のマップ
+		app.mapNum = (map_no << 2) + pla_no;
 		gctrl_map_stop_set(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
 		yield return null;
 		app.mini_map_point_cnt = 0;
@@ -352,6 +358,17 @@ public partial class gameSystem
 		if (land_hit_chk(app, num, x, y) == 0)
 		{
 			return app.atrWlk[1];
+		}
+		// 他のキャラの居るマス (set_hit_atr の 0x2000) は 8192 で止める
+		for (int cx = x / 60; cx <= (x + app.gchr_atr_size_x[num] - 1) / 60 && cx < app.map_size_x; cx++)
+		{
+			for (int cy = y / 60; cy <= (y + app.gchr_atr_size_y[num] - 1) / 60 && cy < app.map_size_y; cy++)
+			{
+				if ((app.map_data[cx][cy] & 0x2000) != 0)
+				{
+					return 0x2000;
+				}
+			}
 		}
 		return map_hit_get(app, num, x / 60, y / 60, mode);
 	}
@@ -757,7 +774,9 @@ public partial class gameSystem
 		int x = (960 - szx * 60 / app.mini_map_zoom) / 2;
 		int y = (640 - szy * 60 / app.mini_map_zoom) / 2;
 		mini_map_write(app, x, y, szx, szy);
-		// 印
+		// 印は地図と同じ原点から (mini_map_write のスクロールと同じ寄せ方)
+		int ox = Mathf.Clamp(app.gchr_x[app.v2_scr_chr] - szx * 60 / 2 + 30, app.scr_min_x, app.scr_max_x - szx * 60);
+		int oy = Mathf.Clamp(app.gchr_y[app.v2_scr_chr] - szy * 60 / 2 + 30, app.scr_min_y, app.scr_max_y - szy * 60);
 		for (int i = 0; i < app.mini_map_point_cnt; i++)
 		{
 			int[] p = app.mini_map_point[i];
@@ -766,7 +785,7 @@ public partial class gameSystem
 				continue;
 			}
 			__setColor(app, p[4] == 3 ? 0xFFFF00 : p[4] == 2 ? 0x00FFFF : 0xFFFFFF);
-			_fillRect(x + (p[0] - app.scr_x) / app.mini_map_zoom, y + (p[1] - app.scr_y) / app.mini_map_zoom,
+			_fillRect(x + (p[0] - ox) / app.mini_map_zoom, y + (p[1] - oy) / app.mini_map_zoom,
 				p[2] / app.mini_map_zoom, p[3] / app.mini_map_zoom);
 		}
 	}
@@ -777,11 +796,10 @@ public partial class gameSystem
 		{
 			return;
 		}
-		// 決定で閉じる
+		// 決定も戻ると同じに閉じる (閉じるのは呼び出し元)
 		if ((app.joyOldOffTrg & _KEY_DIR_SELECT) != 0L)
 		{
-			snd_req_sub(app, KEY_DIR_10, 1);
-			app.gamPha = KEY_DIR_SC_DN;
+			app.joyOldOffTrg |= _KEY_DIR_SOFT1;
 			app.map_rewrite_flg = 1;
 		}
 	}

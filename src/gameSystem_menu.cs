@@ -136,6 +136,8 @@ public partial class gameSystem
 	private void menu_rireki_init(GameLib app)
 	{
 		app.menu_memo_jump = false;
+		// 会話ログは積まない画面なので、閉じるとトップメニューに戻る
+		app.mnuFlg &= ~KEY_DIR_2;
 		rireki_init(app);
 	}
 
@@ -149,6 +151,7 @@ public partial class gameSystem
 	private void menu_memo_init(GameLib app)
 	{
 		app.menu_memo_jump = true;
+		app.mnuFlg &= ~KEY_DIR_2;
 		rireki_init(app);
 	}
 
@@ -231,6 +234,9 @@ public partial class gameSystem
 				app.q_active2 = 3;
 			}
 			app.q_selAsk = 1;
+			// この決定で次の問いに答えないよう、押したキーを消す
+			app.joyTrg = 0;
+			app.joyOldOffTrg = 0;
 		}
 		else if ((app.joyCnt & 0x9) != 0)
 		{

@@ -698,6 +698,7 @@ public partial class gameSystem {
       if( (app.efe_draw_flg & 128) != 0 ){																//	バックを塗りつぶし
         __setColor(app, 0);
         _fillRect(0, 0, 960, 640);
+        btl_game_over_end( app );
       }else{
         efe_draw( app );
       }

@@ -40,19 +40,27 @@ public partial class gameSystem
 			return;
 		}
 		obj.SetActive(true);
+		foreach (Renderer r in obj.GetComponentsInChildren<Renderer>(true))
+		{
+			r.enabled = true;
+		}
 		if (layer >= 0)
 		{
 			obj.layer = layer;
 		}
 	}
 
+	// 描画から外すだけ (モデルは動いたまま、次の戦闘の読み込みでアニメーターが探せる)
 	private void g3d_del_req(GameObject obj, int layer)
 	{
 		if (obj == null)
 		{
 			return;
 		}
-		obj.SetActive(false);
+		foreach (Renderer r in obj.GetComponentsInChildren<Renderer>(true))
+		{
+			r.enabled = false;
+		}
 	}
 
 	private void deleteGameObjectRec(int idx)

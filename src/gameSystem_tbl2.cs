@@ -255,7 +255,10 @@ public partial class gameSystem
 	/// 装備欄ごとの種類 (soubi_idx_tbl の順: 0 武器, 1 防具, 2 3 装飾品, 6 カスタム, 5 サブ武器)
 	/// </summary>
 	private int[] soubi_type_tbl = new int[] { 0, 1, 2, 3, 6, 5 };
-	private int[] item_type_tbl = new int[6];
+	/// <summary>
+	/// 装備欄ごとの一覧の中身 (1: 武器の所持記録番号, 0: アイテム番号)
+	/// </summary>
+	private int[] item_type_tbl = new int[] { 1, 0, 0, 0, 0, 1 };
 
 	/// <summary>
 	/// キー操作のカーソル配置 (表ごとの行・列のキー番号)
@@ -343,15 +346,27 @@ public partial class gameSystem
 		{
 			tbl[i] = new int[] { -1, 0, 0, 0 };
 		}
+		// 0 効果番号 1 対象 (2 味方１人) 2 効果ビット (0 は HP 回復) 3 量: アイテム 0 は戦闘でも HP 30 回復
+		tbl[0] = new int[] { 0, 2, 0, 30 };
 		return tbl;
 	}
 
 	/// <summary>
 	/// 武器 (90〜169) ごと
 	/// </summary>
-	private short[] wep_str_tbl = new short[80];
+	private short[] wep_str_tbl = wep_str_tbl_make();
 	private short[] wep_add_exp_rate = new short[80];
 	private byte[] wep_tex_chg_tbl = new byte[80];
+
+	/// <summary>
+	/// 武器の攻撃力: 武器 90 だけ
+	/// </summary>
+	private static short[] wep_str_tbl_make()
+	{
+		short[] tbl = new short[80];
+		tbl[0] = 10;
+		return tbl;
+	}
 
 	/// <summary>
 	/// 防具 (170〜225) ごと
@@ -359,9 +374,13 @@ public partial class gameSystem
 	private byte[] amr_tex_chg_tbl = new byte[56];
 
 	/// <summary>
-	/// 宝箱: 14個ずつ (マップ, x, y, 番号, 個数, アイテム ...)、-1 で終わり
+	/// 宝箱: 14個ずつ (マップ, x, y, アイテム, 個数, 倍率・武器の値 ...)、-1 で終わり。
+	/// マップ 1 (x 7, y 5) にアイテム 0 を１個
 	/// </summary>
-	private short[] tbox_data = new short[] { -1 };
+	private short[] tbox_data = new short[] {
+		1, 7, 5, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+		-1
+	};
 	private ItemTbxPicChangeTbl[] itemTbxPicChangeTbl = new ItemTbxPicChangeTbl[0];
 
 	/// <summary>
@@ -668,7 +687,8 @@ public partial class gameSystem
 	private string[] ptk_text = str_tbl_make("ptk_text", 2);
 
 	/// <summary>
-	/// スクリプトの行動表 (op 6〜8) の見出しの後のバイト数と作り方
+	/// スクリプトの行動表 (op 6〜8) の１件の見出しからのバイト数と作り方。
+	/// 0 キャラ (見出し + gchr_Chara の 15 個、全件を並べる)、1 イベント (見出し + イベント番号)、2 メッセージ (見出し + ラベル)
 	/// </summary>
 	private int[] tbl_make_base = new int[] { 16, 2, 3 };
 	private int[] tbl_make_makFlg = new int[] { 1, 0, 0 };

@@ -96,30 +96,83 @@ public class WorldTests
 		Assert.Contains(run.app.scr_hensu[1238], groups[3]);
 	}
 
-	[Fact]
-	public void TreasureBoxReadyGivesItsHarvestAndShowsIt()
+	// A new game up to the first map, its first message closed.
+	static GameRunner InField()
 	{
 		var run = AtTitle();
-		// Box 0 holds type 1, planted long ago: ready. Its harvest is item 1 x 3.
-		run.app.scr_hensu[3696] = 1;
-		run.app.scr_hensu[3702] = 1;
-		run.app.scr_hensu[3708] = 3;
-		run.app.scr_hensu[3714] = 2000;
-		run.app.scr_hensu[3720] = 1;
-		run.app.scr_hensu[3726] = 1;
-		run.app.bk_gamPha = 13;
-		run.app.gamPha = 82;
-		run.Frames(12);
-		// The first visit shows the chart; confirm closes it, then confirm opens box 0.
-		run.Press(KeyCode.Return, 8);
-		run.Press(KeyCode.Return, 8);
-		Assert.Equal(3, run.app.selSubMnu);
-		Assert.Equal(3, Call(run, "get_have_item_num", run.app, 1, 0));
-		Assert.Contains("no2112no516num_str_large3no517", DrawRecord.Texts());
-		// It grows again; back leaves for the field.
+		run.Press(KeyCode.Return);
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg_wait != 0, 300));
+		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		return run;
+	}
+
+	[Fact]
+	public void TreasureBoxFromTheMenuIsPlantedAndGivesItsHarvest()
+	{
+		var run = InField();
+		// One box (item 360) in stock.
+		run.app.scr_flg[630] = 1;
+		// The menu, then its change row's second button (right of the bottom row).
+		run.Press(KeyCode.Escape, 40);
+		run.Press(KeyCode.RightArrow, 15);
+		run.Press(KeyCode.DownArrow, 15);
+		run.Press(KeyCode.Return, 10);
+		Assert.True(run.Until(() => run.app.gamPha == 83, 30));
+		run.Frames(20);
+		// The first visit shows the chart; confirm closes it. Box 0 is empty: its list holds the box.
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(1, run.app.genCnt);
+		Assert.Equal(360, run.app.have_item_list[0]);
+		run.Press(KeyCode.Return, 10);
+		run.Press(KeyCode.RightArrow, 10);
+		run.Press(KeyCode.Return, 10);
 		Assert.Equal(1, run.app.scr_hensu[3696]);
-		run.Press(KeyCode.Return, 8);
-		run.Press(KeyCode.Escape, 8);
+		Assert.Equal(0, run.app.scr_flg[630]);
+		Assert.Contains("no508", DrawRecord.Texts());
+		// A day later it is ready; confirm opens it and shows what it gave.
+		run.app.scr_hensu[3714]--;
+		run.Frames(2);
+		Assert.Contains("no509", DrawRecord.Texts());
+		int item = run.app.scr_hensu[3702];
+		int have = (int)Call(run, "get_have_item_num", run.app, item, 0);
+		run.Press(KeyCode.Return, 10);
+		Assert.True(run.Until(() => run.app.selSubMnu == 3, 60));
+		Assert.Equal(have + run.app.scr_hensu[3708], Call(run, "get_have_item_num", run.app, item, 0));
+		Assert.Contains(run.app.sys_msg[0], DrawRecord.Texts());
+		// Back to the field.
+		run.Press(KeyCode.Return, 30);
+		run.Press(KeyCode.Escape, 10);
+		Assert.Equal(13, run.app.gamPha);
+	}
+
+	[Fact]
+	public void WorldMapShowsTheMapWithThePlayerAndTheChestAndClosesBackToTheField()
+	{
+		var run = InField();
+		// What the field's map key does (gameSystem.35.cs); no key of this build reaches it.
+		run.app.bk_gamPha = run.app.gamPha;
+		run.app.gamPha = 40;
+		run.Frames(10);
+		Assert.Equal(41, run.app.gamPha);
+		// The 10 x 8 map at 15 dots a tile, centred: origin 405, 260. The player stands on 3,3
+		// (his mark blinks); the unopened chest on 7,5 is marked yellow.
+		Assert.Equal(80, DrawRecord.items.FindAll(i => i.kind == "image").Count);
+		Assert.True(DrawRecord.items.Exists(i => i.kind == "rect" && i.x == 510 && i.y == 335 && i.color == new Color(1f, 1f, 0f, 1f)));
+		Assert.True(run.Until(() => DrawRecord.items.Exists(i => i.kind == "rect" && i.x == 450 && i.y == 305), 10));
+		run.Press(KeyCode.Escape, 10);
+		Assert.Equal(13, run.app.gamPha);
+		// Confirm closes it the same way.
+		run.app.gamPha = 40;
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
 		Assert.Equal(13, run.app.gamPha);
 	}
 }

@@ -1,0 +1,170 @@
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	// Title item 0, difficulty 0, the first map; its opening message is closed.
+	static GameRunner Field()
+	{
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.eveChrCnt > 0, 120));
+		run.Frames(150);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 20);
+		return run;
+	}
+
+	// Into the map's monster area (tiles 1..2 of row 5, from tile 3,3), then back and forth in it
+	// (Return between the steps, as the key scripts do) until the steps run out and a battle starts.
+	static void Encounter(GameRunner run, bool enter = true)
+	{
+		if (enter)
+		{
+			run.Press(KeyCode.LeftArrow, 20);
+			run.Press(KeyCode.DownArrow, 20);
+			run.Press(KeyCode.DownArrow, 20);
+		}
+		KeyCode[] walk = { KeyCode.LeftArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return };
+		for (int i = 0; run.app.gamPha == 13 && i < 400; i++)
+		{
+			run.Press(walk[i % 4], 15);
+		}
+		Assert.True(run.Until(() => run.app.gamPha == 34, 60));
+	}
+
+	// Attack (command 0) and confirm the target whenever the party is asked, until the battle
+	// leaves its fighting phases.
+	static void Fight(GameRunner run, int max = 3000)
+	{
+		Assert.True(run.Until(() =>
+		{
+			if (run.app.gamPha != 34 || run.app.btl_pha == 8)
+			{
+				return true;
+			}
+			if (run.app.btl_pha == 2 || run.app.btl_pha == 7)
+			{
+				run.Press(KeyCode.Return, 2);
+			}
+			return false;
+		}, max));
+	}
+
+	// Battles in the area until the strong group fells the party and the game over asks.
+	static void Defeat(GameRunner run)
+	{
+		for (int n = 0; n < 5; n++)
+		{
+			Encounter(run, n == 0);
+			Fight(run);
+			if (run.app.gamPha != 34)
+			{
+				break;
+			}
+			run.Frames(40);
+			run.Press(KeyCode.Return, 15);
+			run.Press(KeyCode.Return, 4);
+			Assert.True(run.Until(() => run.app.gamPha == 13, 60));
+			run.Frames(10);
+		}
+		Assert.True(run.Until(() => run.app.gamPha == 39 && run.app.q_active == 1, 30));
+	}
+
+	// The game over screen is touched: option i of the two at y 312 + i * 82.
+	static void Tap(GameRunner run, int i)
+	{
+		var pos = new Vector2(480, 640 - (338 + 82 * i));
+		Input.SetTouches(new Touch { position = pos, phase = TouchPhase.Began });
+		run.Frames(1);
+		Input.SetTouches(new Touch { position = pos, phase = TouchPhase.Ended });
+		run.Frames(6);
+	}
+
+	[Fact]
+	public void AWonBattleGrantsExperienceAndGoldAndReturnsToTheField()
+	{
+		var run = Field();
+		var app = run.app;
+		int gold = (app.scr_hensu[469] & 0xffff) | (app.scr_hensu[470] << 16);
+		Encounter(run);
+		// The area's list (1, 2, 1) gives the weak group first with the game's seeds.
+		Assert.Equal(1, app.scr_hensu[478]);
+		Fight(run);
+		Assert.Equal(8, app.btl_pha);
+		Assert.True(app.btl_chr_hp[0] > 0);
+		run.Frames(2);
+		// One monster of level 1: its level's 8 exp at 300% (24) and 5 gold, each at the level
+		// factor of EmyLvHoseiLateGet (90% here).
+		Assert.Equal(21, app.btl_get_exp);
+		Assert.Equal(4, app.btl_get_gold);
+		Assert.Equal(gold + 4, (app.scr_hensu[469] & 0xffff) | (app.scr_hensu[470] << 16));
+		// 21 exp passes the 20 that level 1 needs: level 2 with 1 over.
+		Assert.Equal(2, app.scr_hensu[899]);
+		Assert.Equal(1, app.scr_hensu[929]);
+		run.Frames(40);
+		run.Press(KeyCode.Return, 15);
+		run.Press(KeyCode.Return, 4);
+		Assert.True(run.Until(() => app.gamPha == 13, 60));
+		Assert.False(app.battle_flg);
+	}
+
+	[Fact]
+	public void AFallenPartyReachesGameOverAndGivingUpReturnsToTheTitle()
+	{
+		var run = Field();
+		var app = run.app;
+		Defeat(run);
+		Assert.Equal(2, app.scr_hensu[478]);
+		Assert.Equal(0, app.btl_chr_hp[0]);
+		// Option 1 gives up: touched once to pick it (it is preselected, so once confirms), then
+		// "yes" on the question that follows.
+		Tap(run, 1);
+		Assert.Equal(3, app.q_active2);
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.True(run.Until(() => app.gamPha == 7, 120));
+	}
+
+	[Fact]
+	public void ARevivalItemRetriesTheBattle()
+	{
+		var run = Field();
+		var app = run.app;
+		// Item 379 is the revival item the game over asks about (carried count at scr_flg[649]).
+		app.scr_flg[600 + 379 - 330] = 1;
+		Defeat(run);
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.Equal(1, app.q_active2);
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.True(run.Until(() => app.gamPha == 49, 60));
+		Assert.True(run.Until(() => app.gamPha == 34, 30));
+		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
+		Assert.Equal(0, app.scr_flg[600 + 379 - 330]);
+	}
+
+	[Fact]
+	public void ANormalAttackDealsPowerSquaredOverDefence()
+	{
+		var run = Field();
+		var app = run.app;
+		Encounter(run);
+		Assert.True(run.Until(() => app.btl_pha == 2, 600));
+		int hp = app.btl_chr_hp[1];
+		int expect = app.btl_chr_str[0] * app.btl_chr_str[0] / app.btl_chr_def[1];
+		run.Press(KeyCode.Return, 2);
+		run.Press(KeyCode.Return, 2);
+		Assert.True(run.Until(() => app.btl_pha == 5 || app.btl_pha == 8, 200));
+		// Below 10 the damage has no spread; a miss or a critical would show as 0 or 1.5 times.
+		Assert.Equal(expect, hp - app.btl_chr_hp[1]);
+	}
+}

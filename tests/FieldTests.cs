@@ -1,0 +1,106 @@
+using UnityEngine;
+using Xunit;
+
+public class FieldTests
+{
+	// A new game up to the first map, its first message closed: the player stands at tile 3,3.
+	static GameRunner InField()
+	{
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg_wait != 0, 300));
+		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(0, (int)run.app.scr_msg_wait);
+		return run;
+	}
+
+	static void Step(GameRunner run, KeyCode key, int n = 1)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			run.Press(key, 10);
+		}
+	}
+
+	[Fact]
+	public void TheWallStopsThePlayer()
+	{
+		var run = InField();
+		Step(run, KeyCode.UpArrow);
+		Assert.Equal(120, (int)run.app.gchr_y[0]);
+		// Row 0 is wall: of three more presses only the first moves him.
+		Step(run, KeyCode.UpArrow, 3);
+		Assert.Equal(60, (int)run.app.gchr_y[0]);
+		Assert.Equal(180, (int)run.app.gchr_x[0]);
+	}
+
+	[Fact]
+	public void TalkingShowsTheVillagersMessage()
+	{
+		var run = InField();
+		Step(run, KeyCode.UpArrow);
+		Step(run, KeyCode.RightArrow, 3);
+		// The villager at 6,2 stops him at 5,2.
+		Assert.Equal(300, (int)run.app.gchr_x[0]);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_msg2", 60));
+	}
+
+	[Fact]
+	public void TheChestGivesItsItemOnce()
+	{
+		var run = InField();
+		Step(run, KeyCode.DownArrow, 2);
+		Step(run, KeyCode.RightArrow, 3);
+		Assert.Equal(360, (int)run.app.gchr_x[0]);
+		Assert.Equal(300, (int)run.app.gchr_y[0]);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_msg3", 60));
+		Assert.Equal(1, (int)run.app.scr_flg[720]);
+		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(0, (int)run.app.scr_msg_wait);
+		// Opened: a second confirm gives nothing more.
+		run.Press(KeyCode.Return, 30);
+		Assert.Equal(1, (int)run.app.scr_flg[720]);
+		Assert.Equal(0, (int)run.app.scr_msg_wait);
+	}
+
+	[Fact]
+	public void TheDoorLoadsTheNextMap()
+	{
+		var run = InField();
+		Step(run, KeyCode.DownArrow, 3);
+		Step(run, KeyCode.RightArrow, 5);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_hensu[460] == 2 && run.app.eveChrCnt > 0, 200));
+		Assert.Equal(0, (int)run.app.scr_hensu[461]);
+		Assert.Equal(120, (int)run.app.gchr_x[0]);
+		Assert.Equal(360, (int)run.app.gchr_y[0]);
+	}
+
+	[Fact]
+	public void WalkingTheEncounterAreaStartsABattle()
+	{
+		var run = InField();
+		Step(run, KeyCode.LeftArrow);
+		Step(run, KeyCode.DownArrow, 2);
+		bool battle = false;
+		for (int i = 0; i < 40 && !battle; i++)
+		{
+			run.Press(i % 2 == 0 ? KeyCode.LeftArrow : KeyCode.RightArrow, 10);
+			battle = run.app.gamPha >= 32 && run.app.gamPha != 13;
+		}
+		Assert.True(battle);
+		Assert.Equal(1, (int)run.app.scr_hensu[478]);
+	}
+}

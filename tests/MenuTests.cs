@@ -1,0 +1,196 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The field menu: the back key opens it, each screen opens from its item and the back key returns.
+public class MenuTests
+{
+	static object Call(GameRunner run, string name, params object[] args)
+	{
+		return typeof(gameSystem).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(run.game, args);
+	}
+
+	// Character 0's HP (two-word variable 555/1276) and attack with equipment.
+	static int Hp(GameRunner run) { return (run.app.scr_hensu[555] & 0xffff) | (run.app.scr_hensu[1276] << 16); }
+	static int Atk(GameRunner run) { return (int)Call(run, "chr_para_get", run.app, 0, 0); }
+
+	// Title, new game, first difficulty, the first map with its opening message closed.
+	static GameRunner Field()
+	{
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg[0] == "scr004_msg0", 300));
+		run.Frames(20);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 30);
+		return run;
+	}
+
+	// The back key opens the menu on item 8 (items); the cursor keys move in two columns.
+	static void OpenMenu(GameRunner run, int item)
+	{
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.mnuFlg == 32 && run.app.menu_act_time == 0, 30));
+		run.Frames(6);
+		int sel = 8;
+		if (item % 2 != 0)
+		{
+			run.Press(KeyCode.RightArrow, 6);
+			sel = 9;
+		}
+		for (int i = sel; i > item; i -= 2)
+		{
+			run.Press(KeyCode.UpArrow, 6);
+		}
+		Assert.Equal(item, run.app.selMnu);
+		run.Press(KeyCode.Return, 20);
+	}
+
+	[Fact]
+	public void AHealingItemRaisesHpAndIsUsedUpWhileAFullTargetRefusesIt()
+	{
+		var run = Field();
+		// Three of item 0 (heals half of 30) and a wounded leader.
+		run.app.scr_flg[720] = 3;
+		run.app.scr_hensu[555] = 5;
+		run.app.scr_hensu[1276] = 0;
+		OpenMenu(run, 8);
+		Assert.Equal(0, run.app.have_item_list[0]);
+		// Item, then the target.
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(128, run.app.mnuFlg & 128);
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(20, Hp(run));
+		Assert.Equal(2, (int)run.app.scr_flg[720]);
+		// Capped at the maximum.
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(30, Hp(run));
+		Assert.Equal(1, (int)run.app.scr_flg[720]);
+		// Full: the use is refused with a message and nothing changes.
+		run.Press(KeyCode.Return, 20);
+		Assert.NotEqual(0, run.app.dialogFlg);
+		Assert.Equal(30, Hp(run));
+		Assert.Equal(1, (int)run.app.scr_flg[720]);
+	}
+
+	[Fact]
+	public void EquippingAWeaponRaisesAttack()
+	{
+		var run = Field();
+		run.app.item_chk_cnt = 1;
+		Call(run, "item_chk", run.app, 90, 1);
+		int atk = Atk(run);
+		OpenMenu(run, 6);
+		// The first visit shows a one-page guide; then the weapon slot, then the weapon.
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 30);
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(90, (int)run.app.scr_hensu[675]);
+		Assert.Equal(atk + 10, Atk(run));
+		// Back closes the screen onto the menu's member choice, back leaves that, back again
+		// closes the menu.
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(32, run.app.mnuFlg);
+		Assert.Equal(1, run.app.show_chr_sel);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(0, run.app.show_chr_sel);
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.mnuFlg == 0, 30));
+	}
+
+	[Fact]
+	public void TacticsStoresTheChosenTacticForTheWholeParty()
+	{
+		var run = Field();
+		OpenMenu(run, 2);
+		Assert.Equal(2, (int)run.app.scr_hensu[1174]);
+		// Row 0 is the whole party; its list starts on tactic 0.
+		run.Press(KeyCode.Return, 10);
+		run.Press(KeyCode.DownArrow, 6);
+		run.Press(KeyCode.DownArrow, 6);
+		run.Press(KeyCode.DownArrow, 6);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(3, (int)run.app.scr_hensu[1174]);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(32, run.app.mnuFlg);
+	}
+
+	[Fact]
+	public void HistoryAndFarmReturnToTheMenu()
+	{
+		var run = Field();
+		// The message history is item 3; back closes it onto the menu.
+		OpenMenu(run, 3);
+		Assert.Equal(1, run.app.rireki_disp_flg);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(0, run.app.rireki_disp_flg);
+		Assert.Equal(32, run.app.mnuFlg);
+		// Below the bottom row is a row of two; down from the right column lands on its right
+		// half, the farm.
+		for (int i = 0; i < 4; i++)
+		{
+			run.Press(KeyCode.DownArrow, 6);
+		}
+		Assert.Equal(1, run.app.top_change_menu_flg);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(83, run.app.gamPha);
+		// Its guide, then back to the field menu.
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(13, run.app.gamPha);
+		Assert.Equal(32, run.app.mnuFlg);
+	}
+
+	static void Keys(GameRunner run, KeyCode key, int n, int frames = 6)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			run.Press(key, frames);
+		}
+	}
+
+	// Nothing in the code opens the name screen; the test opens it from the menu as a screen of
+	// the menu stack, for the leader, whose birthday is taken as entered already.
+	[Fact]
+	public void TheNameScreenRefusesAnEmptyNameAndTakesATypedOne()
+	{
+		var run = Field();
+		run.app.scr_hensu[3505] = 1;
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.mnuFlg == 32 && run.app.menu_act_time == 0, 30));
+		run.app.mnuFlg |= 16;
+		Call(run, "menu_name_input_init", run.app, 0);
+		run.Frames(10);
+		// The cursor starts on confirm (row 3, column 4); delete is row 3, column 0. The current
+		// name "no1975" takes six deletes.
+		Keys(run, KeyCode.LeftArrow, 4);
+		Keys(run, KeyCode.Return, 6, 8);
+		// Confirm with nothing typed is refused.
+		Keys(run, KeyCode.RightArrow, 4);
+		run.Press(KeyCode.Return, 8);
+		Assert.Equal(16, run.app.mnuFlg & 16);
+		Assert.Equal("no1975", run.app.ply_name_tbl[0]);
+		// Row 0, column 0 picks the first keyboard (A to O on the character keys); then "A" and
+		// "B", each taken once its key wait has run out.
+		Keys(run, KeyCode.UpArrow, 3);
+		Keys(run, KeyCode.LeftArrow, 4);
+		run.Press(KeyCode.Return, 8);
+		run.Press(KeyCode.RightArrow, 6);
+		run.Press(KeyCode.Return, 45);
+		run.Press(KeyCode.RightArrow, 6);
+		run.Press(KeyCode.Return, 45);
+		// Confirm, then yes.
+		Keys(run, KeyCode.DownArrow, 3);
+		Keys(run, KeyCode.RightArrow, 2);
+		run.Press(KeyCode.Return, 10);
+		run.Press(KeyCode.RightArrow, 6);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal("AB", run.app.ply_name_tbl[0]);
+		// The menu draws the leader's name.
+		Assert.Contains("AB", DrawRecord.Texts());
+	}
+}
