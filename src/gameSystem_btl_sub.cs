@@ -1185,7 +1185,7 @@ public partial class gameSystem
 		use_skill_list_set( app, 0, app.scr_hensu[1211 + app.show_chr], 3 );
 		add_menu( new Delegate( menu_item_ctrl ),
 				  new Delegate( menu_stat_skill_draw ),
-				  new Delegate( menu_stat_skill_ret ) );
+				  new Delegate( menu_stat_top_ret ) );
 	}
 
 	/// <summary>

@@ -328,7 +328,7 @@ public partial class gameSystem
 			return;
 		}
 		// 決定: 使う相手を選ぶ (使えるかどうかは menu_ctrl の使用処理が決める)
-		if (app.selGrp == 0 && (app.joyTrg & _KEY_DIR_SELECT) != 0L)
+		if (app.selGrp == 0 && !app.yousei_list_draw_flg && (app.joyTrg & _KEY_DIR_SELECT) != 0L)
 		{
 			snd_req_sub(app, KEY_DIR_10, 1);
 			app.use_item_num = app.have_item_list[app.itemIdx];

@@ -147,6 +147,16 @@ public partial class gameSystem
 		menu_madou_labo_init(app);
 	}
 
+	// ステータス: 技の一覧を閉じたらトップメニューのカーソルに戻す
+	private void menu_stat_top_ret(GameLib app)
+	{
+		menu_stat_skill_ret(app);
+		if (delegate_idx == 0)
+		{
+			sel_ctrl_sub_init(app, 2, app.selMnu, 10, 2, 1);
+		}
+	}
+
 	// メモ (会話ログをメモから開く)
 	private void menu_memo_init(GameLib app)
 	{

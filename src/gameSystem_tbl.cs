@@ -120,6 +120,6 @@ public partial class gameSystem
 		item_price_tbl = new int[item_nam_tbl.Length];
 		// どの店にもあるアイテム 0 と武器 90 の値段
 		item_price_tbl[0] = 10;
-		item_price_tbl[90] = 200;
+		item_price_tbl[90] = 5000;
 	}
 }

@@ -153,6 +153,31 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheItemCommandHealsAndUsesTheItemUp()
+	{
+		var run = Field();
+		var app = run.app;
+		// One of item 0, the heal (carried count at scr_flg[720]).
+		app.scr_flg[720] = 1;
+		Encounter(run);
+		Assert.True(run.Until(() => app.btl_pha == 2, 600));
+		// Attack, the two skills, the item, auto.
+		Assert.Equal(5, app.btl_com_csr_max);
+		Assert.Equal(3, app.btl_com_kind[3]);
+		int hp = app.btl_chr_hp[0];
+		Assert.True(hp < app.btl_chr_hp_max[0]);
+		run.Press(KeyCode.DownArrow, 4);
+		run.Press(KeyCode.DownArrow, 4);
+		run.Press(KeyCode.DownArrow, 4);
+		run.Press(KeyCode.Return, 4);
+		Assert.Equal(6, app.btl_pha);
+		run.Press(KeyCode.Return, 4);
+		Assert.True(run.Until(() => app.btl_pha == 5, 200));
+		Assert.Equal(System.Math.Min(hp + 30, app.btl_chr_hp_max[0]), app.btl_chr_hp[0]);
+		Assert.Equal(0, app.scr_flg[720]);
+	}
+
+	[Fact]
 	public void ANormalAttackDealsPowerSquaredOverDefence()
 	{
 		var run = Field();

@@ -103,7 +103,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TacticsStoresTheChosenTacticForTheWholeParty()
+	public void TacticsStoresTheChosenTacticAndALockedItemDoesNotOpen()
 	{
 		var run = Field();
 		OpenMenu(run, 2);
@@ -117,14 +117,33 @@ public class MenuTests
 		Assert.Equal(3, (int)run.app.scr_hensu[1174]);
 		run.Press(KeyCode.Escape, 20);
 		Assert.Equal(32, run.app.mnuFlg);
+		// Item 7, customize, is locked while character 0 is out of the battle formation.
+		run.Press(KeyCode.RightArrow, 6);
+		Keys(run, KeyCode.DownArrow, 2);
+		Assert.Equal(7, run.app.selMnu);
+		run.app.scr_hensu[1211] = -1;
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(32, run.app.mnuFlg);
+		run.app.scr_hensu[1211] = 0;
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(48, run.app.mnuFlg);
 	}
 
 	[Fact]
-	public void HistoryAndFarmReturnToTheMenu()
+	public void StatusHistoryAndFarmReturnToTheMenu()
 	{
 		var run = Field();
+		// Status (item 0) lists the leader's two skills; back returns to the menu's cursor.
+		OpenMenu(run, 0);
+		Assert.True(run.app.menu_stat_skill_flg);
+		Assert.Equal(2, run.app.have_item_list_max);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(32, run.app.mnuFlg);
+		run.Press(KeyCode.DownArrow, 6);
+		run.Press(KeyCode.RightArrow, 6);
+		Assert.Equal(3, run.app.selMnu);
 		// The message history is item 3; back closes it onto the menu.
-		OpenMenu(run, 3);
+		run.Press(KeyCode.Return, 20);
 		Assert.Equal(1, run.app.rireki_disp_flg);
 		run.Press(KeyCode.Escape, 20);
 		Assert.Equal(0, run.app.rireki_disp_flg);
