@@ -130,9 +130,27 @@ public partial class gameSystem
 		return str;
 	}
 
+	// 文中の \G で開く画面 (437 が 2 で開き、3 の間動かし、画面が 1 にして文へ戻る)。
+	// 438 が 9 なら課金ショップ。0 を返すとフィールドは描かない
 	private int msg_game_ctrl(GameLib app)
 	{
-		return 1;
+		if (app.scr_hensu[438] != 9)
+		{
+			return 1;
+		}
+		if (app.scr_hensu[437] == 2)
+		{
+			app.scr_hensu[437] = 3;
+			app.selSys = 0;
+			app.selGrp = 0;
+			kakin_sel_ctrl_init(app, 0);
+		}
+		if (app.scr_hensu[437] != 3)
+		{
+			return 1;
+		}
+		kakin_chk_ctrl(app);
+		return 0;
 	}
 
 	//-----------------------------

@@ -121,5 +121,7 @@ public partial class gameSystem
 		// どの店にもあるアイテム 0 と武器 90 の値段
 		item_price_tbl[0] = 10;
 		item_price_tbl[90] = 5000;
+		// くじの券 (課金データの枚数を写したもの) は売れない
+		item_price_tbl[368] = -1;
 	}
 }
