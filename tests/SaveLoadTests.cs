@@ -38,9 +38,10 @@ public class SaveLoadTests
 	public void SaveInFieldThenLoadFromTitle()
 	{
 		var run = ToFieldAndWalk();
-		// Some money, as a shop or a chest would give.
+		// Some money and five of item 1, as a shop or a chest would give.
 		run.app.scr_hensu[469] = 1234;
 		run.app.scr_hensu[470] = 0;
+		run.app.scr_flg[721] = 5;
 		// Menu, System (item 1), File 1, yes.
 		run.Press(KeyCode.Escape, 30);
 		foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow })
@@ -82,6 +83,7 @@ public class SaveLoadTests
 			Assert.Equal(hensu[i], again.app.scr_hensu[i]);
 		}
 		Assert.Equal(1234, (again.app.scr_hensu[469] & 0xffff) | (again.app.scr_hensu[470] << 16));
+		Assert.Equal(5, again.app.scr_flg[721]);
 		for (int i = 600; i < 1050; i++)
 		{
 			Assert.Equal(flg[i], again.app.scr_flg[i]);
