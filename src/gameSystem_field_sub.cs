@@ -131,25 +131,39 @@ public partial class gameSystem
 	}
 
 	// 文中の \G で開く画面 (437 が 2 で開き、3 の間動かし、画面が 1 にして文へ戻る)。
-	// 438 が 9 なら課金ショップ。0 を返すとフィールドは描かない
+	// 438 が 9 なら課金ショップ、12 なら道場。0 を返すとフィールドは描かない
 	private int msg_game_ctrl(GameLib app)
 	{
-		if (app.scr_hensu[438] != 9)
+		if (app.scr_hensu[438] != 9 && app.scr_hensu[438] != 12)
 		{
 			return 1;
 		}
 		if (app.scr_hensu[437] == 2)
 		{
 			app.scr_hensu[437] = 3;
-			app.selSys = 0;
-			app.selGrp = 0;
-			kakin_sel_ctrl_init(app, 0);
+			if (app.scr_hensu[438] == 9)
+			{
+				app.selSys = 0;
+				app.selGrp = 0;
+				kakin_sel_ctrl_init(app, 0);
+			}
+			else
+			{
+				mayose_init(app);
+			}
 		}
 		if (app.scr_hensu[437] != 3)
 		{
 			return 1;
 		}
-		kakin_chk_ctrl(app);
+		if (app.scr_hensu[438] == 9)
+		{
+			kakin_chk_ctrl(app);
+		}
+		else
+		{
+			mayose_ctrl(app);
+		}
 		return 0;
 	}
 

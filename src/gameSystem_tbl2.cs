@@ -432,6 +432,8 @@ public partial class gameSystem
 		{
 			tbl[i] = -1;
 		}
+		// 最初のマップの出現グループ 1 は道場 0
+		tbl[1 * 2] = 0;
 		return tbl;
 	}
 

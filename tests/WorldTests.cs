@@ -17,8 +17,8 @@ public class WorldTests
 		return run;
 	}
 
-	// Nothing in the code calls tougijyou_ctrl or mayose_ctrl (their opener, the script's game
-	// mode, is missing), so these run them each frame from a phase that does nothing of its own.
+	// Nothing in the code shows the script's game mode (\G) of the arena, so this runs tougijyou_ctrl
+	// each frame from a phase that does nothing of its own.
 	static void Ctrl(GameRunner run, string ctrl, KeyCode key)
 	{
 		Input.Press(key);
@@ -68,32 +68,31 @@ public class WorldTests
 	[Fact]
 	public void TrainingHallPicksTheGroupOfThePlaceAndRocksNeedPoints()
 	{
-		var run = AtTitle();
-		run.app.gamPha = 999;
-		// The player stands on a cell of monster area 3.
-		for (int x = 0; x < 4; x++)
+		var run = InField();
+		// From 1,5 (monster area 1) up to the keeper at 1,4: his message opens the hall (\G, 12)
+		// with its first visit's guide, which confirm closes.
+		foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.UpArrow })
 		{
-			run.app.map_emy_data[x] = new sbyte[] { 3, 3, 3, 3 };
+			run.Press(key, 20);
 		}
-		run.app.map_cel_size = 60;
-		run.app.gchr_x[run.app.plyIdx] = 120;
-		run.app.gchr_y[run.app.plyIdx] = 120;
-		Call(run, "mayose_init", run.app);
+		run.Press(KeyCode.Return, 40);
+		Assert.Equal(12, run.app.scr_hensu[438]);
+		run.Press(KeyCode.Return, 10);
 		// Rocks (type 0) need 10 paid points.
 		Call(run, "kakin_dat_set", run.app, 5, 0);
-		Ctrl(run, "mayose_ctrl", KeyCode.LeftArrow);
-		Ctrl(run, "mayose_ctrl", KeyCode.Return);
+		run.Press(KeyCode.LeftArrow);
+		run.Press(KeyCode.Return);
 		Assert.Equal(1, run.app.selMnu);
-		// Monsters (type 1), yes: one of area 3's groups.
-		Ctrl(run, "mayose_ctrl", KeyCode.RightArrow);
-		Ctrl(run, "mayose_ctrl", KeyCode.Return);
+		// Monsters (type 1), yes: one of area 1's groups, and the script goes on.
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
 		Assert.Equal(2, run.app.selMnu);
-		Ctrl(run, "mayose_ctrl", KeyCode.RightArrow);
-		Ctrl(run, "mayose_ctrl", KeyCode.Return);
-		Assert.Equal(1, run.app.scr_hensu[437]);
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(0, run.app.scr_hensu[437]);
 		Assert.Equal(1, run.app.scr_flg[198]);
 		var groups = (short[][])typeof(gameSystem).GetField("map_monster_group_tbl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.game);
-		Assert.Contains(run.app.scr_hensu[1238], groups[3]);
+		Assert.Contains(run.app.scr_hensu[1238], groups[1]);
 	}
 
 	// A new game up to the first map, its first message closed.
