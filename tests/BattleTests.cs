@@ -3,25 +3,6 @@ using Xunit;
 
 public class BattleTests
 {
-	// Title item 0, difficulty 0, the first map; its opening message is closed.
-	static GameRunner Field()
-	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.eveChrCnt > 0, 120));
-		run.Frames(150);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 20);
-		return run;
-	}
-
 	// Into the map's monster area (tiles 1..2 of row 5, from tile 3,3), then back and forth in it
 	// (Return between the steps, as the key scripts do) until the steps run out and a battle starts.
 	static void Encounter(GameRunner run, bool enter = true)
@@ -91,7 +72,7 @@ public class BattleTests
 	[Fact]
 	public void AWonBattleGrantsExperienceAndGoldAndReturnsToTheField()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		var app = run.app;
 		int gold = (app.scr_hensu[469] & 0xffff) | (app.scr_hensu[470] << 16);
 		Encounter(run);
@@ -119,7 +100,7 @@ public class BattleTests
 	[Fact]
 	public void AFallenPartyReachesGameOverAndGivingUpReturnsToTheTitle()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		var app = run.app;
 		Defeat(run);
 		Assert.Equal(2, app.scr_hensu[478]);
@@ -136,7 +117,7 @@ public class BattleTests
 	[Fact]
 	public void ARevivalItemRetriesTheBattle()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		var app = run.app;
 		// Item 379 is the revival item the game over asks about (carried count at scr_flg[649]).
 		app.scr_flg[600 + 379 - 330] = 1;
@@ -155,7 +136,7 @@ public class BattleTests
 	[Fact]
 	public void TheItemCommandHealsAndUsesTheItemUp()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		var app = run.app;
 		// One of item 0, the heal (carried count at scr_flg[720]).
 		app.scr_flg[720] = 1;
@@ -180,7 +161,7 @@ public class BattleTests
 	[Fact]
 	public void ANormalAttackDealsPowerSquaredOverDefence()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		var app = run.app;
 		Encounter(run);
 		Assert.True(run.Until(() => app.btl_pha == 2, 600));

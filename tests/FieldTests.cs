@@ -3,26 +3,6 @@ using Xunit;
 
 public class FieldTests
 {
-	// A new game up to the first map, its first message closed: the player stands at tile 3,3.
-	static GameRunner InField()
-	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg_wait != 0, 300));
-		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
-		run.Frames(10);
-		run.Press(KeyCode.Return, 10);
-		Assert.Equal(0, (int)run.app.scr_msg_wait);
-		return run;
-	}
-
 	static void Step(GameRunner run, KeyCode key, int n = 1)
 	{
 		for (int i = 0; i < n; i++)
@@ -34,7 +14,7 @@ public class FieldTests
 	[Fact]
 	public void TheWallStopsThePlayer()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		Step(run, KeyCode.UpArrow);
 		Assert.Equal(120, (int)run.app.gchr_y[0]);
 		// Row 0 is wall: of three more presses only the first moves him.
@@ -46,7 +26,7 @@ public class FieldTests
 	[Fact]
 	public void TalkingShowsTheVillagersMessage()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		Step(run, KeyCode.UpArrow);
 		Step(run, KeyCode.RightArrow, 3);
 		// The villager at 6,2 stops him at 5,2.
@@ -58,7 +38,7 @@ public class FieldTests
 	[Fact]
 	public void TheChestGivesItsItemOnce()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		Step(run, KeyCode.DownArrow, 2);
 		Step(run, KeyCode.RightArrow, 3);
 		Assert.Equal(360, (int)run.app.gchr_x[0]);
@@ -79,7 +59,7 @@ public class FieldTests
 	[Fact]
 	public void TheDoorLoadsTheNextMap()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		Step(run, KeyCode.DownArrow, 3);
 		Step(run, KeyCode.RightArrow, 5);
 		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_hensu[460] == 2 && run.app.eveChrCnt > 0, 200));
@@ -91,7 +71,7 @@ public class FieldTests
 	[Fact]
 	public void WalkingTheEncounterAreaStartsABattle()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		Step(run, KeyCode.LeftArrow);
 		Step(run, KeyCode.DownArrow, 2);
 		bool battle = false;

@@ -21,6 +21,34 @@ public class GameRunner
 		game = new GameObject("gameSystem").AddComponent<gameSystem>();
 	}
 
+	// The title, up and taking keys.
+	public static GameRunner AtTitle()
+	{
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		// The title takes no keys for its first frames (joy_wait).
+		run.Frames(10);
+		return run;
+	}
+
+	// A new game (title item 0, the first difficulty) up to the first map, its opening message
+	// typed out and closed: the player stands at tile 3,3.
+	public static GameRunner InField()
+	{
+		var run = AtTitle();
+		run.Press(KeyCode.Return);
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg_wait != 0, 300));
+		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		return run;
+	}
+
 	public gameSystem.GameLib app { get { return game.gameLibWork; } }
 
 	public void Frames(int n)

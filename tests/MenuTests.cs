@@ -14,22 +14,6 @@ public class MenuTests
 	static int Hp(GameRunner run) { return (run.app.scr_hensu[555] & 0xffff) | (run.app.scr_hensu[1276] << 16); }
 	static int Atk(GameRunner run) { return (int)Call(run, "chr_para_get", run.app, 0, 0); }
 
-	// Title, new game, first difficulty, the first map with its opening message closed.
-	static GameRunner Field()
-	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg[0] == "scr004_msg0", 300));
-		run.Frames(20);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 30);
-		return run;
-	}
-
 	// The back key opens the menu on item 8 (items); the cursor keys move in two columns.
 	static void OpenMenu(GameRunner run, int item)
 	{
@@ -53,7 +37,7 @@ public class MenuTests
 	[Fact]
 	public void AHealingItemRaisesHpAndIsUsedUpWhileAFullTargetRefusesIt()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		// Three of item 0 (heals half of 30) and a wounded leader.
 		run.app.scr_flg[720] = 3;
 		run.app.scr_hensu[555] = 5;
@@ -80,7 +64,7 @@ public class MenuTests
 	[Fact]
 	public void EquippingAWeaponRaisesAttack()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		run.app.item_chk_cnt = 1;
 		Call(run, "item_chk", run.app, 90, 1);
 		int atk = Atk(run);
@@ -105,7 +89,7 @@ public class MenuTests
 	[Fact]
 	public void TacticsStoresTheChosenTacticAndALockedItemDoesNotOpen()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		OpenMenu(run, 2);
 		Assert.Equal(2, (int)run.app.scr_hensu[1174]);
 		// Row 0 is the whole party; its list starts on tactic 0.
@@ -132,7 +116,7 @@ public class MenuTests
 	[Fact]
 	public void StatusHistoryAndFarmReturnToTheMenu()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		// Status (item 0) lists the leader's two skills; back returns to the menu's cursor.
 		OpenMenu(run, 0);
 		Assert.True(run.app.menu_stat_skill_flg);
@@ -177,7 +161,7 @@ public class MenuTests
 	[Fact]
 	public void TheNameScreenRefusesAnEmptyNameAndTakesATypedOne()
 	{
-		var run = Field();
+		var run = GameRunner.InField();
 		run.app.scr_hensu[3505] = 1;
 		run.Press(KeyCode.Escape);
 		Assert.True(run.Until(() => run.app.mnuFlg == 32 && run.app.menu_act_time == 0, 30));

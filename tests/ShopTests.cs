@@ -15,16 +15,7 @@ public class ShopTests
 	// steps right to tile 7,3.
 	static GameRunner at_the_shops()
 	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg[0] == "scr004_msg0", 300));
-		run.Frames(20);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 30);
+		var run = GameRunner.InField();
 		for (int i = 0; i < 4; i++)
 		{
 			run.Press(KeyCode.RightArrow, 20);

@@ -9,14 +9,6 @@ public class WorldTests
 		return typeof(gameSystem).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(run.game, args);
 	}
 
-	static GameRunner AtTitle()
-	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
-		return run;
-	}
-
 	// Nothing in the code shows the script's game mode (\G) of the arena, so this runs tougijyou_ctrl
 	// each frame from a phase that does nothing of its own.
 	static void Ctrl(GameRunner run, string ctrl, KeyCode key)
@@ -32,7 +24,7 @@ public class WorldTests
 	[Fact]
 	public void ArenaRefusesLockedCupsLockedRanksAndShortGoldThenTakesTheFee()
 	{
-		var run = AtTitle();
+		var run = GameRunner.AtTitle();
 		run.app.gamPha = 999;
 		Call(run, "hen_gold_add", run.app, 25);
 		Call(run, "sel_ctrl_init", run.app, 0, 0, 3);
@@ -68,7 +60,7 @@ public class WorldTests
 	[Fact]
 	public void TrainingHallPicksTheGroupOfThePlaceAndRocksNeedPoints()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		// From 1,5 (monster area 1) up to the keeper at 1,4: his message opens the hall (\G, 12)
 		// with its first visit's guide, which confirm closes.
 		foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.UpArrow })
@@ -95,27 +87,10 @@ public class WorldTests
 		Assert.Contains(run.app.scr_hensu[1238], groups[1]);
 	}
 
-	// A new game up to the first map, its first message closed.
-	static GameRunner InField()
-	{
-		var run = AtTitle();
-		run.Press(KeyCode.Return);
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
-		run.Frames(10);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_msg_wait != 0, 300));
-		Assert.True(run.Until(() => run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
-		run.Frames(10);
-		run.Press(KeyCode.Return, 10);
-		return run;
-	}
-
 	[Fact]
 	public void TreasureBoxFromTheMenuIsPlantedAndGivesItsHarvest()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		// One box (item 360) in stock.
 		run.app.scr_flg[630] = 1;
 		// The menu, then its change row's second button (right of the bottom row).
@@ -155,7 +130,7 @@ public class WorldTests
 	[Fact]
 	public void WorldMapShowsTheMapWithThePlayerAndTheChestAndClosesBackToTheField()
 	{
-		var run = InField();
+		var run = GameRunner.InField();
 		// What the field's map key does (gameSystem.35.cs); no key of this build reaches it.
 		run.app.bk_gamPha = run.app.gamPha;
 		run.app.gamPha = 40;
