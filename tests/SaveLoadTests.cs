@@ -14,23 +14,16 @@ public class SaveLoadTests
 		return run;
 	}
 
-	// New game, first difficulty, then the opening message closed and a few steps walked.
+	// The first map, two steps walked: right, then down.
 	static GameRunner ToFieldAndWalk()
 	{
-		var run = ToTitleMenu();
-		run.Press(KeyCode.Return, 12);
-		Assert.Equal(57, run.app.gamPha);
-		run.Press(KeyCode.Return, 12);
-		Assert.True(run.Until(() => run.app.gamPha == 13, 300));
-		run.Frames(30);
+		var run = GameRunner.InField();
 		int x0 = run.app.gchr_object_x[run.app.plyIdx];
-		for (int i = 0; i < 10 && run.app.gchr_object_x[run.app.plyIdx] == x0; i++)
-		{
-			run.Press(KeyCode.Return, 60);
-			run.Press(KeyCode.RightArrow, 30);
-		}
+		int y0 = run.app.gchr_object_y[run.app.plyIdx];
+		run.Press(KeyCode.RightArrow, 30);
 		run.Press(KeyCode.DownArrow, 30);
-		Assert.NotEqual(x0, run.app.gchr_object_x[run.app.plyIdx]);
+		Assert.Equal(x0 + 60, run.app.gchr_object_x[run.app.plyIdx]);
+		Assert.Equal(y0 + 60, run.app.gchr_object_y[run.app.plyIdx]);
 		return run;
 	}
 
