@@ -89,18 +89,11 @@ namespace Slb
 
 		public static void bgm_req(int no)
 		{
-			AudioSource s = source_get(AudioTable.CH_BGM);
-			if (bgm_no == no && s.isPlaying)
+			if (bgm_no == no && source_get(AudioTable.CH_BGM).isPlaying)
 			{
 				return;
 			}
-			s.Stop();
-			s.clip = Resources.Load<AudioClip>("snd/bgm" + no);
-			s.loop = true;
-			s.volume = bgm_vol;
-			s.Play();
-			bgm_no = no;
-			ch_no[AudioTable.CH_BGM] = no;
+			bgm_play(no, true);
 		}
 
 		/// <summary>
@@ -110,10 +103,16 @@ namespace Slb
 		public static void jingle_req(int no)
 		{
 			jingle_back_no = bgm_no;
+			bgm_play(no, false);
+		}
+
+		// Music number no on the music channel, looped or once.
+		static void bgm_play(int no, bool loop)
+		{
 			AudioSource s = source_get(AudioTable.CH_BGM);
 			s.Stop();
 			s.clip = Resources.Load<AudioClip>("snd/bgm" + no);
-			s.loop = false;
+			s.loop = loop;
 			s.volume = bgm_vol;
 			s.Play();
 			bgm_no = no;
