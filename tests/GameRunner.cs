@@ -15,10 +15,17 @@ public class GameRunner
 	public GameRunner(string dataDir = null)
 	{
 		EngineLoop.Reset();
-		this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(this.dataDir);
+		this.dataDir = dataDir ?? NewDataDir();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
 		game = new GameObject("gameSystem").AddComponent<gameSystem>();
+	}
+
+	// A fresh, empty save folder.
+	public static string NewDataDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
 	}
 
 	// The title, up and taking keys.

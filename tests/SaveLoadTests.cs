@@ -106,8 +106,7 @@ public class SaveLoadTests
 	[Fact]
 	public void EmptySlotIsRefused()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
+		string dir = GameRunner.NewDataDir();
 		// File 1 holds a game, so the title offers the load screen; file 2 is empty.
 		File.WriteAllBytes(Path.Combine(dir, "savedata1"), new byte[19000]);
 		var run = ToTitleMenu(dir);
@@ -128,8 +127,7 @@ public class SaveLoadTests
 	[Fact]
 	public void ShortQuickSaveIsRefused()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
+		string dir = GameRunner.NewDataDir();
 		// The quick save file exists, so continue is offered, but it is too short to load.
 		File.WriteAllBytes(Path.Combine(dir, "savedata4"), new byte[100]);
 		var run = ToTitleMenu(dir);
