@@ -161,10 +161,10 @@ namespace GTEXT
 		public static string no157 = "no157";
 		public static string no158 = "no158";
 		public static string no159 = "no159";
-		public static string no160 = "no160";
-		public static string no161 = "no161";
-		public static string no162 = "no162";
-		public static string no163 = "no163";
+		public static string no160 = "rewrite";
+		public static string no161 = "";
+		public static string no162 = "";
+		public static string no163 = "";
 		public static string no164 = "no164";
 		public static string no165 = "no165";
 		public static string no166 = "no166";

@@ -57,7 +57,18 @@ public class MenuTests
 		// Full: the use is refused with a message and nothing changes.
 		run.Press(KeyCode.Return, 20);
 		Assert.NotEqual(0, run.app.dialogFlg);
+		Assert.Contains("no276", DrawRecord.Texts());
 		Assert.Equal(30, Hp(run));
+		Assert.Equal(1, (int)run.app.scr_flg[720]);
+		// Confirm closes it and the menu takes keys again; a second refusal draws only its text.
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(0, run.app.dialogFlg);
+		run.Press(KeyCode.Return, 20);
+		Assert.Contains("no276", DrawRecord.Texts());
+		Assert.DoesNotContain("no161", DrawRecord.Texts());
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Escape, 20);
+		Assert.Equal(0, run.app.mnuFlg & 128);
 		Assert.Equal(1, (int)run.app.scr_flg[720]);
 	}
 
