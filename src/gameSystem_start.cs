@@ -26,6 +26,7 @@ public partial class gameSystem
 		version_data_init();
 		initLockJoy();
 		CSteamBridge.InitButton();
+		CSteamBridge.crack_err_timer = 150;
 		drag_area_init();
 		dim_key_work_init();
 		check_dim_key_init();
@@ -39,6 +40,12 @@ public partial class gameSystem
 	private void Update()
 	{
 		CSteamBridge.UpdateButton();
+		// The sign-in check: when the timer runs out, a game not signed in to Steam is marked.
+		if (CSteamBridge.crack_err_timer > 0 && --CSteamBridge.crack_err_timer == 0 && !CSteamBridge.IsSteamActive())
+		{
+			CSteamBridge.crack_err = 1;
+			shared_data.crack_flg = 1;
+		}
 		// The map-load coroutine is started from here: paint_sub returns early while loading.
 		coroutine_ctrl(gameLibWork);
 		paint_sub(gameLibWork);

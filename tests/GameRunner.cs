@@ -28,21 +28,28 @@ public class GameRunner
 		return dir;
 	}
 
-	// The title, up and taking keys.
+	// The title, up and taking keys, once the sign-in message (Steam is never signed in here) is
+	// closed.
 	public static GameRunner AtTitle()
 	{
-		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		// The title takes no keys for its first frames (joy_wait).
-		run.Frames(10);
-		return run;
+		return new GameRunner().PastSignIn();
+	}
+
+	// The title shows the sign-in message once; confirm closes it.
+	public GameRunner PastSignIn()
+	{
+		Assert.True(Until(() => app.gamPha == 7 && app.dialogFlg != 0, 400));
+		Frames(10);
+		Press(KeyCode.Return, 20);
+		Assert.Equal(0, app.dialogFlg);
+		return this;
 	}
 
 	// A new game (title item 0, the first difficulty) up to the first map, its opening message
 	// typed out and closed: the player stands at tile 3,3.
-	public static GameRunner InField()
+	public static GameRunner InField(GameRunner run = null)
 	{
-		var run = AtTitle();
+		run = run ?? AtTitle();
 		run.Press(KeyCode.Return);
 		run.Frames(10);
 		run.Press(KeyCode.Return);
@@ -57,6 +64,9 @@ public class GameRunner
 	}
 
 	public gameSystem.GameLib app { get { return game.gameLibWork; } }
+
+	// The title's phase: 7, or 240 once the sign-in message has closed (its way back, bk_gamPha).
+	public bool OnTitle { get { return app.gamPha == 7 || app.gamPha == 240; } }
 
 	public void Frames(int n)
 	{

@@ -73,6 +73,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheSignInMessageShowsAtTheTitleAndTheMenuRefusesItemNine()
+	{
+		// Steam is never signed in here: the check runs out at frame 150 and the title says so.
+		var run = new GameRunner();
+		Assert.True(run.Until(() => run.app.dialogFlg != 0, 300));
+		Assert.InRange(EngineLoop.frame, 150, 155);
+		GameRunner.InField(run.PastSignIn());
+		Assert.Equal(1, (int)run.app.scr_flg[29]);
+		OpenMenu(run, 9);
+		Assert.Equal(0, run.app.mnuFlg & gameSystem.KEY_DIR_2);
+		Assert.Equal(9, run.app.selMnu);
+	}
+
+	[Fact]
 	public void EquippingAWeaponRaisesAttack()
 	{
 		var run = GameRunner.InField();

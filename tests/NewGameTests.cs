@@ -7,8 +7,7 @@ public class NewGameTests
 	static GameRunner NewGame(int difficulty)
 	{
 		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
+		run.PastSignIn();
 		run.Press(KeyCode.Return);
 		run.Frames(10);
 		run.Press(KeyCode.Return);

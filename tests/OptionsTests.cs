@@ -5,8 +5,7 @@ public class OptionsTests
 {
 	static void OpenTitleMenu(GameRunner run)
 	{
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
+		run.PastSignIn();
 		run.Press(KeyCode.Return);
 	}
 
@@ -24,7 +23,7 @@ public class OptionsTests
 		run.Press(KeyCode.Return);
 		Assert.Contains("no1647", DrawRecord.Texts());
 		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		Assert.True(run.Until(() => run.OnTitle, 30));
 
 		// A fresh start on the same saves shows the changed value.
 		var again = new GameRunner(run.dataDir);
@@ -54,7 +53,7 @@ public class OptionsTests
 		run.Press(KeyCode.Escape, 10);
 		Assert.Equal(0, run.app.sys_menu_pha);
 		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		Assert.True(run.Until(() => run.OnTitle, 30));
 		// Leaving the help held the screen one frame (not_flip_cnt); the title still moves.
 		run.Frames(10);
 		run.Press(KeyCode.RightArrow);
@@ -65,7 +64,7 @@ public class OptionsTests
 	public void PadConfigSettingIsKept()
 	{
 		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
+		run.PastSignIn();
 		// Nothing in the game opens the pad configuration (58); the test does.
 		run.app.gamPha = 58;
 		run.Frames(10);
@@ -78,10 +77,10 @@ public class OptionsTests
 		Assert.Equal((int)gameSystem.CSteamBridge.EButton.A, run.app.sys_save[102]);
 		Assert.Equal((int)gameSystem.CSteamBridge.EButton.B, run.app.sys_save[103]);
 		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		Assert.True(run.Until(() => run.OnTitle, 30));
 
 		var again = new GameRunner(run.dataDir);
-		Assert.True(again.Until(() => again.app.gamPha == 7, 400));
+		again.PastSignIn();
 		Assert.Equal(1, again.app.sys_save[101]);
 	}
 }

@@ -8,8 +8,7 @@ public class SaveLoadTests
 	static GameRunner ToTitleMenu(string dataDir = null)
 	{
 		var run = new GameRunner(dataDir);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
+		run.PastSignIn();
 		run.Press(KeyCode.Return, 12);
 		return run;
 	}

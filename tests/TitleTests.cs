@@ -8,9 +8,7 @@ public class TitleTests
 	public void TitleShowsSixItemsAndConfirmOpensOptions()
 	{
 		var run = new GameRunner();
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		// The title takes no keys for its first frames (joy_wait).
-		run.Frames(10);
+		run.PastSignIn();
 		run.Press(KeyCode.Return);
 		var texts = DrawRecord.Texts();
 		foreach (string item in new[] { "no98", "no97", "no99", "no93", "no92", "no8000" })
@@ -32,8 +30,7 @@ public class TitleTests
 		var run = new GameRunner();
 		// One save slot on disk enables load; there is no quick save, so continue stays greyed.
 		File.WriteAllBytes(Path.Combine(run.dataDir, "savedata1"), new byte[19000]);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 400));
-		run.Frames(10);
+		run.PastSignIn();
 		run.Press(KeyCode.Return);
 		// With a save the cursor starts on load (item 2, top right); left twice is continue.
 		Assert.Equal(2, run.app.selNum);
@@ -48,7 +45,7 @@ public class TitleTests
 		Assert.Equal(57, run.app.gamPha);
 		run.Frames(10);
 		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		Assert.True(run.Until(() => run.OnTitle, 30));
 		// Item 2, load: the slot list, not a slot picked by the same press, and back.
 		run.Frames(10);
 		run.Press(KeyCode.RightArrow);
@@ -56,6 +53,6 @@ public class TitleTests
 		Assert.Equal(21, run.app.gamPha);
 		Assert.Equal(21, run.app.sys_menu_pha);
 		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.gamPha == 7, 30));
+		Assert.True(run.Until(() => run.OnTitle, 30));
 	}
 }
