@@ -181,14 +181,15 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// The option cursor over getOptMax() entries, remax of them shown from selOptSta.
+	/// The option cursor over the remax rows shown from selOptSta: up and down wrap within the
+	/// page; pages turn only by the page keys (menu_flick_set: pages start at 0, 4, 8, ...).
 	/// </summary>
 	private void opt_csr_ctrl(GameLib app, int mode, int remax)
 	{
-		int[] csr = new int[] { app.selOpt, app.selOptSta };
-		item_csr_move_sub(app, csr, remax, getOptMax(), 1);
-		app.selOpt = (sbyte)csr[0];
-		app.selOptSta = csr[1];
+		// The caller comes here only with up (1) or down (8) held.
+		int add = (app.joyCnt & 1L) != 0L ? remax - 1 : 1;
+		snd_req_sub(app, KEY_DIR_9, 1);
+		app.selOpt = (sbyte)(app.selOptSta + (app.selOpt - app.selOptSta + add) % remax);
 	}
 
 	//----------------------------------------------------

@@ -138,7 +138,8 @@ public partial class gameSystem
 	// オプション
 	//-----------------------------
 	/// <summary>
-	/// 項目ごとの sys_save 番号。音量の 1, 2 は 2 と KEY_DIR_12、他は項目番号のまま。
+	/// 項目ごとの sys_save 番号。0 (初期設定に戻す) は -1 (保存しない)、音量の 1, 2 は 2 と
+	/// KEY_DIR_12、26 は KEY_DIR_12 を空けて 39 (項目番号の次)、他は項目番号のまま。
 	/// </summary>
 	private short[] sys_sav_tbl = sys_sav_tbl_make();
 
@@ -149,8 +150,10 @@ public partial class gameSystem
 		{
 			tbl[i] = (short)i;
 		}
+		tbl[0] = -1;
 		tbl[1] = 2;
 		tbl[2] = (short)KEY_DIR_12;
+		tbl[26] = 39;
 		return tbl;
 	}
 

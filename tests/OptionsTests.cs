@@ -35,6 +35,61 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void EveryPageDrawsAfterAVolumeChange()
+	{
+		var run = new GameRunner();
+		OpenTitleMenu(run);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.Return, 10);
+		// Page 2: the reset row, the sliders and the version line; the effects volume one step up.
+		run.Press(KeyCode.RightArrow, 20);
+		Assert.Equal(4, run.app.selOptSta);
+		Assert.Contains("no1634", DrawRecord.Texts());
+		Assert.Contains("Ver:1.0.0a", DrawRecord.Texts());
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.RightArrow);
+		Assert.Equal(25, run.app.sys_save[gameSystem.KEY_DIR_12]);
+		// From the reset row: pages 3 and 4, and round to page 1, whose first row keeps its value.
+		run.Press(KeyCode.UpArrow);
+		run.Press(KeyCode.UpArrow);
+		run.Press(KeyCode.RightArrow, 20);
+		Assert.Contains("no1666", DrawRecord.Texts());
+		run.Press(KeyCode.RightArrow, 20);
+		run.Press(KeyCode.RightArrow, 20);
+		Assert.Equal(0, run.app.selOptSta);
+		Assert.Contains("no1703", DrawRecord.Texts());
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.OnTitle, 30));
+		run.Frames(2);
+		Assert.Contains("no8000", DrawRecord.Texts());
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void CursorStaysInItsPage()
+	{
+		var run = new GameRunner();
+		OpenTitleMenu(run);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.Return, 10);
+		// Down past the last row reaches the licence button, then the first row again.
+		for (int i = 0; i < 5; i++)
+		{
+			run.Press(KeyCode.DownArrow);
+		}
+		Assert.Equal(0, run.app.selOptSta);
+		Assert.Equal(0, run.app.selOpt);
+		// Page 2 has three rows: up from its first row, through the button, to its last.
+		run.Press(KeyCode.RightArrow, 20);
+		run.Press(KeyCode.UpArrow);
+		run.Press(KeyCode.UpArrow);
+		Assert.Equal(4, run.app.selOptSta);
+		Assert.Equal(6, run.app.selOpt);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void HelpPagesAndTheTitleTakesKeysAgain()
 	{
 		var run = new GameRunner();
