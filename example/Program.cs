@@ -60,6 +60,11 @@ public static class Program
 				Input.SetTouches(new Touch { position = taps[frame - 1], phase = TouchPhase.Ended });
 			}
 			EngineLoop.RunFrame();
+			if (EngineLoop.quit)
+			{
+				Console.WriteLine("frame " + frame + " quit");
+				break;
+			}
 			int pha = game.gameLibWork.gamPha;
 			string texts = string.Join(" | ", DrawRecord.Texts());
 			if (pha != oldPha || texts != oldTexts)

@@ -775,6 +775,13 @@ public partial class gameSystem
 			app.kakin_jump_flg =  0;
 			app.sync_time =  90;
 			bgm_req(app, 0);
+			// The exit request (item 5) asks over the title; the menu waits for the answer.
+			if (app.game_end_flg != 0)
+			{
+				draw_title(app);
+				game_end_chk(app);
+				break;
+			}
 			app.selNum = icade_key_csr_get(app.selNum);
 			draw_title(app);
 			__setColor(app,  16776960);

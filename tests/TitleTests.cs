@@ -55,4 +55,46 @@ public class TitleTests
 		run.Press(KeyCode.Escape);
 		Assert.True(run.Until(() => run.OnTitle, 30));
 	}
+
+	static void AskExit(GameRunner run)
+	{
+		run.Press(KeyCode.Return);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.RightArrow);
+		Assert.Equal(5, run.app.selNum);
+		run.Press(KeyCode.Return, 10);
+		Assert.Contains("game_end_msg", DrawRecord.Texts());
+	}
+
+	[Fact]
+	public void ExitAnsweredNoLeavesANewGameWithoutQuestion()
+	{
+		var run = GameRunner.AtTitle();
+		AskExit(run);
+		// The cursor starts on no: the title menu comes back.
+		run.Press(KeyCode.Return, 10);
+		Assert.Contains("no8000", DrawRecord.Texts());
+		// Item 0, a new game, to the first map: no question there.
+		run.Press(KeyCode.UpArrow);
+		run.Press(KeyCode.LeftArrow);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 57, 30));
+		run.Frames(10);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.gamPha == 13, 300));
+		run.Frames(30);
+		Assert.Equal(0, run.app.game_end_flg);
+		Assert.DoesNotContain("game_end_msg", DrawRecord.Texts());
+	}
+
+	[Fact]
+	public void ExitAnsweredYesEndsTheRun()
+	{
+		var run = GameRunner.AtTitle();
+		AskExit(run);
+		run.Press(KeyCode.LeftArrow);
+		run.Press(KeyCode.Return);
+		Assert.True(EngineLoop.quit);
+	}
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
 		static readonly List<InvokeCall> invokes = new List<InvokeCall>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int _frame;
+		static bool _quit;
 		static bool inFrame;
 		static readonly HashSet<string> reported = new HashSet<string>();
 
@@ -35,8 +36,14 @@ namespace UnityEngine
 		// The number of frames run since the start or the last Reset.
 		public static int frame { get { return _frame; } }
 
+		// True once the game has called Application.Quit: the player has ended.
+		public static bool quit { get { return _quit; } }
+
+		internal static void Quit() { _quit = true; }
+
 		public static void RunFrame()
 		{
+			if (_quit) return;
 			_frame++;
 			Time.Advance(_frame);
 			Input.BeginFrame();
@@ -86,6 +93,7 @@ namespace UnityEngine
 			exceptions.Clear();
 			reported.Clear();
 			inFrame = false;
+			_quit = false;
 			_frame = 0;
 			Resources.Reset();
 			Time.Reset();

@@ -51,7 +51,8 @@ namespace UnityEngine
 		public static readonly List<string> openedUrls = new List<string>();
 
 		public static void OpenURL(string url) { openedUrls.Add(url); }
-		public static void Quit() { }
+		// Quitting ends the player: the loop runs no more frames (EngineLoop.quit).
+		public static void Quit() { EngineLoop.Quit(); }
 
 		public static string persistentDataPath
 		{
