@@ -220,27 +220,27 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Puts the pad (or keyboard arrows) into the soft-key buffers, so a pad key is held like a
-	/// touched button and its trigger fires on release. Bits: up 1, down 8, right 64, left 128,
-	/// confirm 1024 (_KEY_DIR_SELECT). The back/menu button and the back keys go to onKeyEventMenu
-	/// where a screen offers the menu key, else to onKeyEventBack.
+	/// Puts the pad (or the keyboard's arrows and WASD, Return and Space) into the soft-key buffers,
+	/// so a pad key is held like a touched button and its trigger fires on release. Bits: up 1,
+	/// down 8, right 64, left 128, confirm 1024 (_KEY_DIR_SELECT). The back/menu button and the back
+	/// keys go to onKeyEventMenu where a screen offers the menu key, else to onKeyEventBack.
 	/// </summary>
 	private void pad_key_set(GameLib app)
 	{
 		long key = 0L;
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Up))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Up) || Input.GetKey(KeyCode.W))
 		{
 			key |= 1L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Down))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Down) || Input.GetKey(KeyCode.S))
 		{
 			key |= 8L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Right))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Right) || Input.GetKey(KeyCode.D))
 		{
 			key |= 64L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Left))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Left) || Input.GetKey(KeyCode.A))
 		{
 			key |= 128L;
 		}
@@ -254,7 +254,7 @@ public partial class gameSystem
 		{
 			back_btn = (int)CSteamBridge.EButton.B;
 		}
-		if (CSteamBridge.IsButton((CSteamBridge.EButton)ok_btn) || Input.GetKey(KeyCode.Return))
+		if (CSteamBridge.IsButton((CSteamBridge.EButton)ok_btn) || Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.Space))
 		{
 			key |= _KEY_DIR_SELECT;
 		}
@@ -528,12 +528,25 @@ public partial class gameSystem
 		return nowWaitPadButton;
 	}
 
+	// ヘルプのキー: ソフトキー番号とキーボードのキー (メニュー F、セーブ E、脱出 R、マップ V、
+	// ミニマップ Q、先頭キャラ X、会話履歴 Q、守護石の情報 C)
+	private static int[] soft_key_num_tbl = new int[] { 2, KEY_DIR_6, 109, 107, 101, 100, KEY_DIR_27, 103 };
+	private static KeyCode[] soft_key_code_tbl = new KeyCode[] { KeyCode.F, KeyCode.E, KeyCode.R, KeyCode.V, KeyCode.Q, KeyCode.X, KeyCode.Q, KeyCode.C };
+
 	/// <summary>
-	/// Soft keys are on-screen keys that a pad button also presses. No soft key has a pad button
-	/// assigned here, so this is never down and the screens take the key from the tap.
+	/// Soft keys are on-screen keys that a keyboard key also presses: true on the frame the key
+	/// bound to the soft-key number goes down, while enable is true. Numbers the help names no key
+	/// for are never down, and the screens take them from the tap.
 	/// </summary>
 	public static bool IsButtonDownSoftKey(int key, bool enable)
 	{
+		for (int i = 0; i < soft_key_num_tbl.Length; i++)
+		{
+			if (soft_key_num_tbl[i] == key)
+			{
+				return enable && Input.GetKeyDown(soft_key_code_tbl[i]);
+			}
+		}
 		return false;
 	}
 
