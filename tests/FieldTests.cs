@@ -69,6 +69,16 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void TheHelpsSaveKeyOpensTheSaveScreenFromTheField()
+	{
+		var run = GameRunner.InField();
+		// E, bound to soft key KEY_DIR_6: the save screen's file list.
+		run.Press(KeyCode.E, 30);
+		Assert.Equal(48, run.app.mnuFlg);
+		Assert.Equal(25, run.app.sys_menu_pha);
+	}
+
+	[Fact]
 	public void WalkingTheEncounterAreaStartsABattle()
 	{
 		var run = GameRunner.InField();
