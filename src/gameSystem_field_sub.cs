@@ -131,9 +131,22 @@ public partial class gameSystem
 	}
 
 	// 文中の \G で開く画面 (437 が 2 で開き、3 の間動かし、画面が 1 にして文へ戻る)。
-	// 438 が 9 なら課金ショップ、12 なら道場。0 を返すとフィールドは描かない
+	// 438 が 2 なら台本の戦闘、9 なら課金ショップ、12 なら道場。0 を返すとフィールドは描かない
 	private int msg_game_ctrl(GameLib app)
 	{
+		// 戦闘は P のグループで、437 が 0 でないのでイベント戦 (逃げられない)。終わりで pha_btl_end が 437 を 1 にする
+		if (app.scr_hensu[438] == 2)
+		{
+			if (app.scr_hensu[437] == 2)
+			{
+				app.scr_hensu[437] = 3;
+				app.btl_retry_flg = 0;
+				ply_next_pos_init(app);
+				app.bk_gamPha = app.gamPha;
+				app.gamPha = 32;
+			}
+			return 1;
+		}
 		if (app.scr_hensu[438] != 9 && app.scr_hensu[438] != 12)
 		{
 			return 1;

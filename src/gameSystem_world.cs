@@ -12,6 +12,10 @@ public class ParticleEnd : MonoBehaviour
 		{
 			gameSystem.req_efe_idx--;
 		}
+		else if (gameSystem.req_efe_idx2 > 0)
+		{
+			gameSystem.req_efe_idx2--;
+		}
 		Destroy(gameObject);
 	}
 }

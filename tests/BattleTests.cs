@@ -21,6 +21,20 @@ public class BattleTests
 		Assert.True(run.Until(() => run.app.gamPha == 34, 60));
 	}
 
+	// The challenger at 4,1 (from 3,3: up, right, up to face him): talking shows his first page;
+	// confirm closes it and his \G 2 starts the scripted battle with its own group (P=50).
+	static void Challenge(GameRunner run)
+	{
+		run.Press(KeyCode.UpArrow, 20);
+		run.Press(KeyCode.RightArrow, 20);
+		run.Press(KeyCode.UpArrow, 20);
+		run.Press(KeyCode.Return, 10);
+		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_btl0" && run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 4);
+		Assert.True(run.Until(() => run.app.gamPha == 34, 60));
+	}
+
 	// Attack (command 0) and confirm the target whenever the party is asked, until the battle
 	// leaves its fighting phases.
 	static void Fight(GameRunner run, int max = 3000)
@@ -69,15 +83,15 @@ public class BattleTests
 		run.Frames(6);
 	}
 
-	[Fact(Skip = "Behind the sign-in check the first map's groups fell the party: moves to a scripted battle")]
-	public void AWonBattleGrantsExperienceAndGoldAndReturnsToTheField()
+	[Fact]
+	public void AWonBattleGrantsExperienceAndGoldAndReturnsToTheMessage()
 	{
 		var run = GameRunner.InField();
 		var app = run.app;
 		int gold = (app.scr_hensu[469] & 0xffff) | (app.scr_hensu[470] << 16);
-		Encounter(run);
-		// The area's list (1, 2, 1) gives the weak group first with the game's seeds.
-		Assert.Equal(1, app.scr_hensu[478]);
+		Challenge(run);
+		Assert.Equal(50, app.scr_hensu[478]);
+		Assert.False(app.btl_esc_flg);
 		Fight(run);
 		Assert.Equal(8, app.btl_pha);
 		Assert.True(app.btl_chr_hp[0] > 0);
@@ -95,6 +109,13 @@ public class BattleTests
 		run.Press(KeyCode.Return, 4);
 		Assert.True(run.Until(() => app.gamPha == 13, 60));
 		Assert.False(app.battle_flg);
+		// The message goes on after the battle, and confirm closes it (no battle effect is left
+		// holding it).
+		Assert.True(run.Until(() => app.scr_msg[0] == "scr004_btl1" && app.scr_msg_put_cnt == app.scr_msg_cnt_max, 200));
+		Assert.Equal(0, app.scr_hensu[437]);
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		Assert.Equal(0, app.scr_msg_wait);
 	}
 
 	[Fact]
@@ -135,14 +156,14 @@ public class BattleTests
 		Assert.Equal(0, app.scr_flg[600 + 379 - 330]);
 	}
 
-	[Fact(Skip = "Behind the sign-in check the first map's groups fell the party: moves to a scripted battle")]
+	[Fact]
 	public void TheItemCommandHealsAndUsesTheItemUp()
 	{
 		var run = GameRunner.InField();
 		var app = run.app;
 		// One of item 0, the heal (carried count at scr_flg[720]).
 		app.scr_flg[720] = 1;
-		Encounter(run);
+		Challenge(run);
 		Assert.True(run.Until(() => app.btl_pha == 2, 600));
 		// Attack, the two skills, the item, auto.
 		Assert.Equal(5, app.btl_com_csr_max);
@@ -160,12 +181,12 @@ public class BattleTests
 		Assert.Equal(0, app.scr_flg[720]);
 	}
 
-	[Fact(Skip = "Behind the sign-in check the first map's groups fell the party: moves to a scripted battle")]
+	[Fact]
 	public void ANormalAttackDealsPowerSquaredOverDefence()
 	{
 		var run = GameRunner.InField();
 		var app = run.app;
-		Encounter(run);
+		Challenge(run);
 		Assert.True(run.Until(() => app.btl_pha == 2, 600));
 		int hp = app.btl_chr_hp[1];
 		int expect = app.btl_chr_str[0] * app.btl_chr_str[0] / app.btl_chr_def[1];
