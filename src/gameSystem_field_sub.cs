@@ -131,7 +131,8 @@ public partial class gameSystem
 	}
 
 	// 文中の \G で開く画面 (437 が 2 で開き、3 の間動かし、画面が 1 にして文へ戻る)。
-	// 438 が 2 なら台本の戦闘、9 なら課金ショップ、12 なら道場。0 を返すとフィールドは描かない
+	// 438 が 2 なら台本の戦闘、4 なら闘技場、8 なら名前入力、9 なら課金ショップ、12 なら道場
+	// (4 と 8 は空いている番号 4, 8, 10, 11 から当てた)。0 を返すとフィールドは描かない
 	private int msg_game_ctrl(GameLib app)
 	{
 		// 戦闘は P のグループで、437 が 0 でないのでイベント戦 (逃げられない)。終わりで pha_btl_end が 437 を 1 にする
@@ -147,14 +148,26 @@ public partial class gameSystem
 			}
 			return 1;
 		}
-		if (app.scr_hensu[438] != 9 && app.scr_hensu[438] != 12)
+		if (app.scr_hensu[438] != 4 && app.scr_hensu[438] != 8 && app.scr_hensu[438] != 9 && app.scr_hensu[438] != 12)
 		{
 			return 1;
 		}
 		if (app.scr_hensu[437] == 2)
 		{
 			app.scr_hensu[437] = 3;
-			if (app.scr_hensu[438] == 9)
+			if (app.scr_hensu[438] == 4)
+			{
+				// 闘技場の戻り道 (カップ選択へ戻る) と同じ形。出口で消す 48 番の絵 (カップの絵) を読む
+				app.selGrp = 0;
+				app.selEqu = 0;
+				sel_ctrl_init(app, 0, app.selEqu, (app.scr_flg[128] == 0) ? 3 : 4);
+				image_ptn_set_name_png(app, "set", KEY_DIR_SHARP, sys03_ptn, 501, KEY_DIR_5, KEY_ALL_WORK_IDX);
+			}
+			else if (app.scr_hensu[438] == 8)
+			{
+				name_input_init(app, 0);
+			}
+			else if (app.scr_hensu[438] == 9)
 			{
 				app.selSys = 0;
 				app.selGrp = 0;
@@ -169,7 +182,15 @@ public partial class gameSystem
 		{
 			return 1;
 		}
-		if (app.scr_hensu[438] == 9)
+		if (app.scr_hensu[438] == 4)
+		{
+			tougijyou_ctrl(app);
+		}
+		else if (app.scr_hensu[438] == 8)
+		{
+			name_input_ctrl(app, 0);
+		}
+		else if (app.scr_hensu[438] == 9)
 		{
 			kakin_chk_ctrl(app);
 		}

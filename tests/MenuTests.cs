@@ -181,18 +181,17 @@ public class MenuTests
 		}
 	}
 
-	// Nothing in the code opens the name screen; the test opens it from the menu as a screen of
-	// the menu stack, for the leader, whose birthday is taken as entered already.
+	// The name keeper at 1,3 (from 3,3: left, and left again to face him): confirm talks and his
+	// message opens name entry (\G, 8) for the leader, whose birthday is taken as entered already.
 	[Fact]
 	public void TheNameScreenRefusesAnEmptyNameAndTakesATypedOne()
 	{
 		var run = GameRunner.InField();
 		run.app.scr_hensu[3505] = 1;
-		run.Press(KeyCode.Escape);
-		Assert.True(run.Until(() => run.app.mnuFlg == 32 && run.app.menu_act_time == 0, 30));
-		run.app.mnuFlg |= 16;
-		Call(run, "menu_name_input_init", run.app, 0);
-		run.Frames(10);
+		run.Press(KeyCode.LeftArrow, 20);
+		run.Press(KeyCode.LeftArrow, 20);
+		run.Press(KeyCode.Return, 40);
+		Assert.Equal(8, run.app.scr_hensu[438]);
 		// The cursor starts on confirm (row 3, column 4); delete is row 3, column 0. The current
 		// name "no1975" takes six deletes.
 		Keys(run, KeyCode.LeftArrow, 4);
@@ -200,7 +199,7 @@ public class MenuTests
 		// Confirm with nothing typed is refused.
 		Keys(run, KeyCode.RightArrow, 4);
 		run.Press(KeyCode.Return, 8);
-		Assert.Equal(16, run.app.mnuFlg & 16);
+		Assert.Equal(3, run.app.scr_hensu[437]);
 		Assert.Equal("no1975", run.app.ply_name_tbl[0]);
 		// Row 0, column 0 picks the first keyboard (A to O on the character keys); then "A" and
 		// "B", each taken once its key wait has run out.
@@ -211,14 +210,17 @@ public class MenuTests
 		run.Press(KeyCode.Return, 45);
 		run.Press(KeyCode.RightArrow, 6);
 		run.Press(KeyCode.Return, 45);
-		// Confirm, then yes.
+		// Confirm, then yes: back on the field.
 		Keys(run, KeyCode.DownArrow, 3);
 		Keys(run, KeyCode.RightArrow, 2);
 		run.Press(KeyCode.Return, 10);
 		run.Press(KeyCode.RightArrow, 6);
 		run.Press(KeyCode.Return, 10);
 		Assert.Equal("AB", run.app.ply_name_tbl[0]);
+		Assert.True(run.Until(() => run.app.scr_hensu[437] == 0 && run.app.scr_msg_wait == 0, 30));
 		// The menu draws the leader's name.
+		run.Press(KeyCode.Escape);
+		Assert.True(run.Until(() => run.app.mnuFlg == 32 && run.app.menu_act_time == 0, 30));
 		Assert.Contains("AB", DrawRecord.Texts());
 	}
 }

@@ -9,52 +9,58 @@ public class WorldTests
 		return typeof(gameSystem).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(run.game, args);
 	}
 
-	// Nothing in the code shows the script's game mode (\G) of the arena, so this runs tougijyou_ctrl
-	// each frame from a phase that does nothing of its own.
-	static void Ctrl(GameRunner run, string ctrl, KeyCode key)
+	// The arena keeper at 2,1 (from 3,3: up, left, and up to face him): confirm talks and his
+	// message opens the arena (\G, 4) on its cups.
+	static void ToArena(GameRunner run)
 	{
-		Input.Press(key);
-		for (int i = 0; i < 4; i++)
+		foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.UpArrow })
 		{
-			run.Frames(1);
-			Call(run, ctrl, run.app);
+			run.Press(key, 20);
 		}
+		run.Press(KeyCode.Return, 40);
+		Assert.Equal(4, run.app.scr_hensu[438]);
+		Assert.Equal(3, run.app.scr_hensu[437]);
 	}
 
 	[Fact]
 	public void ArenaRefusesLockedCupsLockedRanksAndShortGoldThenTakesTheFee()
 	{
-		var run = GameRunner.AtTitle();
-		run.app.gamPha = 999;
-		Call(run, "hen_gold_add", run.app, 25);
-		Call(run, "sel_ctrl_init", run.app, 0, 0, 3);
+		var run = GameRunner.InField();
+		var app = run.app;
+		Call(run, "sint_set", app, app.scr_hensu, 469, 25);
+		ToArena(run);
 		// Cup 1 is locked until scr_flg[122] (cup 0's last rank won).
-		Ctrl(run, "tougijyou_ctrl", KeyCode.DownArrow);
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(0, run.app.selGrp);
-		Ctrl(run, "tougijyou_ctrl", KeyCode.UpArrow);
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(1, run.app.selGrp);
+		run.Press(KeyCode.DownArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(0, app.selGrp);
+		run.Press(KeyCode.UpArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(1, app.selGrp);
 		// Rank 1 is locked until scr_flg[120].
-		Ctrl(run, "tougijyou_ctrl", KeyCode.RightArrow);
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(1, run.app.selGrp);
-		run.app.scr_flg[120] = 1;
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(2, run.app.selGrp);
-		// Yes: rank 1 of cup 0 costs 20 of the 25 held.
-		Ctrl(run, "tougijyou_ctrl", KeyCode.RightArrow);
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(1, run.app.scr_hensu[437]);
-		Assert.Equal(0, run.app.scr_hensu[269]);
-		Assert.Equal(1, run.app.scr_hensu[270]);
-		Assert.Equal(5, Call(run, "sint_get", run.app, run.app.scr_hensu, 469));
-		// Again with 5 left: the shortage notice (selGrp 3), nothing paid.
-		run.app.scr_hensu[437] = 0;
-		Ctrl(run, "tougijyou_ctrl", KeyCode.Return);
-		Assert.Equal(3, run.app.selGrp);
-		Assert.Equal(0, run.app.scr_hensu[437]);
-		Assert.Equal(5, Call(run, "sint_get", run.app, run.app.scr_hensu, 469));
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(1, app.selGrp);
+		app.scr_flg[120] = 1;
+		run.Press(KeyCode.Return);
+		Assert.Equal(2, app.selGrp);
+		// Yes: rank 1 of cup 0 costs 20 of the 25 held, and the arena closes onto the field.
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(0, app.scr_hensu[269]);
+		Assert.Equal(1, app.scr_hensu[270]);
+		Assert.Equal(5, Call(run, "sint_get", app, app.scr_hensu, 469));
+		Assert.True(run.Until(() => app.scr_hensu[437] == 0 && app.scr_msg_wait == 0, 30));
+		// Again with 5 left: the shortage notice (selGrp 3), nothing paid, the arena still open.
+		run.Frames(10);
+		run.Press(KeyCode.Return, 40);
+		run.Press(KeyCode.Return);
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		run.Press(KeyCode.RightArrow);
+		run.Press(KeyCode.Return);
+		Assert.Equal(3, app.selGrp);
+		Assert.Equal(3, app.scr_hensu[437]);
+		Assert.Equal(5, Call(run, "sint_get", app, app.scr_hensu, 469));
 	}
 
 	[Fact]
