@@ -375,10 +375,11 @@ public partial class gameSystem
 
 	/// <summary>
 	/// 宝箱: 14個ずつ (マップ, x, y, アイテム, 個数, 倍率・武器の値 ...)、-1 で終わり。
-	/// マップ 1 (x 7, y 5) にアイテム 0 を１個
+	/// マップ 1 (x 7, y 5) にアイテム 0 を１個、(x 6, y 4) に武器 90 を１本
 	/// </summary>
 	private short[] tbox_data = new short[] {
 		1, 7, 5, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+		1, 6, 4, 90, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0,
 		-1
 	};
 	private ItemTbxPicChangeTbl[] itemTbxPicChangeTbl = new ItemTbxPicChangeTbl[0];

@@ -66,6 +66,17 @@ public class FieldTests
 		Assert.Equal(0, (int)run.app.scr_hensu[461]);
 		Assert.Equal(120, (int)run.app.gchr_x[0]);
 		Assert.Equal(360, (int)run.app.gchr_y[0]);
+		// Its message closed, back through its door at 1,6: map 1 at 7,6, where the opening
+		// message, once played, does not play again.
+		Assert.True(run.Until(() => run.app.scr_msg_wait != 0 && run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 10);
+		Step(run, KeyCode.LeftArrow);
+		Assert.True(run.Until(() => run.app.gamPha == 13 && run.app.scr_hensu[460] == 1 && run.app.eveChrCnt > 0, 200));
+		Assert.Equal(420, (int)run.app.gchr_x[0]);
+		run.Frames(30);
+		Assert.Equal(0, (int)run.app.scr_msg_wait);
+		Assert.Equal(-1, (int)run.app.scr_msg_idx);
 	}
 
 	[Fact]

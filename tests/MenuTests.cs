@@ -90,8 +90,18 @@ public class MenuTests
 	public void EquippingAWeaponRaisesAttack()
 	{
 		var run = GameRunner.InField();
-		run.app.item_chk_cnt = 1;
-		Call(run, "item_chk", run.app, 90, 1);
+		// Right to 6,3; down faces the chest at 6,4: confirm opens it and closes its message. Weapon
+		// 90 is in the first weapon slot (scr_hensu[1865], its number less 90 in the low byte).
+		for (int i = 0; i < 3; i++)
+		{
+			run.Press(KeyCode.RightArrow, 20);
+		}
+		run.Press(KeyCode.DownArrow, 20);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_msg3" && run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(0, run.app.scr_hensu[1865] & 255);
 		int atk = Atk(run);
 		OpenMenu(run, 6);
 		// The first visit shows a one-page guide; then the weapon slot, then the weapon.
@@ -100,6 +110,12 @@ public class MenuTests
 		run.Press(KeyCode.Return, 20);
 		Assert.Equal(90, (int)run.app.scr_hensu[675]);
 		Assert.Equal(atk + 10, Atk(run));
+		// The slot's list again: its second row takes the weapon off.
+		run.Press(KeyCode.Return, 30);
+		run.Press(KeyCode.DownArrow, 10);
+		run.Press(KeyCode.Return, 20);
+		Assert.Equal(-1, (int)run.app.scr_hensu[675]);
+		Assert.Equal(atk, Atk(run));
 		// Back closes the screen onto the menu's member choice, back leaves that, back again
 		// closes the menu.
 		run.Press(KeyCode.Escape, 20);

@@ -65,6 +65,9 @@ public class SaveLoadTests
 		again.Press(KeyCode.Return, 4);
 		Assert.True(again.Until(() => again.app.gamPha == 13, 300));
 		again.Frames(30);
+		// The first map's opening message played once in this game: the load shows none.
+		Assert.Equal(0, (int)again.app.scr_msg_wait);
+		Assert.Equal(-1, (int)again.app.scr_msg_idx);
 		// Map, place, position, party, money and items as saved.
 		Assert.Equal(hensu[460], again.app.scr_hensu[460]);
 		Assert.Equal(hensu[461], again.app.scr_hensu[461]);
