@@ -135,7 +135,8 @@ public partial class gameSystem
 	// (4 と 8 は空いている番号 4, 8, 10, 11 から当てた)。0 を返すとフィールドは描かない
 	private int msg_game_ctrl(GameLib app)
 	{
-		// 戦闘は P のグループで、437 が 0 でないのでイベント戦 (逃げられない)。終わりで pha_btl_end が 437 を 1 にする
+		// 戦闘は P のグループで、437 が 0 でないのでイベント戦 (逃げられない)。
+		// 終わりで pha_btl_end が 437 を 1 にする
 		if (app.scr_hensu[438] == 2)
 		{
 			if (app.scr_hensu[437] == 2)

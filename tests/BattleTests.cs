@@ -138,6 +138,20 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheScriptedBattleCanBeLost()
+	{
+		var run = GameRunner.InField();
+		var app = run.app;
+		// A leader at 1 HP: the monster's first blow fells him, and the game over asks.
+		app.scr_hensu[555] = 1;
+		app.scr_hensu[1276] = 0;
+		Challenge(run);
+		Fight(run);
+		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		Assert.Equal(0, app.btl_chr_hp[0]);
+	}
+
+	[Fact]
 	public void ARevivalItemRetriesTheBattle()
 	{
 		var run = GameRunner.InField();
