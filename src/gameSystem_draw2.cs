@@ -706,11 +706,12 @@ public partial class gameSystem
 	 *-------------------------------------------------
 	 */
 	/// <summary>
-	/// efe_draw_time を数え、出し終わったら efe_draw_flg に 0x80 を立てて true
+	/// efe_draw_time を数え、出し終わったら efe_draw_flg に 0x80 を立てて true。
+	/// エフェクトが無ければ (0) 何も立てずに true
 	/// </summary>
 	private bool disp_efe_ctrl(GameLib app)
 	{
-		if ((app.efe_draw_flg & 0x80) != 0)
+		if (app.efe_draw_flg == 0 || (app.efe_draw_flg & 0x80) != 0)
 		{
 			return true;
 		}

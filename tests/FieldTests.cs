@@ -77,6 +77,12 @@ public class FieldTests
 		run.Frames(30);
 		Assert.Equal(0, (int)run.app.scr_msg_wait);
 		Assert.Equal(-1, (int)run.app.scr_msg_idx);
+		// The load's fade has ended and left no effect behind: the world map opens and closes.
+		Assert.Equal(0, run.app.efe_draw_flg);
+		run.Press(KeyCode.V, 10);
+		Assert.Equal(41, run.app.gamPha);
+		run.Press(KeyCode.Escape, 10);
+		Assert.Equal(13, run.app.gamPha);
 	}
 
 	[Fact]

@@ -137,10 +137,8 @@ public class WorldTests
 	public void WorldMapShowsTheMapWithThePlayerAndTheChestAndClosesBackToTheField()
 	{
 		var run = GameRunner.InField();
-		// What the field's map key does (gameSystem.35.cs); no key of this build reaches it.
-		run.app.bk_gamPha = run.app.gamPha;
-		run.app.gamPha = 40;
-		run.Frames(10);
+		// V, the help's map key (gameSystem.35.cs), once the first map's script has set scr_flg[138].
+		run.Press(KeyCode.V, 10);
 		Assert.Equal(41, run.app.gamPha);
 		// The 10 x 8 map at 15 dots a tile, centred: origin 405, 260. The player stands on 3,3
 		// (his mark blinks); the unopened chest on 7,5 is marked yellow.
@@ -150,8 +148,7 @@ public class WorldTests
 		run.Press(KeyCode.Escape, 10);
 		Assert.Equal(13, run.app.gamPha);
 		// Confirm closes it the same way.
-		run.app.gamPha = 40;
-		run.Frames(10);
+		run.Press(KeyCode.V, 10);
 		run.Press(KeyCode.Return, 10);
 		Assert.Equal(13, run.app.gamPha);
 	}
