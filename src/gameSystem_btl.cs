@@ -256,6 +256,8 @@ public partial class gameSystem
 		int		act;
 		int		i;
 
+		//	戻るキーは戦闘のキー（256）：フィールドと同じく毎フレーム渡し、ゲーム終了の問いを出さない
+		shared_data.menuKeyChk = _KEY_DIR_SOFT1;
 		if( app.btl_pause_flg != 0 ) {
 			return;
 		}
@@ -392,8 +394,8 @@ public partial class gameSystem
 					if( app.selUse < 0 ) app.selUse = 0;
 					app.btl_pha = 7;
 				}
-			}else if( (app.joyTrg & 512) != 0 && app.btl_esc_flg ) {
-				//	逃走
+			}else if( ( (app.joyTrg & 768) != 0 || IsButtonDownSoftKey( 6, true ) ) && app.btl_esc_flg ) {
+				//	逃走（戻るキー、ソフトキー６：ヘルプの Z）
 				snd_req_sub( app, 10, 1 );
 				app.btl_ranaway_flg = true;
 				app.btl_pha = 10;

@@ -529,9 +529,9 @@ public partial class gameSystem
 	}
 
 	// ヘルプのキー: ソフトキー番号とキーボードのキー (メニュー F、セーブ E、脱出 R、マップ V、
-	// ミニマップ Q、先頭キャラ X、会話履歴 Q、守護石の情報 C)
-	private static int[] soft_key_num_tbl = new int[] { 2, KEY_DIR_6, 109, 107, 101, 100, KEY_DIR_27, 103 };
-	private static KeyCode[] soft_key_code_tbl = new KeyCode[] { KeyCode.F, KeyCode.E, KeyCode.R, KeyCode.V, KeyCode.Q, KeyCode.X, KeyCode.Q, KeyCode.C };
+	// ミニマップ Q、先頭キャラ X、会話履歴 Q、守護石の情報 C、戦闘の逃げる Z)
+	private static int[] soft_key_num_tbl = new int[] { 2, KEY_DIR_6, 109, 107, 101, 100, KEY_DIR_27, 103, 6 };
+	private static KeyCode[] soft_key_code_tbl = new KeyCode[] { KeyCode.F, KeyCode.E, KeyCode.R, KeyCode.V, KeyCode.Q, KeyCode.X, KeyCode.Q, KeyCode.C, KeyCode.Z };
 
 	/// <summary>
 	/// Soft keys are on-screen keys that a keyboard key also presses: true on the frame the key

@@ -171,6 +171,31 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ARandomBattleIsFledWithTheBackKeyAndWithZ()
+	{
+		var run = GameRunner.InField();
+		var app = run.app;
+		// 45 of item 391 make every random battle a first strike (r = 10 + 2 per item), so the
+		// party is asked before the scaled-up monster moves.
+		app.scr_flg[600 + 391 - 330] = 45;
+		Encounter(run);
+		Assert.True(app.btl_esc_flg);
+		Assert.True(run.Until(() => app.btl_pha == 2, 200));
+		run.Press(KeyCode.Escape, 4);
+		Assert.Equal(10, app.btl_pha);
+		Assert.Equal(0, app.game_end_flg);
+		Assert.True(run.Until(() => app.gamPha == 13, 200));
+		run.Frames(20);
+		Encounter(run, false);
+		Assert.True(run.Until(() => app.btl_pha == 2, 200));
+		run.Press(KeyCode.Z, 4);
+		Assert.Equal(10, app.btl_pha);
+		Assert.True(run.Until(() => app.gamPha == 13, 200));
+		// The map's fade runs out before the test ends (the effect buffers are static).
+		run.Frames(10);
+	}
+
+	[Fact]
 	public void TheItemCommandHealsAndUsesTheItemUp()
 	{
 		var run = GameRunner.InField();
