@@ -10,9 +10,9 @@ public partial class gameSystem
 	{
 		public int encount_cnt;					//	次のエンカウントまでの歩数
 		public sbyte btl_com_csr;				//	コマンドカーソル
-		public sbyte btl_com_csr_max;			//	コマンド数（攻撃＋使えるスキル）
+		public sbyte btl_com_csr_max;			//	コマンド数（btl_com_tbl のコマンド＋オート）
 		public short[] btl_com_skl_list = new short[16];	//	コマンド窓に並べるスキル（アイテムは have_item_list の番号）
-		public sbyte[] btl_com_kind = new sbyte[16];		//	コマンドの種類（btl_com_dat：1 攻撃 2 スキル 3 アイテム、4 オート）
+		public sbyte[] btl_com_kind = new sbyte[16];		//	コマンドの種類（btl_com_tbl：1 攻撃 2 スキル 3 アイテム 6 防御、4 オート）
 		public short btl_act_wait;				//	行動演出の待ち
 		public bool btl_result_get_flg;			//	経験値・お金を渡したか
 	}
@@ -370,11 +370,17 @@ public partial class gameSystem
 					}
 					break;
 				}
+				if( app.btl_com_kind[app.btl_com_csr] == 6 ) {
+					//	防御：次の自分の番まで（作戦の防御と同じ）
+					def_action_set( app );
+					app.btl_pha = 5;
+					break;
+				}
 				if( app.btl_com_kind[app.btl_com_csr] == 3 ) {
 					app.btl_com_dat = 3;
 					app.skillIdxSta = 0;
 					app.itemIdx = app.btl_com_skl_list[app.btl_com_csr];
-				}else if( app.btl_com_csr == 0 ) {
+				}else if( app.btl_com_kind[app.btl_com_csr] == 1 ) {
 					app.btl_com_dat = 1;
 					app.skillIdxSta = 0;
 				}else{
@@ -695,29 +701,37 @@ public partial class gameSystem
 	}
 
 	/******************************
-	コマンド窓のリスト（攻撃＋使えるスキル）
+	コマンド窓のリスト（btl_com_tbl のコマンド順：攻撃、使えるスキル、アイテム、防御）
 	*******************************/
 	void btl_com_list_set( GameLib app, int act )
 	{
-		int		i;
+		int		i, j;
 		int		chr = app.scr_hensu[1211 + act];
+		short[]	com = btl_com_tbl[1 + app.koudou_nyuuryoku_idx];
 
-		app.btl_com_skl_list[0] = 0;
-		app.btl_com_kind[0] = 1;
-		app.btl_com_csr_max = 1;
-		app.have_item_list_max = 0;
-		use_skill_list_set( app, 0, chr, 3 );
-		for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
-			if( app.btl_chr_sp[act] >= ace_shouhi_sp_get( app, act, skill_data_tbl[app.have_item_list[i]][0], app.have_item_list[i] ) ) {
-				app.btl_com_kind[app.btl_com_csr_max] = 2;
-				app.btl_com_skl_list[app.btl_com_csr_max++] = app.have_item_list[i];
+		app.btl_com_csr_max = 0;
+		for( j = 0; j < com.Length; j++ ) {
+			if( com[j] == 2 ) {
+				app.have_item_list_max = 0;
+				use_skill_list_set( app, 0, chr, 3 );
+				for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
+					if( app.btl_chr_sp[act] >= ace_shouhi_sp_get( app, act, skill_data_tbl[app.have_item_list[i]][0], app.have_item_list[i] ) ) {
+						app.btl_com_kind[app.btl_com_csr_max] = 2;
+						app.btl_com_skl_list[app.btl_com_csr_max++] = app.have_item_list[i];
+					}
+				}
+			}else if( com[j] == 3 ) {
+				//	戦闘で使えるアイテム（have_item_list はアイテムの一覧のまま使う）
+				btl_item_list_set( app, item_effect_no_tbl.Length, 0, app.have_item_list.Length );
+				for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
+					app.btl_com_kind[app.btl_com_csr_max] = 3;
+					app.btl_com_skl_list[app.btl_com_csr_max++] = (short)i;
+				}
+			}else if( app.btl_com_csr_max < app.btl_com_skl_list.Length - 1 ) {
+				//	攻撃（スキル０）、防御
+				app.btl_com_kind[app.btl_com_csr_max] = (sbyte)com[j];
+				app.btl_com_skl_list[app.btl_com_csr_max++] = 0;
 			}
-		}
-		//	戦闘で使えるアイテム（have_item_list はアイテムの一覧のまま使う）
-		btl_item_list_set( app, item_effect_no_tbl.Length, 0, app.have_item_list.Length );
-		for( i = 0; i < app.have_item_list_max && app.btl_com_csr_max < app.btl_com_skl_list.Length - 1; i++ ) {
-			app.btl_com_kind[app.btl_com_csr_max] = 3;
-			app.btl_com_skl_list[app.btl_com_csr_max++] = (short)i;
 		}
 		//	オート
 		app.btl_com_kind[app.btl_com_csr_max] = 4;

@@ -108,8 +108,8 @@ public partial class gameSystem
 				}
 				if( app.btl_com_kind[i] == 3 ) {
 					drawString_sub( app, item_nam_tbl[app.have_item_list[app.btl_com_skl_list[i]]], 40, y, 0 );
-				}else if( app.btl_com_kind[i] == 4 ) {
-					drawString_sub( app, btl_com_str[4], 40, y, 0 );
+				}else if( app.btl_com_kind[i] == 4 || app.btl_com_kind[i] == 6 ) {
+					drawString_sub( app, btl_com_str[app.btl_com_kind[i]], 40, y, 0 );
 				}else{
 					drawString_sub( app, skill_name_tbl[app.btl_com_skl_list[i]], 40, y, 0 );
 				}

@@ -171,6 +171,34 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void GuardIsACommandAndHalvesTheNextHit()
+	{
+		var run = GameRunner.InField();
+		var app = run.app;
+		Challenge(run);
+		// One attack, then guard (after the two skills): the command list follows btl_com_tbl.
+		Assert.True(run.Until(() => app.btl_pha == 2, 600));
+		run.Press(KeyCode.Return, 2);
+		run.Press(KeyCode.Return, 2);
+		Assert.True(run.Until(() => app.btl_pha == 2, 600));
+		Assert.Equal(5, app.btl_com_csr_max);
+		Assert.Equal(6, app.btl_com_kind[3]);
+		Assert.Equal(4, app.btl_com_kind[4]);
+		for (int i = 0; i < 3; i++)
+		{
+			run.Press(KeyCode.DownArrow, 4);
+		}
+		int hp = app.btl_chr_hp[0];
+		run.Press(KeyCode.Return, 2);
+		Assert.Equal(1, app.btl_chr_flg[0] & 1);
+		Assert.True(run.Until(() => app.btl_pha == 2, 600));
+		// The monster's blow, power squared over defence (5 unguarded), is halved by the guard
+		// (btl_damage_get); the guard ends at the leader's next turn.
+		Assert.Equal(app.btl_chr_str[1] * app.btl_chr_str[1] / app.btl_chr_def[0] / 2, hp - app.btl_chr_hp[0]);
+		Assert.Equal(0, app.btl_chr_flg[0] & 1);
+	}
+
+	[Fact]
 	public void ARandomBattleIsFledWithTheBackKeyAndWithZ()
 	{
 		var run = GameRunner.InField();
@@ -204,8 +232,8 @@ public class BattleTests
 		app.scr_flg[720] = 1;
 		Challenge(run);
 		Assert.True(run.Until(() => app.btl_pha == 2, 600));
-		// Attack, the two skills, the item, auto.
-		Assert.Equal(5, app.btl_com_csr_max);
+		// Attack, the two skills, the item, guard, auto.
+		Assert.Equal(6, app.btl_com_csr_max);
 		Assert.Equal(3, app.btl_com_kind[3]);
 		int hp = app.btl_chr_hp[0];
 		Assert.True(hp < app.btl_chr_hp_max[0]);
