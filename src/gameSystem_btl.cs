@@ -794,6 +794,11 @@ public partial class gameSystem
 			item_chk( app, 379, 0 );
 			app.efe_draw_flg = 0;
 			app.gamPha = 49;
+		}else if( app.q_active2 == 2 ) {
+			//	ポイントで再戦（ポイントは戦闘から戻る時に払う：scr_flg[198]）
+			app.scr_flg[198] = 1;
+			app.efe_draw_flg = 0;
+			app.gamPha = 49;
 		}else if( app.q_active2 == 3 ) {
 			//	あきらめてタイトルへ
 			app.efe_draw_flg = 0;

@@ -229,8 +229,13 @@ public partial class gameSystem
 		}
 		if ((app.joyTrg & 1 << 11) != 0 || ud_flg != 0)
 		{
+			// アイテムもポイント(10)も足りなければ、復活は決定しても何もしない
+			if (app.q_selAsk == 0 && get_have_item_num(app, 379, 1) <= 0 && kakin_dat_get(app) < 10)
+			{
+				return;
+			}
 			snd_req_sub(app, 10, 1);
-			// 0:アイテムで復活 1:やめる
+			// 0:アイテム(無ければポイント)で復活 1:やめる
 			if (app.q_selAsk == 0)
 			{
 				app.q_active2 = 1;

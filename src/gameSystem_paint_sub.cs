@@ -1654,6 +1654,7 @@ public partial class gameSystem
 				if (app.scr_flg[198] != 0)
 				{
 					kakin_dat_add(app,  -10,  1);
+					app.scr_flg[198] =  0;
 					app.not_flip_cnt =  5;
 				}
 			}

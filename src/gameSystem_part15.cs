@@ -518,10 +518,10 @@ public partial class gameSystem {
     
     app.battle_end_flg = false;
     
-    // Flag 198 only requests one quick save and is cleared; flag 142 is left alone.
+    // Flag 198 (a revival paid with points) also requests one quick save; phase 71 charges the
+    // points and clears it. Flag 142 is left alone.
     if( (app.scr_flg[142] != 0)||(app.scr_flg[198] != 0) ){
       game_q_save_flg = 1;
-      app.scr_flg[198] = 0;
     }
     
     if( app.map_portal_pha != 0 ) {

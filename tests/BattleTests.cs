@@ -170,6 +170,68 @@ public class BattleTests
 		Assert.Equal(0, app.scr_flg[600 + 379 - 330]);
 	}
 
+	// The premium points (two words, kakin_hensu[0] and [1]); a new install starts with 800.
+	static int Points(GameRunner run) { return (run.app.kakin_hensu[0] & 0xffff) | (run.app.kakin_hensu[1] << 16); }
+
+	[Fact]
+	public void ReviveWithPointsRetriesTheBattleAndChargesThemOnTheWayBack()
+	{
+		var run = GameRunner.InField();
+		var app = run.app;
+		Assert.Equal(800, Points(run));
+		// No revival item; the leader at 1 HP falls to the challenger's first blow.
+		app.scr_hensu[555] = 1;
+		app.scr_hensu[1276] = 0;
+		Challenge(run);
+		Fight(run);
+		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		// "Revive" without the item asks about the points (question 2); yes retries the battle
+		// with the party whole.
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.Equal(2, app.q_active2);
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.True(run.Until(() => app.gamPha == 49, 60));
+		Assert.True(run.Until(() => app.gamPha == 34, 30));
+		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
+		Assert.Equal(800, Points(run));
+		// Won this time: back on the map the price (10) is paid.
+		Fight(run);
+		Assert.Equal(8, app.btl_pha);
+		run.Frames(40);
+		run.Press(KeyCode.Return, 15);
+		run.Press(KeyCode.Return, 4);
+		Assert.True(run.Until(() => app.gamPha == 13, 60));
+		Assert.Equal(790, Points(run));
+		Assert.Equal(0, app.scr_flg[198]);
+		// The map's fade runs out before the test ends (the effect buffers are static, shared with
+		// the next test's game).
+		run.Frames(10);
+	}
+
+	[Fact]
+	public void ReviveIsRefusedWithoutTheItemOrThePoints()
+	{
+		var run = GameRunner.InField();
+		var app = run.app;
+		// 5 points, under the price (10); no revival item.
+		app.kakin_hensu[0] = 5;
+		app.scr_hensu[555] = 1;
+		app.scr_hensu[1276] = 0;
+		Challenge(run);
+		Fight(run);
+		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		// Confirming "revive" does nothing; giving up still answers.
+		Tap(run, 0);
+		Tap(run, 0);
+		Assert.Equal(0, app.q_active2);
+		Tap(run, 1);
+		Tap(run, 1);
+		Assert.Equal(3, app.q_active2);
+		Assert.Equal(5, Points(run));
+	}
+
 	[Fact]
 	public void GuardIsACommandAndHalvesTheNextHit()
 	{
