@@ -35,6 +35,16 @@ public class BattleTests
 		Assert.True(run.Until(() => run.app.gamPha == 34, 60));
 	}
 
+	// A leader at 1 HP: the challenger's first blow fells him, and the game over asks.
+	static void LoseTheChallenge(GameRunner run)
+	{
+		run.app.scr_hensu[555] = 1;
+		run.app.scr_hensu[1276] = 0;
+		Challenge(run);
+		Fight(run);
+		Assert.True(run.Until(() => run.app.gamPha == 39 && run.app.q_active == 1, 60));
+	}
+
 	// Attack (command 0) and confirm the target whenever the party is asked, until the battle
 	// leaves its fighting phases.
 	static void Fight(GameRunner run, int max = 3000)
@@ -142,12 +152,7 @@ public class BattleTests
 	{
 		var run = GameRunner.InField();
 		var app = run.app;
-		// A leader at 1 HP: the monster's first blow fells him, and the game over asks.
-		app.scr_hensu[555] = 1;
-		app.scr_hensu[1276] = 0;
-		Challenge(run);
-		Fight(run);
-		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		LoseTheChallenge(run);
 		Assert.Equal(0, app.btl_chr_hp[0]);
 	}
 
@@ -179,12 +184,8 @@ public class BattleTests
 		var run = GameRunner.InField();
 		var app = run.app;
 		Assert.Equal(800, Points(run));
-		// No revival item; the leader at 1 HP falls to the challenger's first blow.
-		app.scr_hensu[555] = 1;
-		app.scr_hensu[1276] = 0;
-		Challenge(run);
-		Fight(run);
-		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		// No revival item.
+		LoseTheChallenge(run);
 		// "Revive" without the item asks about the points (question 2); yes retries the battle
 		// with the party whole.
 		Tap(run, 0);
@@ -217,11 +218,7 @@ public class BattleTests
 		var app = run.app;
 		// 5 points, under the price (10); no revival item.
 		app.kakin_hensu[0] = 5;
-		app.scr_hensu[555] = 1;
-		app.scr_hensu[1276] = 0;
-		Challenge(run);
-		Fight(run);
-		Assert.True(run.Until(() => app.gamPha == 39 && app.q_active == 1, 60));
+		LoseTheChallenge(run);
 		// Confirming "revive" does nothing; giving up still answers.
 		Tap(run, 0);
 		Tap(run, 0);

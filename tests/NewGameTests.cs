@@ -6,8 +6,7 @@ public class NewGameTests
 	// Title item 0, the difficulty choice, then the first map: the new party stands in the field.
 	static GameRunner NewGame(int difficulty)
 	{
-		var run = new GameRunner();
-		run.PastSignIn();
+		var run = GameRunner.AtTitle();
 		run.Press(KeyCode.Return);
 		run.Frames(10);
 		run.Press(KeyCode.Return);

@@ -118,8 +118,7 @@ public class OptionsTests
 	[Fact]
 	public void PadConfigSettingIsKept()
 	{
-		var run = new GameRunner();
-		run.PastSignIn();
+		var run = GameRunner.AtTitle();
 		// Nothing in the game opens the pad configuration (58); the test does.
 		run.app.gamPha = 58;
 		run.Frames(10);

@@ -7,8 +7,7 @@ public class TitleTests
 	[Fact]
 	public void TitleShowsSixItemsAndConfirmOpensOptions()
 	{
-		var run = new GameRunner();
-		run.PastSignIn();
+		var run = GameRunner.AtTitle();
 		run.Press(KeyCode.Return);
 		var texts = DrawRecord.Texts();
 		foreach (string item in new[] { "no98", "no97", "no99", "no93", "no92", "no8000" })
