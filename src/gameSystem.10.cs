@@ -576,12 +576,19 @@ public partial class gameSystem
 	{
 		int hit;
 		int add_x = 0;
+		int add_y = 0;
 
-		// Only diagonal codes 4 to 7 get a horizontal probe; every other code keeps add_x at 0.
+		// Only diagonal codes 4 to 7 get a horizontal and a vertical probe; every other code keeps
+		// add_x and add_y at 0.
 		if (mvc == 4 || mvc == 7) {
 			add_x = 60;
 		} else if (mvc == 5 || mvc == 6) {
 			add_x = -60;
+		}
+		if (mvc == 4 || mvc == 5) {
+			add_y = -60;
+		} else if (mvc == 6 || mvc == 7) {
+			add_y = 60;
 		}
 
 		hit = 0;
@@ -596,7 +603,7 @@ public partial class gameSystem
 		}
 		if (hit == 0) {
 			for (int i = 0; i < cel_move_cnt; i++) {
-				hit = mov_hit_chk(app, app.plyIdx, (short)(app.gchr_x[app.plyIdx] + add_x), app.gchr_y[app.plyIdx], app.gchr_move_muki[app.plyIdx], 0);
+				hit = mov_hit_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], (short)(app.gchr_y[app.plyIdx] + add_y), app.gchr_move_muki[app.plyIdx], 0);
 				if (hit >= app.atrWlk[1] || (hit & 8192) != 0) {
 					hit = 2;
 				} else {

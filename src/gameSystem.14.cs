@@ -118,10 +118,10 @@ public partial class gameSystem
 								int msgStart = app.scr_msg_idx;
 								app.scr_msg_idx++;
 								int ch2 = app.scr_data[app.scr_msg_idx] & 0xFF;
-								// A lead byte from USER_KEY_BUTTON_MAX to 251 with a second byte
-								// of at least 129 is one two-byte Shift-JIS character. Both bytes
-								// are consumed.
-								if (129 <= ch2 && USER_KEY_BUTTON_MAX <= ch && ch <= 251)
+								// A lead byte from 129 to 251 with a second byte of at least
+								// USER_KEY_BUTTON_MAX is one two-byte Shift-JIS character. Both
+								// bytes are consumed.
+								if (USER_KEY_BUTTON_MAX <= ch2 && 129 <= ch && ch <= 251)
 								{
 									text = sjis_to_unicode(app.scr_data, app.scr_msg_idx - 1, 2);
 									app.scr_msg_idx++;

@@ -610,6 +610,7 @@ public partial class gameSystem
                                             k = number;
                                             if (k > 3)
                                             {
+                                                k -= 4;
                                                 k %= 3;
                                             }
                                             app.face_type[k] = 0;

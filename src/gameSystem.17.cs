@@ -71,9 +71,9 @@ public partial class gameSystem
 			{
 				rmax = 1;
 			}
-			// With a single outcome (0) the default exclusion of 0 would reroll forever, so the
-			// exclusion is dropped.
-			if (rmax == 1 && rnot == 0)
+			// With a single outcome (0) the default exclusion of 0, or of a current value of 0,
+			// would reroll forever, so the exclusion is dropped.
+			if (rmax == 1 && (rnot == 0 || rnot == -2))
 			{
 				rnot = -1;
 			}

@@ -1026,7 +1026,7 @@ public partial class gameSystem
                             }
                             else if ((app.joyCnt & 64L) != 0L)
                             {
-                                if (app.selGrp < 0)
+                                if (app.selGrp < 1)
                                 {
                                     app.selGrp++;
                                     snd_req_sub(app, KEY_DIR_9, 1);

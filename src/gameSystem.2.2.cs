@@ -358,9 +358,9 @@ public partial class gameSystem {
                         } else if( ( app.joyOldOffTrg & ( 2080768L ) ) != 0 ) {
                             i = get_sc_key_idx( app.joyOldOffTrg & ( 2080768L ) );
                             chk = 1;
-                            // Indices 4 and up go straight to the question. Lower ones are
+                            // Indices 5 and up go straight to the question. Lower ones are
                             // equipment rows that need a second release to open.
-                            if( i >= 4 ) {
+                            if( i >= 5 ) {
                                 snd_req_sub(app, KEY_DIR_10, 1);
 
                                 app.selAsk = 1;

@@ -343,7 +343,7 @@ public partial class gameSystem {
 	}
 
 	private int SeVolGet(GameLib app) {
-		return KEY_DIR_26 * app.sys_save[2] / KEY_DIR_ANA_ALL;
+		return KEY_DIR_26 * app.sys_save[KEY_DIR_12] / KEY_DIR_ANA_ALL;
 	}
 
 	private void snd_vol_chg(GameLib app) {

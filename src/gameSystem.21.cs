@@ -600,7 +600,7 @@ public partial class gameSystem {
             if (touch_pos_x[0] != -1 && flick_start_x[0] == -1) {
                 zoom_tx = (zoom_ty = -1);
             }
-            if (zoom_tx != -1 && zoom_tx != 0) {
+            if (zoom_tx != -1) {
                 if (layer_zoom[1] == 1f) {
                     tx = zoom_tx;
                     ty = zoom_ty;

@@ -144,6 +144,10 @@ public partial class gameSystem {
                     c.inputMode = 0;
                 }
                 c.inputEndChk = 1;
+                if (c.useBirthOnly == true) {
+                    c.step = 2;
+                    c.birthItemIdx = 5;
+                }
                 /* ｽﾃｰﾀｽ画像ｾｯﾄﾌﾗｸﾞON */
                 menu_stat_img_set_flg = 1;
                 return;

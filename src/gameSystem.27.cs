@@ -737,7 +737,7 @@ public partial class gameSystem
                     this.snd_req_sub(app, KEY_DIR_9, 1);
                     GatyaObject.select -= half;
                   }
-                  else if ((app.joyTrg & 8L) != 0L && GatyaObject.select < half)
+                  else if ((app.joyTrg & 8L) != 0L && GatyaObject.select < list.Count - half)
                   {
                     this.snd_req_sub(app, KEY_DIR_9, 1);
                     GatyaObject.select += half;

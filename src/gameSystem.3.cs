@@ -238,13 +238,15 @@ public partial class gameSystem
 
                         app.gchr_z[num] += app.gchr_object_z[num];
                         // On landing, a remaining count relaunches with gchr_make_z as the new
-                        // velocity; otherwise the packed value and the rotation step are cleared.
+                        // velocity and is counted down; otherwise the packed value and the
+                        // rotation step are cleared.
                         if (app.gchr_z[num] <= 0)//地面についたら
                         {
                             app.gchr_z[num] = 0;
                             if (tate_cnt > 0)
                             {
                                 app.gchr_object_z[num] = app.gchr_make_z[num];
+                                tate_cnt--;
                             }
                             else
                             {

@@ -67,7 +67,7 @@ public partial class gameSystem {
 			item_name = string.Format(GTEXT.TEXT.no5151, item_nam_tbl[wep_id]);
 		}
 		drawString_sub(app, item_name, x, y, mode);
-		if (wep_lvup != 0) {
+		if (wep_lvup > 0) {
 			draw_ct = 0;
 			// dec_work2 indexes dec_tbl, so only levels of one to three digits can be drawn. Each
 			// pass draws the leading digit and keeps the remainder. For 25 with two digits,

@@ -52,7 +52,7 @@ public partial class gameSystem {
 						// Centres the pad on the touch point, measured from the base offsets num2
 						// and num3.
 						app.selEqu = shared_data.analog_gage_x_w[1] - num5 / 2 - num2;
-						app.genCnt = shared_data.analog_gage_y_w[1] - num6 / 2 - num3 - this.screen_ofy * 2;
+						app.genCnt = shared_data.analog_gage_y_w[1] - num6 / 2 - num3 - this.screen_ofy;
 					} else {
 						// Each held frame the step grows by one, from 10 to a cap of 20 px.
 						if ((app.joy & 1L) != 0L) {

@@ -309,10 +309,10 @@ public partial class gameSystem {
                         } else if ((app.joyOldOffTrg & 2080768L) != 0L) {
                             int keyIdx = get_sc_key_idx(app.joyOldOffTrg & 2080768L);
                             handled = 1;
-                            // Indices 4 and up open the question. Lower ones are equipment rows:
+                            // Indices 5 and up open the question. Lower ones are equipment rows:
                             // the first release moves there, and a second release on the same row
                             // opens it through soubiMode.
-                            if (keyIdx >= 4) {
+                            if (keyIdx >= 5) {
                                 snd_req_sub(app, KEY_DIR_10, 1);
                                 app.selAsk = (sbyte)1;
                                 app.selOdr = (sbyte)0;

@@ -509,7 +509,9 @@ public partial class gameSystem
 					}
 					vec = Vector3.Lerp(app.btl_chr_scale_req2f[i,1], app.btl_chr_scale_req2f[i,0], rate);
 					if(app.btl_chr_scale_req2[i,3] >= app.btl_chr_scale_req2[i,1]){
-						// The stored x scale is kept positive; z is never changed by this queue.
+						// The last frame applies the target directly. The stored x scale is kept
+						// positive; z is never changed by this queue.
+						vec = app.btl_chr_scale_req2f[i,0];
 						app.btl_chr_scale[idx,0] = absf(app.btl_chr_scale_req2f[i,0].x);
 						app.btl_chr_scale[idx,1] = app.btl_chr_scale_req2f[i,0].y;
 						rate = 0;

@@ -299,7 +299,8 @@ public partial class gameSystem {
 		if ((Object)GSYS.obj_animator[chr_no] != (Object)null)
 		{
 			AnimatorStateInfo state_info = GSYS.obj_animator[chr_no].GetCurrentAnimatorStateInfo(0);
-			float length = state_info.length;
+			// The time played so far in the current state, in seconds.
+			float length = state_info.normalizedTime * state_info.length;
 			// Column 1 of btl_atk_snd_req_tbl is an optional second hit, -1 for none. Each flag is
 			// latched by its _chk twin, so it rises at most once until the _chk is cleared. Times
 			// are divided by the speed. Example: 0.6 at speed 2 → 0.3.

@@ -66,7 +66,7 @@ public partial class gameSystem
 						{
 							// Division truncates toward zero. For example, -505 sends -50 to the
 							// attacker and leaves -455.
-							this.dam_draw_req_sub(app, atk_idx, damage / 10L, wait, KEY_DIR_10);
+							this.dam_draw_req_sub(app, this.btl_main_chr_get(app, atk_idx), damage / 10L, wait, KEY_DIR_10);
 							damage -= damage / 10L;
 						}
 					}

@@ -411,7 +411,7 @@ public partial class gameSystem : MonoBehaviour{
 		if(idx >= app.btl_ply_max){
 			if( (app.monster_dat_tbl[ idx - app.btl_ply_max ][20] & SYS_KEY_BUTTON_ON) != 0
 						&& app.kibako_open_chr_flg[ idx - app.btl_ply_max ] == false
-						&& app.btl_emy_no[ idx - app.btl_ply_max ] >= 999 && app.btl_emy_no[ idx - app.btl_ply_max ] < 160 && app.btl_chr_agl[idx] == 0){
+						&& app.btl_emy_no[ idx - app.btl_ply_max ] >= 150 && app.btl_emy_no[ idx - app.btl_ply_max ] < 160 && app.btl_chr_agl[idx] == 0){
 				obj_ani_end_set(app, 8 + (idx - app.btl_ply_max), emy_anime_name_tbl[6]);
 				app.btl_chr_agl[idx] = app.takara_spd[ idx - app.btl_ply_max ];
 				app.takara_num--;

@@ -910,7 +910,8 @@ public partial class gameSystem
                     continue;
                 case 3:
                     col = getRGBColorCalc(col, rgb);
-                    cols = getRGBColorCalc(cols, rgb);
+                    // A cols of 0 stays 0, so drawLayoutStr falls back to the item's own shadow.
+                    cols = (cols == 0) ? cols : getRGBColorCalc(cols, rgb);
 
                     drawLayoutStr(app, temp, layoutRatio, ref lastRect, sca, col, cols, dtype, j);
                     continue;

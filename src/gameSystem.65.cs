@@ -67,11 +67,12 @@ public partial class gameSystem
 
 		ret = drag_ctrl( drag_id, out add_posx, out add_posy, out topx, out topy, out back_addx, flick_on, 7, dist );
 
-		// && binds tighter than ||. So this returns -1 when the input is idle with no snap
-		// pending, when the whole list fits and nothing was tapped, or when the tapped slot lies
-		// past the end.
+		// && binds tighter than ||. So this returns -1 when the input is idle with no snap or
+		// glide pending, when the whole list fits and nothing was tapped, or when the tapped slot
+		// lies past the end.
 		if( ret == KEY_DIR_5 &&
-			drag_btn_hoseix[ drag_id ] == 0 && drag_btn_hoseiy[ drag_id ] == 0 || ( list_all_num <= gyo * retu && ret != KEY_DIR_4 ) ||
+			drag_btn_hoseix[ drag_id ] == 0 && drag_btn_hoseiy[ drag_id ] == 0 &&
+			drag_btn_spdx[ drag_id ] == 0 && drag_btn_spdy[ drag_id ] == 0 || ( list_all_num <= gyo * retu && ret != KEY_DIR_4 ) ||
 			( ret == KEY_DIR_4 && drag_btn_idx[ drag_id ] + topx >= list_all_num ) )
 		{
 			return -1;

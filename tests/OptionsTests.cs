@@ -64,6 +64,9 @@ public class OptionsTests
 		run.Frames(2);
 		Assert.Contains("no8000", DrawRecord.Texts());
 		Assert.Empty(EngineLoop.exceptions);
+		// A fresh start sets the effects volume from its own setting (25 of 50), not the music's.
+		new GameRunner(run.dataDir).Frames(5);
+		Assert.Equal(0.2f, Slb.SndDrv.se_vol, 3);
 	}
 
 	[Fact]

@@ -87,6 +87,31 @@ public class ShopTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
+	[Fact]
+	public void WeaponSaleFocusMovesAlongItsButtons()
+	{
+		var run = GameRunner.InField();
+		// The chest at 6,4 gives weapon 90; then right to 7,3.
+		for (int i = 0; i < 3; i++)
+		{
+			run.Press(KeyCode.RightArrow, 20);
+		}
+		run.Press(KeyCode.DownArrow, 20);
+		run.Press(KeyCode.Return, 30);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.Return, 20);
+		run.Press(KeyCode.RightArrow, 20);
+		// A keeper that buys weapons from their slots (scr_hensu[448] 1) lists the weapon.
+		run.app.scr_hensu[448] = 1;
+		open_shop(run, KeyCode.DownArrow, 1);
+		Assert.Equal(1, (int)run.app.mnuMax);
+		// Down past the list goes to the buttons, right to the second one.
+		run.Press(KeyCode.DownArrow, 20);
+		Assert.Equal(1, (int)run.app.selOdr);
+		run.Press(KeyCode.RightArrow, 20);
+		Assert.Equal(1, (int)run.app.selGrp);
+	}
+
 	// The terminal at 8,3: the first visit shows the save screen and the item shop question;
 	// leaving both closes it. The second visit opens on the shop's top menu.
 	static GameRunner premium_top()
