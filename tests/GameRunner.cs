@@ -63,6 +63,24 @@ public class GameRunner
 		return run;
 	}
 
+	// InField, then right to 6,3; down faces the chest at 6,4: confirm opens it and closes its
+	// message. Weapon 90 is in the first weapon slot (scr_hensu[1865], its number less 90 in the
+	// low byte).
+	public static GameRunner WithTheChestWeapon()
+	{
+		var run = InField();
+		for (int i = 0; i < 3; i++)
+		{
+			run.Press(KeyCode.RightArrow, 20);
+		}
+		run.Press(KeyCode.DownArrow, 20);
+		run.Press(KeyCode.Return);
+		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_msg3" && run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
+		run.Frames(10);
+		run.Press(KeyCode.Return, 20);
+		return run;
+	}
+
 	public gameSystem.GameLib app { get { return game.gameLibWork; } }
 
 	// The title's phase: 7, or 240 once the sign-in message has closed (its way back, bk_gamPha).

@@ -89,18 +89,7 @@ public class MenuTests
 	[Fact]
 	public void EquippingAWeaponRaisesAttack()
 	{
-		var run = GameRunner.InField();
-		// Right to 6,3; down faces the chest at 6,4: confirm opens it and closes its message. Weapon
-		// 90 is in the first weapon slot (scr_hensu[1865], its number less 90 in the low byte).
-		for (int i = 0; i < 3; i++)
-		{
-			run.Press(KeyCode.RightArrow, 20);
-		}
-		run.Press(KeyCode.DownArrow, 20);
-		run.Press(KeyCode.Return);
-		Assert.True(run.Until(() => run.app.scr_msg[0] == "scr004_msg3" && run.app.scr_msg_put_cnt == run.app.scr_msg_cnt_max, 200));
-		run.Frames(10);
-		run.Press(KeyCode.Return, 20);
+		var run = GameRunner.WithTheChestWeapon();
 		Assert.Equal(0, run.app.scr_hensu[1865] & 255);
 		int atk = Atk(run);
 		OpenMenu(run, 6);

@@ -90,16 +90,8 @@ public class ShopTests
 	[Fact]
 	public void WeaponSaleFocusMovesAlongItsButtons()
 	{
-		var run = GameRunner.InField();
-		// The chest at 6,4 gives weapon 90; then right to 7,3.
-		for (int i = 0; i < 3; i++)
-		{
-			run.Press(KeyCode.RightArrow, 20);
-		}
-		run.Press(KeyCode.DownArrow, 20);
-		run.Press(KeyCode.Return, 30);
-		run.Press(KeyCode.Return, 20);
-		run.Press(KeyCode.Return, 20);
+		// The chest's weapon 90; then right to 7,3.
+		var run = GameRunner.WithTheChestWeapon();
 		run.Press(KeyCode.RightArrow, 20);
 		// A keeper that buys weapons from their slots (scr_hensu[448] 1) lists the weapon.
 		run.app.scr_hensu[448] = 1;
