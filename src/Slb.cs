@@ -102,7 +102,11 @@ namespace Slb
 		/// </summary>
 		public static void jingle_req(int no)
 		{
-			jingle_back_no = bgm_no;
+			// A jingle asked for while another plays keeps the music saved before the first.
+			if (jingle_back_no == -1)
+			{
+				jingle_back_no = bgm_no;
+			}
 			bgm_play(no, false);
 		}
 

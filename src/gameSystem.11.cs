@@ -233,7 +233,7 @@ public partial class gameSystem {
 				if (app.scr_hensu[683 + chr] >= 170) {
 					ret += amr_def_tbl[app.scr_hensu[683 + chr] - 170];
 				}
-				if (app.scr_hensu[755 + chr] >= 170) {
+				if (app.scr_hensu[755 + chr] >= 170 && app.scr_hensu[755 + chr] < 180) {
 					ret += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
 				}
 			}

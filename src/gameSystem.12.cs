@@ -838,13 +838,13 @@ public partial class gameSystem {
 						// No digits, or a number too large for int, reads as label 0.
 						num4 = 0;
 					}
-					stringBuilder.Length = 0;
 					if (num4 == chknum || num4 == 9999)
 					{
 						num = start + num2 + 1;
 						app.scr_now_chk_msg = num4;
 					}
 				}
+				stringBuilder.Length = 0;
 				start++;
 			}
 		}

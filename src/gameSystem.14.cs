@@ -216,10 +216,9 @@ public partial class gameSystem
 									{
 										app.kaiwa_sel_flg = 1;
 										app.kaiwa_time = 0;
-										// Three digits are divided by 10 with integer division and
-										// capped at KEY_DIR_16, so "120" gives 12.
-										app.kaiwa_time_add = (sbyte)int.Parse(sjis_to_unicode(app.scr_data, app.scr_msg_idx + 1, 3));
-										app.kaiwa_time_add /= 10;
+										// Three digits are divided by 10 with integer division before
+										// the narrowing and capped at KEY_DIR_16, so "120" gives 12.
+										app.kaiwa_time_add = (sbyte)(int.Parse(sjis_to_unicode(app.scr_data, app.scr_msg_idx + 1, 3)) / 10);
 										if (app.kaiwa_time_add > KEY_DIR_16)
 										{
 											app.kaiwa_time_add = KEY_DIR_16;
@@ -1877,7 +1876,7 @@ public partial class gameSystem
 					{
 						isTicket = 1;
 					}
-					else if (item_dat_tbl.Length < itemNo)
+					else if (item_dat_tbl.Length <= itemNo)
 					{
 						isPoint = 1;
 					}

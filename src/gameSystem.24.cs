@@ -623,10 +623,11 @@ public partial class gameSystem {
         app.selAsk = 0;
         app.selSubMnu = 0;
 
-        int n_idx = -1;
+        int n_idx = 0;
         if (app.scr_hensu[460] > 0) {
             int map_adv_place = monster_group_get(app, app.gchr_x[app.plyIdx] / app.map_cel_size, app.gchr_y[app.plyIdx] / app.map_cel_size, 1);
-            if (map_adv_place >= 0) {
+            // As in mayose_ctrl, no group or a -1 entry falls back to slot 0.
+            if (map_adv_place >= 0 && map_mayose_dat_tbl[map_adv_place * 2] != -1) {
                 // The table holds two entries per place, and only the first is read here.
                 n_idx = map_mayose_dat_tbl[map_adv_place * 2];
             }

@@ -988,8 +988,9 @@ public partial class gameSystem
 			{
 				this.image_ptn_set_name_png(app, "set1", 11, null, -1, 20, 120);
 			}
-			// The index is scr_hensu[460] - 1, so this branch needs scr_hensu[460] of at least 1.
-			if (this.top_obj_make_area_tbl[(int)(app.scr_hensu[460] - 1)][0] == 2)
+			// Row scr_hensu[460] - 1 holds the type; with scr_hensu[460] of 0 there is no row, as in
+			// map_top_obj_chk, and the type-0 pattern is used.
+			if (app.scr_hensu[460] > 0 && this.top_obj_make_area_tbl[(int)(app.scr_hensu[460] - 1)][0] == 2)
 			{
 				this.image_ptn_set_name_png(app, "set1", 49, this.kumo02_ptn, 570, 26, 120);
 			}

@@ -297,7 +297,7 @@ public partial class gameSystem {
                                             app.btl_damage_point = btl_damage_get(app, attacker, typeIdx, 1, -1);
                                             app.btl_damage_point = app.btl_damage_point * bskill_pw_get(app, app.scr_hensu[1211 + attacker], app.skillIdxSta, skill_data_tbl[app.skillIdxSta][7], 0) / 100L;
                                             app.btl_damage_point = damage_counter_stop(app, app.btl_damage_point, 0);
-                                            dam_draw_req_sub(app, idx, app.btl_damage_point * -1L, hitTime + KEY_DIR_16, 0);
+                                            dam_draw_req_sub(app, typeIdx, app.btl_damage_point * -1L, hitTime + KEY_DIR_16, 0);
                                             app.btl_com_dat = 1;
                                         }
                                     }

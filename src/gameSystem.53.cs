@@ -271,7 +271,9 @@ public partial class gameSystem
 		if (damage < 0L && flg != KEY_DIR_11 && flg != KEY_DIR_13 && flg != KEY_DIR_14 && flg != KEY_DIR_15 && flg != KEY_DIR_18 && flg != KEY_DIR_6 && flg != 1 && flg != KEY_DIR_16 && flg != KEY_DIR_17)
 		{
 			work = this.soubi_kouka_chk_sub(app, idx, 330, 1);
-			if (work != 0)
+			// A target whose heals turn into damage (btl_chr_flg2 bit 1048576) gets none: the
+			// queued heal would come back negative and run this block again without end.
+			if (work != 0 && (app.btl_chr_flg2[idx] & 1048576) == 0)
 			{
 				// For example, -400 with work 25 queues +100. The recursive call passes a positive
 				// value, so it cannot reach this block again.

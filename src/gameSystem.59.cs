@@ -94,13 +94,13 @@ void pha_btl_ini2(GameLib app)
 				if(app.scr_hensu[683 + skl_no] >= 170){
 					wep_atk += amr_def_tbl[app.scr_hensu[683 + skl_no]-170];
 				}
-				if(app.scr_hensu[755+skl_no] >= 170){
+				if(app.scr_hensu[755+skl_no] >= 170 && app.scr_hensu[755+skl_no] < 180){
 					wep_atk += amr_def_tbl[app.scr_hensu[755 + skl_no]-170];
 				}
 
 				// Same soft cap for the armor bonus. Defense 400 with armor 1000 gives 800 +
-				// 200/10 = 820. Indexes 683 and 755 must hold at least 170 and stay within
-				// amr_def_tbl.
+				// 200/10 = 820. Index 683 must stay within amr_def_tbl; a 755 value past it,
+				// such as an accessory, adds nothing.
 				if(total_def * 2 < wep_atk){
 					wep_atk = total_def * 2 + (wep_atk - total_def * 2)/10;
 				}

@@ -909,11 +909,13 @@ public partial class gameSystem
                     drawLayoutPtn(app, temp, layoutRatio, ref lastRect, act, sca, alp, rgb, j, k);
                     continue;
                 case 3:
-                    col = getRGBColorCalc(col, rgb);
-                    // A cols of 0 stays 0, so drawLayoutStr falls back to the item's own shadow.
-                    cols = (cols == 0) ? cols : getRGBColorCalc(cols, rgb);
+                    // Each text item scales afresh the given colour, or its own in place of the
+                    // default 0xFFFFFF (or -1). A cols of 0 stays 0, so drawLayoutStr falls back to
+                    // the item's own shadow.
+                    int itemCol = getRGBColorCalc((col == 0xFFFFFF || col == -1) ? temp.col : col, rgb);
+                    int itemCols = (cols == 0) ? cols : getRGBColorCalc(cols, rgb);
 
-                    drawLayoutStr(app, temp, layoutRatio, ref lastRect, sca, col, cols, dtype, j);
+                    drawLayoutStr(app, temp, layoutRatio, ref lastRect, sca, itemCol, itemCols, dtype, j);
                     continue;
                 case 4:
                     break;

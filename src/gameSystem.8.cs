@@ -1175,6 +1175,7 @@ public partial class gameSystem
 							int skillType = (int)this.skill_data_tbl[skillNo][2];
 							int effect1 = (int)this.skill_data_tbl[skillNo][8];
 							int effect2 = (int)this.skill_data_tbl[skillNo][9];
+							cost = this.ace_shouhi_sp_get(app, this.btl_tidx_get(app, userChrId), (int)this.skill_data_tbl[skillNo][0], skillNo);
 							int healPoint = this.heal_hp_damage_get(app, app.scr_hensu[659 + (int)app.use_item_chr] + (int)app.scr_hensu[747 + (int)app.use_item_chr] + (int)app.scr_hensu[1121 + (int)app.use_item_chr], skillNo, this.btl_tidx_get(app, userChrId), 0);
 							int startIdx;
 							int endIdx;
@@ -1222,7 +1223,7 @@ public partial class gameSystem
 									heal[0] = (heal[1] = healPoint / 2);
 									for (int k = 0; k < 1; k++)
 									{
-										int targetId = (int)app.scr_hensu[1211 + ((int)app.selUse + k * 4)];
+										int targetId = (int)app.scr_hensu[1211 + (idx + k * 4)];
 										if (targetId != -1)
 										{
 											if (heal[k] > this.chr_para_get(app, targetId, 8) - this.sint_get2(app, app.scr_hensu, 555 + targetId, 1276 + targetId))
@@ -1246,7 +1247,7 @@ public partial class gameSystem
 									}
 									for (int k = 0; k < 1; k++)
 									{
-										int targetId = (int)app.scr_hensu[1211 + ((int)app.selUse + k * 4)];
+										int targetId = (int)app.scr_hensu[1211 + (idx + k * 4)];
 										if (targetId != -1)
 										{
 											if (this.sint_get2(app, app.scr_hensu, 555 + targetId, 1276 + targetId) > 0)

@@ -578,7 +578,7 @@ public partial class gameSystem
             df_bef = app.scr_hensu[651 + chr] + app.scr_hensu[731 + chr] + app.scr_hensu[1105 + chr] + app.scr_hensu[1137 + chr];//防御力
             // E.g. a value of 173 adds amr_def_tbl[3] = 20 to defence.
             if (app.scr_hensu[683 + chr] >= 170) df_bef += amr_def_tbl[app.scr_hensu[683 + chr] - 170];
-            if (app.scr_hensu[755 + chr] >= 170) df_bef += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
+            if (app.scr_hensu[755 + chr] >= 170 && app.scr_hensu[755 + chr] < 180) df_bef += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
             hit_bef = app.scr_hensu[667 + chr] + app.scr_hensu[739 + chr] + app.scr_hensu[1113 + chr]; //命中率
             avo_bef = app.scr_hensu[659 + chr] + app.scr_hensu[747 + chr] + app.scr_hensu[1121 + chr]; //回避率
             rei_bef = sint_get2(app, app.scr_hensu, 563 + chr, 1284 + chr) + sint_get2(app, app.scr_hensu, 707 + chr, 1292 + chr) + sint_get2(app, app.scr_hensu, 883 + chr, 1300 + chr);//霊符
@@ -622,7 +622,7 @@ public partial class gameSystem
             }
             df_aft = app.scr_hensu[651 + chr] + app.scr_hensu[731 + chr] + app.scr_hensu[1105 + chr] + app.scr_hensu[1137 + chr];
             if (app.scr_hensu[683 + chr] >= 170) df_aft += amr_def_tbl[app.scr_hensu[683 + chr] - 170];
-            if (app.scr_hensu[755 + chr] >= 170) df_aft += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
+            if (app.scr_hensu[755 + chr] >= 170 && app.scr_hensu[755 + chr] < 180) df_aft += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
             if ((df_aft - df_bef) != 0 || soubi_idx_tbl[mode] == 683)
             {
                 j++;
@@ -687,7 +687,7 @@ public partial class gameSystem
 
             df_aft = app.scr_hensu[651 + chr] + app.scr_hensu[731 + chr] + app.scr_hensu[1105 + chr] + app.scr_hensu[1137 + chr];//防御力
             if (app.scr_hensu[683 + chr] >= 170) df_aft += amr_def_tbl[app.scr_hensu[683 + chr] - 170];
-            if (app.scr_hensu[755 + chr] >= 170) df_aft += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
+            if (app.scr_hensu[755 + chr] >= 170 && app.scr_hensu[755 + chr] < 180) df_aft += amr_def_tbl[app.scr_hensu[755 + chr] - 170];
             if ((df_aft - df_bef) != 0 || (!wep_cage && i_idx >= (90 + 80) && i_idx < (170 + 160)))
             {
                 if (i_idx < (170 + 160))

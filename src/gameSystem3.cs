@@ -83,7 +83,7 @@ private void mayose_ctrl( GameLib app)
 				i = get_sc_key_idx( app.joyOldOffTrg & 0x380000L ) - 5 ;
 				if( app.selEqu != i ){
 					app.selEqu = i ;
-					sel_ctrl_init( app, 1, app.selAsk, app.selMax );
+					sel_ctrl_init( app, 1, app.selEqu, app.selMax );
 					// In touch mode a tap on a new type skips the cursor sound and sets flg, so
 					// the same tap also confirms below. With keys, a tap on a new type only moves
 					// the cursor, and tapping the already selected type confirms it.
@@ -727,7 +727,9 @@ private bool chk_tougijyou_souki( GameLib app, int level, int cup )
 		}
 	}
 	// 装備数で割る
-	work_soubi_taisei /= moti_soubi_num;
+	if( moti_soubi_num > 0 ){
+		work_soubi_taisei /= moti_soubi_num;
+	}
 
 	// 平均装備強さが条件以下なら許可
 	if( work_soubi_taisei <= level + plus_souki ){

@@ -587,7 +587,7 @@ public partial class gameSystem
 		if (num2 == num || efe_no == -1)
 		{
 			UnityEngine.Transform[] componentsInChildren;
-			if (idx >= app.btl_ply_max)
+			if (idx >= app.btl_ply_max && idx < 12)
 			{
 				componentsInChildren = GSYS.cobj_data_obj[8 + idx - app.btl_ply_max].GetComponentsInChildren<UnityEngine.Transform>();
 			}

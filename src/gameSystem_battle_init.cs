@@ -18,6 +18,7 @@ public partial class gameSystem
             if (sel_mode == 0) {
                 bool found = false;
                 do {
+                    chr = btl_area_chr_get(app, app.area_check);
                     // Target type 2, or skill column 11 equal to -2, always lands on the acting
                     // character at the head of the action queue.
                     if (target == 2 || skill_data_tbl[app.skillIdxSta][11] == -2) {

@@ -835,7 +835,7 @@ public partial class gameSystem
 	アイテム（戦闘中）
 	*******************************/
 	/// <summary>
-	/// Lists in have_item_list the held items numbered from top on, num_max kinds, usable in
+	/// Lists in have_item_list the held items numbered below top, num_max kinds, usable in
 	/// battle (item_effect_no_tbl column 0 not -1).
 	/// </summary>
 	void btl_item_list_set( GameLib app, int top, int mode, int num_max )

@@ -781,10 +781,10 @@ public partial class gameSystem
                                                 this.dialog(app, GTEXT.TEXT.no613);
                                                 app.not_flip_cnt = 1;
                                             }
-                                            else if (this.gacha_have_max_item_chk(app, 0, this.gacha_renzoku_max_get(app)) != -1)
+                                            else if (this.gacha_have_max_item_chk(app, (int)app.kakin_gatya_flg == 1 ? 0 : 1, this.gacha_renzoku_max_get(app)) != -1)
                                             {
                                                 app.dialogFlg = (sbyte)4;
-                                                this.dialog(app, gameSystem.item_nam_tbl[this.gacha_have_max_item_chk(app, 0, this.gacha_renzoku_max_get(app))] + GTEXT.TEXT.no614);
+                                                this.dialog(app, gameSystem.item_nam_tbl[this.gacha_have_max_item_chk(app, (int)app.kakin_gatya_flg == 1 ? 0 : 1, this.gacha_renzoku_max_get(app))] + GTEXT.TEXT.no614);
                                                 app.not_flip_cnt = 1;
                                             }
                                             else if ((int)app.kakin_gatya_flg == 2 && this.kakin_dat_get(app) < this.gatya_10_price_tbl[1])

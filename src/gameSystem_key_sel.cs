@@ -18,6 +18,8 @@ public partial class gameSystem
 		sel_ctrl_mode = mode;
 		shared_data._selNum = sel;
 		shared_data._cur = max;
+		// app.selMax is the same count, read where a tap re-inits the cursor with the current max.
+		app.selMax = max;
 		shared_data._cur_next = retu < 1 ? 1 : retu;
 		shared_data.menu_one_select = loop;
 		shared_data._cur_sel_wait = 0;

@@ -710,6 +710,7 @@ public partial class gameSystem
 					}
 					else if (gameSystem.CSteamBridge.GetDirButton(aButton) && (gameSystem.CSteamBridge._analogFlg & (long)gameSystem.CSteamBridge._ButtonBit(aButton)) == 0L)
 					{
+						gameSystem.CSteamBridge._analogFlg |= (long)gameSystem.CSteamBridge._ButtonBit(aButton);
 						result = true;
 					}
 				}

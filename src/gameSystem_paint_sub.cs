@@ -1081,7 +1081,7 @@ public partial class gameSystem
 			if (pha == 42)
 			{
 				app.gamPha = KEY_DIR_29;
-				app.proPha =  1;
+				app.proPha =  0;
 			}
 			// draw_pos_bai_flg is cleared while drawing and restored at the end of this case, so
 			// no path in the case may return early.
