@@ -91,6 +91,8 @@ public class MenuTests
 	{
 		var run = GameRunner.WithTheChestWeapon();
 		Assert.Equal(0, run.app.scr_hensu[1865] & 255);
+		// The customised piece's slot (755) holds an accessory (226): the screen runs through it.
+		run.app.scr_hensu[755] = 226;
 		int atk = Atk(run);
 		OpenMenu(run, 6);
 		// The first visit shows a one-page guide; then the weapon slot, then the weapon.
@@ -114,6 +116,7 @@ public class MenuTests
 		Assert.Equal(0, run.app.show_chr_sel);
 		run.Press(KeyCode.Escape);
 		Assert.True(run.Until(() => run.app.mnuFlg == 0, 30));
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	[Fact]
