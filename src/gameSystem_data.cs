@@ -400,11 +400,11 @@ public partial class gameSystem
 	// トロフィー
 	//-----------------------
 	/// <summary>
-	/// Offers the value now at idx to the variable trophies.
+	/// Offers the two-word value now at idx to the variable trophies.
 	/// </summary>
 	private void trophy_data_chk(GameLib app, int idx)
 	{
-		checkScrHensuTrophyTblUnlock(idx, app.scr_hensu[idx]);
+		checkScrHensuTrophyTblUnlock(idx, sint_get(app, app.scr_hensu, idx));
 	}
 
 	private void trophy_req(int tidx)

@@ -140,22 +140,28 @@ public partial class gameSystem
 			phase[i] = -1;
 		}
 		int num = Input.touchCount;
-		for (i = 0; i < num && i < 3; i++)
+		// Each finger keeps its slot (its fingerId) while it is down, whatever its place in the list.
+		for (i = 0; i < num; i++)
 		{
 			Touch t = Input.GetTouch(i);
-			now_x[i] = (int)t.position.x;
-			now_y[i] = Screen.height - (int)t.position.y;
+			int f = t.fingerId;
+			if (f >= 3)
+			{
+				continue;
+			}
+			now_x[f] = (int)t.position.x;
+			now_y[f] = Screen.height - (int)t.position.y;
 			switch (t.phase)
 			{
 			case TouchPhase.Began:
-				phase[i] = 0;
+				phase[f] = 0;
 				break;
 			case TouchPhase.Ended:
 			case TouchPhase.Canceled:
-				phase[i] = 2;
+				phase[f] = 2;
 				break;
 			default:
-				phase[i] = 1;
+				phase[f] = 1;
 				break;
 			}
 		}
@@ -228,19 +234,19 @@ public partial class gameSystem
 	private void pad_key_set(GameLib app)
 	{
 		long key = 0L;
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Up) || Input.GetKey(KeyCode.W))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Up) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
 		{
 			key |= 1L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Down) || Input.GetKey(KeyCode.S))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Down) || Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S))
 		{
 			key |= 8L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Right) || Input.GetKey(KeyCode.D))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Right) || Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))
 		{
 			key |= 64L;
 		}
-		if (CSteamBridge.IsButton(CSteamBridge.EButton.Left) || Input.GetKey(KeyCode.A))
+		if (CSteamBridge.IsButton(CSteamBridge.EButton.Left) || Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))
 		{
 			key |= 128L;
 		}

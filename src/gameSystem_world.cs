@@ -9,6 +9,11 @@ public class ParticleEnd : MonoBehaviour
 {
 	void Update()
 	{
+		ParticleSystem ps = GetComponentInChildren<ParticleSystem>();
+		if (ps != null && ps.IsAlive(true))
+		{
+			return;
+		}
 		if (gameSystem.req_efe_idx > 0)
 		{
 			gameSystem.req_efe_idx--;

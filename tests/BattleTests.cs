@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -139,8 +140,25 @@ public class BattleTests
 		Assert.Equal(1, app.scr_hensu[478]);
 		Assert.Equal(0, app.btl_chr_hp[0]);
 		// Option 1 gives up: touched once to pick it (it is preselected, so once confirms), then
-		// "yes" on the question that follows.
-		Tap(run, 1);
+		// "yes" on the question that follows. It is held while a first finger lifts elsewhere,
+		// which releases nothing on it.
+		var off = new Touch { fingerId = 0, position = new Vector2(10, 630), phase = TouchPhase.Began };
+		var on = new Touch { fingerId = 1, position = new Vector2(480, 640 - (338 + 82)), phase = TouchPhase.Began };
+		Input.SetTouches(off, on);
+		run.Frames(1);
+		off.phase = TouchPhase.Ended;
+		on.phase = TouchPhase.Stationary;
+		Input.SetTouches(off, on);
+		run.Frames(1);
+		for (int i = 0; i < 6; i++)
+		{
+			Input.SetTouches(on);
+			run.Frames(1);
+		}
+		Assert.NotEqual(3, app.q_active2);
+		on.phase = TouchPhase.Ended;
+		Input.SetTouches(on);
+		run.Frames(6);
 		Assert.Equal(3, app.q_active2);
 		Tap(run, 0);
 		Tap(run, 0);
@@ -321,5 +339,20 @@ public class BattleTests
 		Assert.True(run.Until(() => app.btl_pha == 5 || app.btl_pha == 8, 200));
 		// Below 10 the damage has no spread; a miss or a critical would show as 0 or 1.5 times.
 		Assert.Equal(expect, hp - app.btl_chr_hp[1]);
+	}
+
+	// An effect whose particle still plays keeps its count (req_efe_idx); it ends once played.
+	[Fact]
+	public void AnEffectEndsOnlyOnceItsParticleHasPlayed()
+	{
+		var run = GameRunner.InField();
+		Resources.Load<GameObject>("efe/ef001").AddComponent<ParticleSystem>();
+		gameSystem.req_efe_idx = 1;
+		typeof(gameSystem).GetMethod("efe_particle_set_sub", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(run.game, new object[] { 1, 0f, 0f, 0f, 0f, 0f, 1f, 0f, Vector3.zero, Vector3.zero, "", 0, false });
+		run.Frames(3);
+		Assert.Equal(1, gameSystem.req_efe_idx);
+		Object.FindObjectOfType<ParticleEnd>().GetComponent<ParticleSystem>().Stop();
+		run.Frames(1);
+		Assert.Equal(0, gameSystem.req_efe_idx);
 	}
 }
